@@ -6,6 +6,7 @@ using Parse;
 
 public class MatchPlayer
 {
+	public enum PerformanceType { Challenge = 3 }
 	public ParseObject parseObj;
 	Result result;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Parse;
 
 public class FriendDataScript : FriendInterface {
 	

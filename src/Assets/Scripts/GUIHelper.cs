@@ -13,7 +13,7 @@ public class GUIHelper : MonoBehaviour
 	
 	private FunctionToCall m_action;
 	
-	public void ShowRouletteGUI(bool isEnableVerification, bool isLearnMode, bool isAutoRoll, int[] correctList = null)
+	public void ShowRouletteGUI(bool isEnableVerification = false, bool isLearnMode = false, bool isAutoRoll = false, int[] correctList = null)
 	{
 		if(m_scriptReference.CurGUIManager.GetGUI(3) == null)
 		{

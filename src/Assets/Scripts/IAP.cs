@@ -3,6 +3,9 @@ using System;
 using System.Collections.Generic;
 
 public class IAPManager : MonoBehaviour {
+	public enum Short_CoinPriceID { COIN_OPTION_1, COIN_OPTION_2, COIN_OPTION_3, COIN_OPTION_4, COIN_OPTION_5 }
+	public enum Short_SpinPriceID { SPIN_OPTION_1 = 5, SPIN_OPTION_2, SPIN_OPTION_3, SPIN_OPTION_4, SPIN_OPTION_5 }
+	public enum Spin_CoinPriceID { OPTION_1 = 5 }
 
 	public static IAPManager instance;
     public class InGameProduct
@@ -90,7 +93,9 @@ public class IAPManager : MonoBehaviour {
         "trivianinja_spin_pack_3",
         "trivianinja_spin_pack_4",
         "trivianinja_spin_pack_5",
-        "trivianinja_life_recharge"
+        "trivianinja_life_recharge",
+        "trivianinja_learn_license",
+        "trivianinja_exam_license"
     };
 
     public static string[] products{
@@ -142,7 +147,7 @@ public class IAPManager : MonoBehaviour {
         Purchased(product(11), 1);
     }
 
-    public void BuyNonConsumableProduct(string productID, InGameProduct product)
+    public void BuyNonConsumableProduct(string productID, InGameProduct product = null)
     {
         SetProduct(product);
         BuyProduct(productID, false);

@@ -63,7 +63,7 @@ public class GUIPopupManager : GUIScript
 		return FindObjectOfType<GUIPopupManager>();
 	}
 
-	public void Show(Type type, string text1, string text2, string title)
+	public void Show(Type type, string text1 = "", string text2 = "", string title = "")
 	{
 		m_myType = type;
 
