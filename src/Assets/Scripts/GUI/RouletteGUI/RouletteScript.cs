@@ -526,6 +526,7 @@ public class RouletteScript : GUIScript
         if (this.IsFadeOut || this.IsFadeIn)
             return;
 
+        CurGUIManager.DestroyGUI((int)GUIManager.Screens.CHALLENGE);
         CurGUIManager.InstantiateNewGUI((int)GUIManager.Screens.MAIN, true, GUIManager.GUIType.Roulette);
     }
 

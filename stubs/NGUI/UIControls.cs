@@ -1,0 +1,144 @@
+// Stand-in for NGUI (Tasharen): the controls and their callbacks — EventDelegate, UIButtonColor, UIButton, UIToggle, UIInput,
+// UIProgressBar, UISlider, UIScrollBar. Changing a value runs its onChange list with the static `current` set to the sender.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+// Serializable as NGUI's: cloning an object re-points a delegate's target to the clone.
+[System.Serializable]
+public class EventDelegate
+{
+	public delegate void Callback();
+	Callback mCall;
+	MonoBehaviour mTarget;
+	string mMethod;
+
+	public EventDelegate(Callback call) { mCall = call; }
+	// As wired in the editor: a public method without parameters on a script.
+	public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethod = methodName; }
+
+	public bool Execute()
+	{
+		if (mCall != null) { mCall(); return true; }
+		if (mTarget == null || string.IsNullOrEmpty(mMethod)) return false;
+		MethodInfo m = mTarget.GetType().GetMethod(mMethod, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
+		if (m == null) return false;
+		m.Invoke(mTarget, null);
+		return true;
+	}
+
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null) return;
+		for (int i = 0; i < list.Count; i++) if (list[i] != null) list[i].Execute();
+	}
+
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+	{
+		EventDelegate d = new EventDelegate(callback);
+		list.Add(d);
+		return d;
+	}
+}
+
+public class UIButtonColor : UIWidgetContainer
+{
+	public Color hover = Color.white;
+	public Color pressed = Color.white;
+	public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
+	Color? mDefault;
+	bool mEnabled = true;
+
+	UIWidget Target { get { return GetComponent<UIWidget>(); } }
+	public Color defaultColor
+	{
+		get { if (mDefault == null) { UIWidget w = Target; mDefault = w != null ? w.color : Color.white; } return mDefault.Value; }
+		set { mDefault = value; }
+	}
+	// The real one switches the collider; here a flag (disabled buttons show disabledColor).
+	public virtual bool isEnabled
+	{
+		get { return enabled && mEnabled; }
+		set { if (mEnabled != value) { mDefault = defaultColor; mEnabled = value; UpdateColor(true); } }
+	}
+	public void UpdateColor(bool instant)
+	{
+		UIWidget w = Target;
+		if (w != null) w.color = isEnabled ? defaultColor : disabledColor;
+	}
+}
+
+public class UIButton : UIButtonColor
+{
+	public static UIButton current;
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+
+	// NGUI's click message: runs onClick when enabled.
+	public void OnClick()
+	{
+		if (!isEnabled) return;
+		UIButton prev = current;
+		current = this;
+		try { EventDelegate.Execute(onClick); } finally { current = prev; }
+	}
+}
+
+public class UIToggle : UIWidgetContainer
+{
+	public static UIToggle current;
+	public bool startsActive;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	bool mIsActive, mStarted;
+
+	// Before Start the value is startsActive; from then on setting a new value runs onChange.
+	public bool value
+	{
+		get { return mStarted ? mIsActive : startsActive; }
+		set
+		{
+			if (!mStarted) { startsActive = value; return; }
+			if (mIsActive == value) return;
+			mIsActive = value;
+			UIToggle prev = current;
+			current = this;
+			try { EventDelegate.Execute(onChange); } finally { current = prev; }
+		}
+	}
+	void Start() { if (!mStarted) { mIsActive = startsActive; mStarted = true; } }
+}
+
+public class UIInput : MonoBehaviour
+{
+	public UILabel label;
+	string mValue = "";
+	public string value
+	{
+		get { return mValue; }
+		set { mValue = value ?? ""; if (label != null) label.text = mValue; }
+	}
+}
+
+public class UIProgressBar : UIWidgetContainer
+{
+	public static UIProgressBar current;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	float mValue = 1f;
+
+	public float value
+	{
+		get { return mValue; }
+		set
+		{
+			float v = Mathf.Clamp01(value);
+			if (v == mValue) return;
+			mValue = v;
+			UIProgressBar prev = current;
+			current = this;
+			try { EventDelegate.Execute(onChange); } finally { current = prev; }
+		}
+	}
+}
+
+public class UISlider : UIProgressBar { }
+
+public class UIScrollBar : UISlider { }

@@ -1,0 +1,73 @@
+// Stand-in for NGUI (Tasharen): the tweens and the click sound — UITweener, TweenAlpha, TweenScale, UIPlaySound.
+// A tween moves its factor from 0 to 1 (forward) or back (reverse) over `duration` seconds of game time in Update.
+using System.Collections.Generic;
+using UnityEngine;
+
+public abstract class UITweener : MonoBehaviour
+{
+	public float duration = 1f;
+	public List<EventDelegate> onFinished = new List<EventDelegate>();
+	float mFactor;
+	int mDirection = 1;
+
+	public float tweenFactor { get { return mFactor; } }
+
+	public void PlayForward() { Play(1); }
+	public void PlayReverse() { Play(-1); }
+	void Play(int direction) { mDirection = direction; enabled = true; }
+
+	public void ResetToBeginning()
+	{
+		mFactor = mDirection > 0 ? 0f : 1f;
+		OnUpdate(mFactor);
+	}
+
+	void Update()
+	{
+		mFactor = Mathf.Clamp01(mFactor + mDirection * (duration > 0f ? Time.deltaTime / duration : 1f));
+		OnUpdate(mFactor);
+		if (mDirection > 0 ? mFactor >= 1f : mFactor <= 0f)
+		{
+			enabled = false;
+			EventDelegate.Execute(onFinished);
+		}
+	}
+
+	protected abstract void OnUpdate(float factor);
+}
+
+public class TweenAlpha : UITweener
+{
+	public float from = 1f;
+	public float to = 1f;
+
+	protected override void OnUpdate(float factor)
+	{
+		UIRect rect = GetComponent<UIRect>();
+		if (rect != null) rect.alpha = from + (to - from) * factor;
+	}
+}
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = new Vector3(1f, 1f, 1f);
+	public Vector3 to = new Vector3(1f, 1f, 1f);
+
+	protected override void OnUpdate(float factor)
+	{
+		transform.localScale = new Vector3(from.x + (to.x - from.x) * factor, from.y + (to.y - from.y) * factor, from.z + (to.z - from.z) * factor);
+	}
+}
+
+public class UIPlaySound : MonoBehaviour
+{
+	public int playCount;
+
+	// No audio here: a play is counted and logged.
+	public void Play()
+	{
+		if (!enabled) return;
+		playCount++;
+		Debug.Log("UIPlaySound: " + name);
+	}
+}
