@@ -70,7 +70,9 @@ public static class Scenes
 		Placeholders.Put(p, c[4], "Title[2]", "Message[3]", "m_labelUpdatableByConstants[3]");
 		Placeholders.Put(p, c[5], "Title[4]", "Message[4]");
 		Placeholders.Put(p, c[6], "Message[5]", "m_labelUpdatableByConstants[4]");
-		Placeholders.Field(typeof(NewFinishedGui), "m_dataPrefab").SetValue(c[7].AddComponent<NewFinishedGui>(), Item("NewFinishedData", typeof(NewFinishedData)).GetComponent<NewFinishedData>());
+		var finished = Item("NewFinishedData", typeof(NewFinishedData)).GetComponent<NewFinishedData>();
+		finished.m_curToggle.onChange = new System.Collections.Generic.List<EventDelegate> { new EventDelegate(finished, "AddRemoveMatch") }; // the row's toggle adds or removes its match
+		Placeholders.Field(typeof(NewFinishedGui), "m_dataPrefab").SetValue(c[7].AddComponent<NewFinishedGui>(), finished);
 		Placeholders.Put(p, c[8], "Message[6]");
 		Placeholders.Put(p, Obj("Scroll", c[9], typeof(UIScrollView)), "m_labelUpdatableByConstants[5]");
 		p.GiftDataPrefab = Item("GiftData", typeof(GiftDataScript));
@@ -120,16 +122,22 @@ public static class Scenes
 				menu.m_finishedMatchDataPrefab = Item("FinishedMatchData", typeof(FinishMatchDataScript));
 				menu.m_simulationDataPrefab = Item("SimulationData", typeof(SimulationDataScript));
 				menu.m_sessionPrefab = Item("Session", typeof(SessionScript));
+				var session = menu.m_sessionPrefab.GetComponent<SessionScript>(); // its title shows the section's name
+				Placeholders.Field(typeof(SessionScript), "localize").SetValue(session, session.m_sessionTitle.gameObject.AddComponent<UILocalize>());
+				menu.m_numberOfSession = 5; // the five sections: your turn, waiting, their turn, paused exams, finished
 				break;
 			case GUIManager.GUIType.InGame:
 				var game = g.GetComponent<InGameScript>();
 				game.m_optionButtons = Enumerable.Range(1, 4).Select(n => {
 					var b = Obj("Answer" + n, g, typeof(AnswerButton), typeof(UIButton)).GetComponent<AnswerButton>();
 					b.m_optionIndex = n;
+					b.m_buttonColors = new[] { Color.white, new Color(0f, 1f, 0f), new Color(1f, 0f, 0f), new Color(1f, 1f, 0f) }; // default, right, wrong, the right one marked
 					return b; }).ToArray();
 				foreach (MatchManager m in g.GetComponents<MatchManager>()) { m.m_answerList = game.m_optionButtons; m.enabled = false; }
 				Placeholders.Put(game, g, "m_timerComponents[0]");
 				game.m_timerComponents[0].AddComponent<TweenScale>();
+				Placeholders.Put(game, g, "m_resultObject"); // the answer's result label lies inside the result object
+				Placeholders.Put(game, game.m_resultObject, "m_resultLabel");
 				break;
 			case GUIManager.GUIType.Roulette:
 				Wheel(g.GetComponent<RouletteScript>(), g);
@@ -140,10 +148,13 @@ public static class Scenes
 			case GUIManager.GUIType.Select_Friends:
 				GameObject invite = Item("InviteData", typeof(FriendDataScript));
 				invite.GetComponent<FriendDataScript>().m_isInvitableFriend = true;
+				invite.GetComponent<FriendDataScript>().m_curToggle.gameObject.SetActive(false); // an invite row has its invite button (IniviteFriend), no toggle
+				invite.GetComponent<FriendDataScript>().m_curToggle = null;
 				g.GetComponent<SelectFriendWithTypeScript>().m_playerDataPrefab = new[] { FriendRow(), invite };
 				break;
 			case GUIManager.GUIType.Select_Friends_advanced:
 				g.GetComponent<SelectFriendScript>().m_playerDataPrefab = FriendRow();
+				g.GetComponent<SelectFriendScript>().m_nextButton = Obj("m_nextButton", g, typeof(UIButton));
 				break;
 			case GUIManager.GUIType.Challenge_Random:
 				g.GetComponent<ChallengeRandomGUI>().m_playerDataPrefab = FriendRow();
@@ -158,6 +169,7 @@ public static class Scenes
 				relay.m_row = send.GetComponent<FriendDataScript>();
 				relay.m_row.m_curToggle.onChange = new System.Collections.Generic.List<EventDelegate> { new EventDelegate(relay, "Changed") };
 				g.GetComponent<SendGiroFriendsScript>().m_playerDataPrefab = new[] { send, Item("AskData", typeof(AskGiroDataScript)) };
+				g.GetComponent<SendGiroFriendsScript>().m_tabs = new[] { 0, 1 }.Select(n => Obj("Tab" + n, g, typeof(UISprite), typeof(UIButton)).GetComponent<UISprite>()).ToArray();
 				break;
 			case GUIManager.GUIType.Achievement:
 				GameObject row = Item("AchievementSession", typeof(AchievementSessionScript), typeof(UISprite));

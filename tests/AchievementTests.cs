@@ -1,75 +1,67 @@
-// Job 29 (achievements posted once, progress) and job 30 (the week's ranking), through AchieveData and ScoresWeekly.
-using System;
-using System.Collections;
-using System.Collections.Generic;
+// Job 29 (achievements reached in a game posted once, popup with coins and share, the list with progress) and job 30
+// (the week's ranking), played through the scenes.
 using System.IO;
-using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class AchievementTests
 {
-	public AchievementTests()
+	// A quick turn against a random player: the given number of categories won, then a wrong answer ends it.
+	static string QuickTurn(int rightAnswers)
 	{
-		StubData.Folder = Path.Combine(Path.GetTempPath(), "tn-achieve-" + Guid.NewGuid().ToString("N"));
-		Parse.ParseUser.LogOut();
-		GameConstants.mainUser = null;
-	}
-
-	static void Run(IEnumerator routine) { while (routine.MoveNext()) { } }
-
-	static AchieveData Accurate()
-	{
-		return new AchieveData(10, AchieveData.VerificationType.EQUAL, AchieveData.ParseDataType.CORRECT_ANSWER_SUCCESSIVE_CHALLENGE,
-			"http://achievements.example/Achievements/accurate.html", "PLAY_GAMES_ACHIEVEMENT_ID_32", "FB_ACHIEVEMENT_ID_32");
-	}
-
-	[Fact]
-	public void ReachedAchievementPostsOnceAndProgressIsClamped()
-	{
-		GameConstants.totalCorrectAnswerSuccessiveChallenge = 4;
-		AchieveData achieve = Accurate();
-		Assert.Equal(0.4, achieve.VerifyPercentAchieve(), 3);
-		Assert.False(achieve.VerifyAchieve(false));
-
-		GameConstants.totalCorrectAnswerSuccessiveChallenge = 12;
-		Assert.Equal(1.0, achieve.VerifyPercentAchieve(), 3);
-		Assert.True(achieve.VerifyAchieve(false));
-		Assert.False(achieve.VerifyAchieve(false));
-		Assert.False(achieve.VerifyAchieve(true));
-		// the main menu defines its achievements again on its next start: still posted once
-		Assert.False(Accurate().VerifyAchieve(false));
-	}
-
-	static void Play(string username, int score)
-	{
-		ScoresWeekly row = null;
-		ScoresWeekly finder = new ScoresWeekly();
-		Run(finder.Find(username, r => row = r));
-		if (row == null)
+		Game.Do("click MainMenuScript.InitNewGame", "click GameTypeScript.FastGame", "click SelectOpponentScript.RandomOpponent");
+		for (int i = 0; i <= rightAnswers; i++)
 		{
-			row = new ScoresWeekly();
-			row.Create(username, "Name " + username);
+			Game.Do("click RouletteScript.RollRoulette", "wait 6", "click CategoryScript.GoToInGame");
+			if (Game.Screen.Contains("== 21 Popup_PowerUp")) Game.Do("click PopupPowerupScript.CloseGUI");
+			Quiz.Answer(i < rightAnswers);
 		}
-		row.UpdateScore(score);
-		ScoresWeekly.Result result = default(ScoresWeekly.Result);
-		Run(row.Save(r => result = r));
-		Assert.True(result.sucess, result.errorMessage);
+		return Game.Do("wait 2");
 	}
 
 	[Fact]
-	public void WeeklyScoresOfTwoPlayersOrdered()
+	public void AchievementsReachedInAGameArePostedOnceWithTheirCoinsAndListedWithProgress()
 	{
-		Play("ana", 3);
-		Play("bia", 7);
-		Play("ana", 5);
-		ScoresWeekly old = new ScoresWeekly();
-		old.Create("caio", "Name caio");
+		Game.Fresh();
+		Game.StoredUser("bob@example.com", 0);
+		Game.Do("click Init.Initialize"); // Facebook: achievements are posted there
+		string reward = "Message[4]: +" + 10 * GameConstants.achievementAward;
+
+		string menu = QuickTurn(5); // "Good Fight" and "Getting the Hang of It": 5 right (in a row) in quick games
+		Assert.Contains(reward, menu);
+		Assert.Contains("m_powerUpsLabels[1]: " + (Profile.START_COINS + 100), menu);
+		Assert.Contains(reward, Game.Do("click GUIPopupManager.CancelAction"));
+		Assert.Contains("m_powerUpsLabels[1]: " + (Profile.START_COINS + 200), Game.Screen);
+		Assert.Contains("Message[6]: " + Localization.Get("SHARE_WIN_RESPONSE_SUCESSES"), Game.Do("click GUIPopupManager.Action"));
+		Game.Do("click GUIPopupManager.CancelAction");
+
+		string list = Game.Do("click MainMenuScript.GoToPerfil", "click PerfilScript.GoToAchievementGUI", "wait 6");
+		Assert.Equal(2, Regex.Matches(list, "m_percent: 100%").Count);
+		Assert.Matches("m_name: Confident\n.*\n.*m_percent: 50%", list); // 10 right in a row in quick games
+
+		string next = Game.Restart();
+		Assert.DoesNotContain("== popup Achievement", Game.Do("wait 2"));
+		Assert.Contains("m_powerUpsLabels[1]: " + (Profile.START_COINS + 200), next);
+		Assert.Equal(2, Regex.Matches(File.ReadAllText(Path.Combine(StubData.Folder, "Facebook.json")), "Achievements/").Count);
+	}
+
+	[Fact]
+	public void RankingOrdersThisWeeksScoresOfThePlayers()
+	{
+		Quiz.SignedUp("ana@example.com", "bob@example.com");
+		ScoresWeekly bob = new ScoresWeekly(), old = new ScoresWeekly();
+		bob.Create("bob", "Bob");
+		bob.UpdateScore(1);
+		Game.Run(bob.Save(null));
+		old.Create("caio", "Caio");
 		old.UpdateScore(50);
 		old.parseObj[ScoresWeekly.FIELD_WEEK] = "2000-01-03";
-		Run(old.Save(null));
+		Game.Run(old.Save(null));
 
-		List<ScoresWeekly> best = null;
-		Run(ScoresWeekly.FindBest(LeaderboardScript.NUMBER_OF_ROWS, r => best = r));
-		Assert.Equal(new[] { "ana 8", "bia 7" }, best.Select(s => s.Username + " " + s.Score).ToArray());
+		QuickTurn(2);
+		string ranking = Game.Do("click MainMenuScript.GoToPerfil", "click PerfilScript.GoToRankingGUI");
+		Assert.Contains("Row 00: > 1. " + GameConstants.mainUser.Name + "  2\n", ranking);
+		Assert.Contains("Row 01: 2. Bob  1\n", ranking);
+		Assert.DoesNotContain("Caio", ranking);
 	}
 }

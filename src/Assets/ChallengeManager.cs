@@ -298,11 +298,11 @@ public class ChallengeManager : MatchManager
         GUIPopupManager.GetInstance().ShowWaiting();
         waitPopup = true;
 
+        EnableTimeOutServer(CreateNewMatch);
+
         StartCoroutine(m_currentMatch.Save(SaveCompleted));
 
         GameConstants.currentMatch = m_currentMatch;
-
-        EnableTimeOutServer(CreateNewMatch);
     }
 
     private void SaveCompleted(Match.Result result)
@@ -398,6 +398,7 @@ public class ChallengeManager : MatchManager
             if (Profile.instance.ChargeCoin(100, false))
             {
                 GetQuestion();
+                EnableAnswerButton(true); //the options eliminated on the skipped question come back
                 ResetClock();
                 m_sound.Play(2);
                 GameConstants.DisablePowerUpsControllers();

@@ -14,17 +14,21 @@ public class EventDelegate
 	string mMethod;
 
 	public EventDelegate(Callback call) { mCall = call; }
-	// As wired in the editor: a public method without parameters on a script.
+	// As wired in the editor: a public method on a script, its parameters (if any) left at their defaults.
 	public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethod = methodName; }
 
 	public bool Execute()
 	{
 		if (mCall != null) { mCall(); return true; }
 		if (mTarget == null || string.IsNullOrEmpty(mMethod)) return false;
-		MethodInfo m = mTarget.GetType().GetMethod(mMethod, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
-		if (m == null) return false;
-		m.Invoke(mTarget, null);
-		return true;
+		foreach (MethodInfo m in mTarget.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			ParameterInfo[] ps = m.GetParameters();
+			if (m.Name != mMethod || System.Array.Exists(ps, p => !p.IsOptional)) continue;
+			m.Invoke(mTarget, System.Array.ConvertAll(ps, p => p.DefaultValue));
+			return true;
+		}
+		return false;
 	}
 
 	public static void Execute(List<EventDelegate> list)
@@ -90,7 +94,8 @@ public class UIToggle : UIWidgetContainer
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	bool mIsActive, mStarted;
 
-	// Before Start the value is startsActive; from then on setting a new value runs onChange.
+	// Before Start the value is startsActive; from then on setting a new value runs onChange, unless it is set from
+	// another toggle's onChange (NGUI notifies only when no toggle is `current`).
 	public bool value
 	{
 		get { return mStarted ? mIsActive : startsActive; }
@@ -99,6 +104,7 @@ public class UIToggle : UIWidgetContainer
 			if (!mStarted) { startsActive = value; return; }
 			if (mIsActive == value) return;
 			mIsActive = value;
+			if (current != null) return;
 			UIToggle prev = current;
 			current = this;
 			try { EventDelegate.Execute(onChange); } finally { current = prev; }

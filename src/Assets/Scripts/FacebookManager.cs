@@ -101,12 +101,20 @@ public class FacebookManager : MonoBehaviour
 			{
 				JObject me = JObject.Parse(result.Text);
 				m_userMe = new FacebookUser((string)me["id"], (string)me["name"], (string)me["email"]);
+				LoadFriends();
 			}
 			else
 			{
 				Debug.LogError("Facebook /me: " + result.Error);
 			}
 		});
+	}
+
+	// The friends who play (as match players, their Facebook id as player id) and the friends to invite, for the screens.
+	private void LoadFriends()
+	{
+		GetFriends(20, users => GameConstants.friendList = users.Select(u => MatchPlayer.Create(u.UserId, u.UserId, u.Name)).ToList(), false);
+		GetFriends(20, users => GameConstants.inviteList = users, true);
 	}
 
 	public void GetFriends(int limit, Action<FacebookUser[]> callback, bool invitable)

@@ -113,6 +113,7 @@ public class IAPManager : MonoBehaviour {
             IAP.init(GameConstants.GOOGLEPLAY_PUBLIC_KEY);
             GoogleIAB.enableLogging(false);
             m_ableToBuy = true;
+            RequestProduct(products, delegate(Dictionary<string, IAPProduct> productList) { GameConstants.IAP_Products = productList; });
         }
     }
 

@@ -208,6 +208,7 @@ public class User
 	// This user's totals as other players' results left them on the server.
 	public IEnumerator UpdateUserStatisticsData(Action callback)
 	{
+		yield return null; // the server answers in a later frame (the caller shows its waiting popup meanwhile)
 		ParseUser stored = null;
 		yield return FindUser(Username, u => stored = u);
 		if (stored != null)

@@ -64,6 +64,9 @@ public class InGameScript : GUIScript
 		m_titleLabel.text = title;
 		m_questionLabel.text = question;
 		m_counterLabel.text = counter;
+		//a new question: no result shown, no tap to go on until it is answered
+		m_resultObject.SetActive(false);
+		m_nextObject.SetActive(false);
 
 		for (int i = 0; i < m_optionButtons.Length; i++)
 		{
@@ -207,6 +210,7 @@ public class InGameScript : GUIScript
 				CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.MainMenu, true);
 				break;
 			}
+			gameObject.SetActive(false); //no more turn end from the match manager in this frame
 			CurGUIManager.DestroyGUI(m_curType);
 		}
 	}

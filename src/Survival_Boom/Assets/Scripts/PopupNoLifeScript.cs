@@ -31,7 +31,8 @@ public class PopupNoLifeScript : GUIScript {
         
         if(!IsFadeOut){
 
-            TimeSpan curTime =  ServerDateTime.instance.UtcNow - lifeCounter;
+            TimeSpan curTime =  ServerDateTime.instance.UtcNow - GameConstants.lifeTimer;
+            if(GameConstants.life > 0 && !m_savingProcess){ m_savingProcess = true; CloseGUI(); } // the main menu gave the life back meanwhile
 
             if(curTime.Minutes >= GameConstants.lifeRefreshMinutes && !m_savingProcess){
 

@@ -55,6 +55,7 @@ public class FastGameManager : MatchManager
         {
             m_curMatchData.NumberOfCorrect[i] = m_currentPlayer.CorrectQuestionsPerCategory[i];
         }
+        UpdateHeader();
     }
 
     //Back from the roulette with a new category (CurCategory); a new match against the same opponents when newMatch
@@ -84,10 +85,7 @@ public class FastGameManager : MatchManager
             m_questionTotalCounter.ToString());
 
         m_correctOption = curQuestion.CorrectOption;
-        m_guiReference.UpdateHeader(m_typeManager.GetName(m_curCategory), m_typeManager.GetColor(m_curCategory),
-            string.Format("{0}" + Localization.Get("INGAME_COUNTER") + "{1} ",
-            WonCategories().ToString(),
-            m_curMatchData.NumberOfCorrect.Length.ToString()));
+        UpdateHeader();
 
         base.GetQuestion(usePowerUp);
 
@@ -98,6 +96,14 @@ public class FastGameManager : MatchManager
             m_guiReference.CurGUIManager.ShowGUI((int)GUIPopupType.popup_nocoin, true);
             GameConstants.showNoCoinPopup = false;
         }
+    }
+
+    private void UpdateHeader()
+    {
+        m_guiReference.UpdateHeader(m_typeManager.GetName(m_curCategory), m_typeManager.GetColor(m_curCategory),
+            string.Format("{0}" + Localization.Get("INGAME_COUNTER") + "{1} ",
+            WonCategories().ToString(),
+            m_curMatchData.NumberOfCorrect.Length.ToString()));
     }
 
     private int WonCategories()
@@ -295,12 +301,11 @@ public class FastGameManager : MatchManager
 
         GUIPopupManager.GetInstance().ShowWaiting();
         waitPopup = true;
+        EnableTimeOutServer(CreateNewMatch);
 
         StartCoroutine(m_currentMatch.Save(SaveCompleted));
 
         GameConstants.currentMatch = m_currentMatch;
-
-        EnableTimeOutServer(CreateNewMatch);
     }
 
     private void SaveCompleted(Match.Result result)
@@ -390,6 +395,7 @@ public class FastGameManager : MatchManager
             if (Profile.instance.ChargeCoin(100, false))
             {
                 GetQuestion();
+                EnableAnswerButton(true); //the options eliminated on the skipped question come back
                 ResetClock();
                 m_sound.Play(2);
                 GameConstants.DisablePowerUpsControllers();

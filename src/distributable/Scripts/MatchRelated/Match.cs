@@ -183,6 +183,7 @@ public class Match
 		MatchId= _matchPlayers[0].PlayerId+"_"+Guid.NewGuid().ToString();    
         InitDate=DateTime.UtcNow;
         ExpireDate=InitDate.Add(MATCH_EXPIRE_TIME_SPAN);
+        RoundExpireDate=ExpireDate;
 		CreatorId=_matchPlayers[0].PlayerId;//whoever creates the game is always in index 0
 		TurnPlayerId=_matchPlayers[0].PlayerId;//so, index 0 always starts
 		TurnsTotal=totalTurns;

@@ -273,7 +273,9 @@ public class RouletteScript : GUIScript
         {
             m_rotate.isActive = true;
 
-            if (m_enableVerification)
+            if (VerifyWelcomePopup())
+                ShowWelcomePopup();
+            else if (m_enableVerification)
             {
                 if (VerifyLearnGameTrial() || VerifyLicense())
                 {
@@ -673,8 +675,8 @@ public class RouletteScript : GUIScript
         if (GameConstants.mainUser != null)
         {
             GUIPopupManager.GetInstance().Show(GUIPopupManager.Type.Aguarde);
-            StartCoroutine(GameConstants.mainUser.Save(SaveCompleted));
             this.EnableTimeOutServer(new System.Action(SaveParse));
+            StartCoroutine(GameConstants.mainUser.Save(SaveCompleted));
         }
     }
 
