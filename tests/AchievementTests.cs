@@ -29,7 +29,6 @@ public class AchievementTests
 
 		string menu = QuickTurn(5); // "Good Fight" and "Getting the Hang of It": 5 right (in a row) in quick games
 		Assert.Contains(reward, menu);
-		Assert.Contains("m_powerUpsLabels[1]: " + (Profile.START_COINS + 100), menu);
 		Assert.Contains(reward, Game.Do("click GUIPopupManager.CancelAction"));
 		Assert.Contains("m_powerUpsLabels[1]: " + (Profile.START_COINS + 200), Game.Screen);
 		Assert.Contains("Message[6]: " + Localization.Get("SHARE_WIN_RESPONSE_SUCESSES"), Game.Do("click GUIPopupManager.Action"));

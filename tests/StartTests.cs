@@ -22,6 +22,8 @@ static class Game
 		UnityHost.Reset();
 		Parse.ParseUser.LogOut();
 		GameConstants.mainUser = null;
+		GameConstants.ResetLocalValues(); // the statics of a new process
+		GameConstants.ResetLocalAchievementData();
 		return Screen = Player.Start();
 	}
 

@@ -183,6 +183,7 @@ public class GUIHelper : MonoBehaviour
 			user.SaveAsync();
 	        
 			PlayerPrefs.SetString("isLogin", true.ToString());
+			PlayerPrefs.SetString("emailData", string.Empty); // a linked user logs in with Facebook (EmailLoginScript keeps e-mail logins of unlinked users only)
 			
 			Debug.Log(PlayerPrefs.GetString("isLogin"));
 			// Reset - atualiza o usuario
