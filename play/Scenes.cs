@@ -162,6 +162,13 @@ public static class Scenes
 			case GUIManager.GUIType.Options:
 				var options = g.GetComponent<OptionsScript>();
 				Placeholders.Put(options, Obj("ChangeLanguage", g), "m_changeLangLabel");
+				options.m_loadProfile = true; // the profile screens show the player's name, e-mail and picture
+				break;
+			case GUIManager.GUIType.Perfil:
+				g.GetComponent<PerfilScript>().m_loadProfile = true;
+				break;
+			case GUIManager.GUIType.Perfil_Player:
+				g.GetComponent<PerfilPlayerScript>().m_loadProfile = true;
 				break;
 			case GUIManager.GUIType.SendGiro:
 				GameObject send = FriendRow();
