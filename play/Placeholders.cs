@@ -133,7 +133,7 @@ public static class Placeholders
 	{
 		if (t == typeof(GameObject)) return Child(name, parent);
 		if (t == typeof(Transform)) return Child(name, parent).transform;
-		if (typeof(Texture).IsAssignableFrom(t)) return Activator.CreateInstance(t == typeof(Texture) ? typeof(Texture2D) : t, 2, 2);
+		if (typeof(Texture).IsAssignableFrom(t)) return new Texture2D();
 		if (!typeof(Component).IsAssignableFrom(t)) return null;
 		if (t.Assembly == Game && owner != null && t != typeof(GUIScript))
 			return roots.SelectMany(r => Tree(r)).Select(g => g.GetComponent(t)).FirstOrDefault(x => x != null && x != owner);

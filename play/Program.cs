@@ -183,8 +183,6 @@ public static class Player
 		host.StartCoroutine(Step(action));
 	}
 
-	static void InFrame(Component c, Action action) { InFrame(c, () => { action(); return null; }); }
-
 	static IEnumerator Step(Func<object> action)
 	{
 		object result;

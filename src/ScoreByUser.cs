@@ -1,7 +1,4 @@
-// A row of a score list (Score.data): a player and the score.
+// A row of a score list (Score.data); nothing reads one (the ranking shows ScoresWeekly rows).
 public class ScoreByUser
 {
-	public string id { get; set; }
-	public string name { get; set; }
-	public int score { get; set; }
 }

@@ -1,4 +1,3 @@
-using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,11 +14,7 @@ public class ScoresWeekly
 
 	public ParseObject parseObj;
 
-	public struct Result
-	{
-		public bool sucess;
-		public string errorMessage;
-	}
+	public struct Result { }
 
 	public string Username { get { return parseObj.Get<string>(FIELD_USERNAME); } }
 	public string Name { get { return parseObj.Get<string>(FIELD_NAME); } }
@@ -48,12 +43,9 @@ public class ScoresWeekly
 
 	public IEnumerator Save(Action<Result> callback)
 	{
-		Result result = new Result();
 		var saveTask = parseObj.SaveAsync();
 		while (!saveTask.IsCompleted) yield return null;
-		result.sucess = saveTask.Exception == null;
-		result.errorMessage = result.sucess ? string.Empty : saveTask.Exception.Message;
-		if (callback != null) callback(result);
+		if (callback != null) callback(new Result());
 	}
 
 	// This week's row of a user (kept in this object), or null

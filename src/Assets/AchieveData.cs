@@ -20,24 +20,22 @@ public class AchieveData
 	private TargetType m_targetType;
 	private float m_targetFloat;
 	private bool m_targetBool;
-	private VerificationType m_verType;
 	private ParseDataType m_dataType;
 	private string m_url;
 	private string m_googleKey;
 	private string m_faceId;
 
 	public AchieveData(float target, VerificationType verType, ParseDataType dataType, string url, string googleKey, string faceId)
-		: this(TargetType.FLOAT, target, false, verType, dataType, url, googleKey, faceId) { }
+		: this(TargetType.FLOAT, target, false, dataType, url, googleKey, faceId) { }
 
 	public AchieveData(bool target, VerificationType verType, ParseDataType dataType, string url, string googleKey, string faceId)
-		: this(TargetType.BOOL, 0f, target, verType, dataType, url, googleKey, faceId) { }
+		: this(TargetType.BOOL, 0f, target, dataType, url, googleKey, faceId) { }
 
-	private AchieveData(TargetType targetType, float targetFloat, bool targetBool, VerificationType verType, ParseDataType dataType, string url, string googleKey, string faceId)
+	private AchieveData(TargetType targetType, float targetFloat, bool targetBool, ParseDataType dataType, string url, string googleKey, string faceId)
 	{
 		m_targetType = targetType;
 		m_targetFloat = targetFloat;
 		m_targetBool = targetBool;
-		m_verType = verType;
 		m_dataType = dataType;
 		m_url = url;
 		m_googleKey = googleKey;

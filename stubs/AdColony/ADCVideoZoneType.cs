@@ -1,2 +1,2 @@
 // Stand-in for the AdColony Unity sample's ADCVideoZoneType (declared in its ADCAdManager.cs), the kind of a video zone.
-public enum ADCVideoZoneType { None, Interstitial, V4VC }
+public enum ADCVideoZoneType { }

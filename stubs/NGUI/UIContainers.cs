@@ -1,6 +1,5 @@
 // Stand-in for NGUI (Tasharen): the layout containers — UIWidgetContainer, UIGrid, UITable, UIScrollView, UIWrapContent, UIDragScrollView.
 // Reposition places the children (localPosition) in order; nothing scrolls or is dragged.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,21 +23,12 @@ static class NGUIChildren
 
 public class UIGrid : UIWidgetContainer
 {
-	public enum Sorting { None, Alphabetic }
-	public Sorting sorting = Sorting.None;
-	public bool hideInactive = true;
 	bool mReposition;
 
 	public bool repositionNow { set { if (value) mReposition = true; } }
-	public List<Transform> GetChildList() { return NGUIChildren.Of(transform, hideInactive, sorting == Sorting.Alphabetic); }
+	public List<Transform> GetChildList() { return NGUIChildren.Of(transform, true, false); }
 	void Start() { Reposition(); }
 	void Update() { if (mReposition) Reposition(); }
-
-	public enum Arrangement { Horizontal, Vertical }
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 
 	public Transform GetChild(int index)
 	{
@@ -50,68 +40,47 @@ public class UIGrid : UIWidgetContainer
 	{
 		mReposition = false;
 		List<Transform> list = GetChildList();
-		for (int i = 0; i < list.Count; i++)
-		{
-			int a = maxPerLine > 0 ? i % maxPerLine : i, b = maxPerLine > 0 ? i / maxPerLine : 0;
-			int x = arrangement == Arrangement.Horizontal ? a : b, y = arrangement == Arrangement.Horizontal ? b : a;
-			list[i].localPosition = new Vector3(x * cellWidth, -y * cellHeight, list[i].localPosition.z);
-		}
+		for (int i = 0; i < list.Count; i++) list[i].localPosition = new Vector3(i * 200f, 0f, list[i].localPosition.z); // one row of 200-wide cells
 	}
 }
 
 public class UITable : UIWidgetContainer
 {
-	public int columns = 0;
 	public Vector2 padding = new Vector2(0f, 0f);
-
-	public enum Sorting { None, Alphabetic }
-	public Sorting sorting = Sorting.None;
-	public bool hideInactive = true;
 	bool mReposition;
 
 	public bool repositionNow { set { if (value) mReposition = true; } }
-	public List<Transform> GetChildList() { return NGUIChildren.Of(transform, hideInactive, sorting == Sorting.Alphabetic); }
+	List<Transform> GetChildList() { return NGUIChildren.Of(transform, true, false); }
 	void Start() { Reposition(); }
 	void Update() { if (mReposition) Reposition(); }
 
-	// Rows of `columns` cells (one row when 0), each cell as big as the child's widget plus padding.
+	// One row, each cell as wide as the child's widget plus padding.
 	public void Reposition()
 	{
 		mReposition = false;
-		float x = 0f, y = 0f, rowHeight = 0f;
-		int col = 0;
+		float x = 0f;
 		foreach (Transform t in GetChildList())
 		{
 			UIWidget w = t.GetComponent<UIWidget>();
-			float cw = (w != null ? w.width : 0) + padding.x * 2f, ch = (w != null ? w.height : 0) + padding.y * 2f;
-			t.localPosition = new Vector3(x + padding.x, y - padding.y, t.localPosition.z);
-			x += cw;
-			rowHeight = Math.Max(rowHeight, ch);
-			if (columns > 0 && ++col >= columns) { col = 0; x = 0f; y -= rowHeight; rowHeight = 0f; }
+			t.localPosition = new Vector3(x + padding.x, -padding.y, t.localPosition.z);
+			x += (w != null ? w.width : 0) + padding.x * 2f;
 		}
 	}
 }
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical }
-	public Movement movement = Movement.Horizontal;
 	// Nothing scrolls in the stand-in, so the view is always at its start.
 	public void ResetPosition() { }
 }
 
 public class UIWrapContent : MonoBehaviour
 {
-	public int itemSize = 100;
-
-	// Orders every child by name and lays them along the axis of the scroll view above (horizontal when none).
+	// Orders every child by name and lays them in a row, 100 apart.
 	public void SortAlphabetically()
 	{
 		List<Transform> list = NGUIChildren.Of(transform, false, true);
-		UIScrollView view = transform.parent != null ? transform.parent.GetComponent<UIScrollView>() : null;
-		bool vertical = view != null && view.movement == UIScrollView.Movement.Vertical;
-		for (int i = 0; i < list.Count; i++)
-			list[i].localPosition = vertical ? new Vector3(0f, -i * itemSize, 0f) : new Vector3(i * itemSize, 0f, 0f);
+		for (int i = 0; i < list.Count; i++) list[i].localPosition = new Vector3(i * 100f, 0f, 0f);
 	}
 }
 

@@ -36,13 +36,6 @@ public class EventDelegate
 		if (list == null) return;
 		for (int i = 0; i < list.Count; i++) if (list[i] != null) list[i].Execute();
 	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-	{
-		EventDelegate d = new EventDelegate(callback);
-		list.Add(d);
-		return d;
-	}
 }
 
 public class UIButtonColor : UIWidgetContainer
@@ -74,16 +67,12 @@ public class UIButtonColor : UIWidgetContainer
 
 public class UIButton : UIButtonColor
 {
-	public static UIButton current;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	// NGUI's click message: runs onClick when enabled.
 	public void OnClick()
 	{
-		if (!isEnabled) return;
-		UIButton prev = current;
-		current = this;
-		try { EventDelegate.Execute(onClick); } finally { current = prev; }
+		if (isEnabled) EventDelegate.Execute(onClick);
 	}
 }
 

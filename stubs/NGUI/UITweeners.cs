@@ -1,16 +1,12 @@
 // Stand-in for NGUI (Tasharen): the tweens and the click sound — UITweener, TweenAlpha, TweenScale, UIPlaySound.
 // A tween moves its factor from 0 to 1 (forward) or back (reverse) over `duration` seconds of game time in Update.
-using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
-	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	float mFactor;
 	int mDirection = 1;
-
-	public float tweenFactor { get { return mFactor; } }
 
 	public void PlayForward() { Play(1); }
 	public void PlayReverse() { Play(-1); }
@@ -26,11 +22,7 @@ public abstract class UITweener : MonoBehaviour
 	{
 		mFactor = Mathf.Clamp01(mFactor + mDirection * (duration > 0f ? Time.deltaTime / duration : 1f));
 		OnUpdate(mFactor);
-		if (mDirection > 0 ? mFactor >= 1f : mFactor <= 0f)
-		{
-			enabled = false;
-			EventDelegate.Execute(onFinished);
-		}
+		if (mDirection > 0 ? mFactor >= 1f : mFactor <= 0f) enabled = false;
 	}
 
 	protected abstract void OnUpdate(float factor);

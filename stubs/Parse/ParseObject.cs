@@ -21,9 +21,7 @@ namespace Parse
 		public string ObjectId { get; internal set; }
 		public DateTime? CreatedAt { get; internal set; }
 		public DateTime? UpdatedAt { get; internal set; }
-		public IEnumerable<string> Keys { get { return data.Keys; } }
 
-		public static ParseObject Create(string className) { return Make(className); }
 		public static ParseQuery<ParseObject> GetQuery(string className) { return new ParseQuery<ParseObject>(className); }
 
 		internal static ParseObject Make(string className)
@@ -43,7 +41,6 @@ namespace Parse
 		}
 
 		public bool ContainsKey(string key) { return data.ContainsKey(key); }
-		public void Remove(string key) { data.Remove(key); }
 
 		public T Get<T>(string key)
 		{
@@ -54,29 +51,10 @@ namespace Parse
 			return r;
 		}
 
-		public bool TryGetValue<T>(string key, out T result)
-		{
-			result = default(T);
-			if (!data.ContainsKey(key)) return false;
-			try { result = Get<T>(key); return true; } catch (InvalidCastException) { return false; }
-		}
-
-		public void Increment(string key, long amount = 1)
-		{
-			object v;
-			data.TryGetValue(key, out v);
-			data[key] = v is double || v is float ? (object)(Convert.ToDouble(v) + amount) : (v == null ? 0 : Convert.ToInt64(v)) + amount;
-		}
-
-		public void AddToList(string key, object value) { AddRangeToList(key, new[] { value }, false); }
-		public void AddUniqueToList(string key, object value) { AddRangeToList(key, new[] { value }, true); }
-
-		void AddRangeToList(string key, IEnumerable values, bool unique)
+		public void AddUniqueToList(string key, object value)
 		{
 			List<object> list = data.ContainsKey(key) && data[key] != null ? ((IEnumerable)data[key]).Cast<object>().ToList() : new List<object>();
-			foreach (object v in values)
-				if (!unique || !list.Any(x => ParseStore.Same(ParseStore.Encode(x), ParseStore.Encode(v))))
-					list.Add(v);
+			if (!list.Any(x => ParseStore.Same(ParseStore.Encode(x), ParseStore.Encode(value)))) list.Add(value);
 			data[key] = list;
 		}
 
@@ -138,16 +116,6 @@ namespace Parse
 			return Run(() => SaveAll(new[] { this }));
 		}
 
-		public static Task SaveAllAsync<T>(IEnumerable<T> objects) where T : ParseObject
-		{
-			return Run(() => SaveAll(objects.Cast<ParseObject>()));
-		}
-
-		public Task DeleteAsync()
-		{
-			return Run(() => { if (ObjectId != null) { ParseStore.Remove(ClassName, ObjectId); ParseStore.Write(); } });
-		}
-
 		internal static Task Run(Action action)
 		{
 			try { action(); return Task.CompletedTask; }
@@ -197,27 +165,6 @@ namespace Parse
 				foreach (object x in ((IDictionary)v).Values) Collect(x, order, visited);
 			else if (v is IEnumerable && !(v is string))
 				foreach (object x in (IEnumerable)v) Collect(x, order, visited);
-		}
-
-		internal void Fetch()
-		{
-			JObject rec = ParseStore.Record(ClassName, ObjectId);
-			if (rec == null) throw new ParseException(ParseException.ErrorCode.ObjectNotFound, "Object not found.");
-			Load(rec, new Dictionary<string, ParseObject> { { ClassName + ":" + ObjectId, this } });
-		}
-	}
-
-	public static class ParseExtensions
-	{
-		public static Task<T> FetchAsync<T>(this T obj) where T : ParseObject
-		{
-			try { obj.Fetch(); return Task.FromResult(obj); }
-			catch (Exception e) { return Task.FromException<T>(e); }
-		}
-
-		public static Task<T> FetchIfNeededAsync<T>(this T obj) where T : ParseObject
-		{
-			return obj.saved != null || obj.ObjectId == null ? Task.FromResult(obj) : obj.FetchAsync();
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Parse Unity SDK's ParseQuery<T>: immutable queries run on the in-process store with Parse's rules:
 // equal on a list field means "contains", not-equal "does not contain"; comparisons on numbers, dates and strings;
-// order (missing values lowest), skip, limit (100 unless set). Every pointer comes back with its data (as if included).
+// descending order (missing values lowest), limit (100 unless set). Every pointer comes back with its data (as if included).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,9 +14,8 @@ namespace Parse
 	{
 		readonly string className;
 		List<Func<JObject, bool>> filters = new List<Func<JObject, bool>>();
-		List<KeyValuePair<string, bool>> order = new List<KeyValuePair<string, bool>>(); // key, descending
-		List<string> includes = new List<string>();
-		int limit = 100, skip;
+		string descending; // the key OrderByDescending sorts on
+		int limit = 100;
 
 		public ParseQuery(string className) { this.className = className; }
 
@@ -24,8 +23,6 @@ namespace Parse
 		{
 			ParseQuery<T> q = (ParseQuery<T>)MemberwiseClone();
 			q.filters = new List<Func<JObject, bool>>(filters);
-			q.order = new List<KeyValuePair<string, bool>>(order);
-			q.includes = new List<string>(includes);
 			change(q);
 			return q;
 		}
@@ -50,33 +47,13 @@ namespace Parse
 			return Where(r => !ParseStore.Matches(r[key], v));
 		}
 
-		public ParseQuery<T> WhereContainedIn<TIn>(string key, IEnumerable<TIn> values)
-		{
-			List<JToken> vs = values.Select(x => ParseStore.Encode(x)).ToList();
-			return Where(r => vs.Any(v => ParseStore.Matches(r[key], v)));
-		}
-
-		public ParseQuery<T> WhereNotContainedIn<TIn>(string key, IEnumerable<TIn> values)
-		{
-			List<JToken> vs = values.Select(x => ParseStore.Encode(x)).ToList();
-			return Where(r => !vs.Any(v => ParseStore.Matches(r[key], v)));
-		}
-
-		public ParseQuery<T> WhereGreaterThan(string key, object value) { return Where(key, value, c => c > 0); }
 		public ParseQuery<T> WhereGreaterThanOrEqualTo(string key, object value) { return Where(key, value, c => c >= 0); }
-		public ParseQuery<T> WhereLessThan(string key, object value) { return Where(key, value, c => c < 0); }
 		public ParseQuery<T> WhereLessThanOrEqualTo(string key, object value) { return Where(key, value, c => c <= 0); }
-		public ParseQuery<T> WhereExists(string key) { return Where(r => r[key] != null); }
-		public ParseQuery<T> WhereDoesNotExist(string key) { return Where(r => r[key] == null); }
 
-		public ParseQuery<T> OrderBy(string key) { return Copy(q => { q.order.Clear(); q.order.Add(new KeyValuePair<string, bool>(key, false)); }); }
-		public ParseQuery<T> OrderByDescending(string key) { return Copy(q => { q.order.Clear(); q.order.Add(new KeyValuePair<string, bool>(key, true)); }); }
-		public ParseQuery<T> ThenBy(string key) { return Copy(q => q.order.Add(new KeyValuePair<string, bool>(key, false))); }
-		public ParseQuery<T> ThenByDescending(string key) { return Copy(q => q.order.Add(new KeyValuePair<string, bool>(key, true))); }
+		public ParseQuery<T> OrderByDescending(string key) { return Copy(q => q.descending = key); }
 		public ParseQuery<T> Limit(int count) { return Copy(q => q.limit = count); }
-		public ParseQuery<T> Skip(int count) { return Copy(q => q.skip = count); }
-		// Pointed-to objects always come back with their data; the included keys are kept for the record.
-		public ParseQuery<T> Include(string key) { return Copy(q => q.includes.Add(key)); }
+		// Pointed-to objects always come back with their data.
+		public ParseQuery<T> Include(string key) { return this; }
 
 		List<JObject> Matching()
 		{
@@ -85,17 +62,11 @@ namespace Parse
 
 		List<T> Run(int max)
 		{
-			IEnumerable<JObject> found = Matching().OrderBy(r => r, Comparer<JObject>.Create((a, b) =>
-			{
-				foreach (KeyValuePair<string, bool> o in order)
-				{
-					int c = ParseStore.Compare(a[o.Key], b[o.Key]);
-					if (c != 0) return o.Value ? -c : c;
-				}
-				return 0;
-			})); // a stable sort: ties keep the order of creation
+			IEnumerable<JObject> found = Matching();
+			if (descending != null) // a stable sort: ties keep the order of creation
+				found = found.OrderBy(r => r, Comparer<JObject>.Create((a, b) => -ParseStore.Compare(a[descending], b[descending])));
 			Dictionary<string, ParseObject> seen = new Dictionary<string, ParseObject>();
-			return found.Skip(skip).Take(Math.Min(limit, max))
+			return found.Take(Math.Min(limit, max))
 				.Select(r => (T)ParseStore.Hydrate(className, (string)r["objectId"], seen)).ToList();
 		}
 
@@ -106,8 +77,6 @@ namespace Parse
 		}
 
 		public Task<IEnumerable<T>> FindAsync() { return Try<IEnumerable<T>>(() => Run(int.MaxValue)); }
-		public Task<int> CountAsync() { return Try(() => Matching().Count); }
-		public Task<T> FirstOrDefaultAsync() { return Try(() => Run(1).FirstOrDefault()); }
 
 		public Task<T> FirstAsync()
 		{
@@ -118,7 +87,5 @@ namespace Parse
 				return first;
 			});
 		}
-
-		public Task<T> GetAsync(string objectId) { return WhereEqualTo("objectId", objectId).FirstAsync(); }
 	}
 }

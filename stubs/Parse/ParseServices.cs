@@ -21,11 +21,7 @@ namespace Parse
 		}
 	}
 
-	public class ParsePushNotificationEventArgs : EventArgs
-	{
-		public ParsePushNotificationEventArgs(string payload) { StringPayload = payload; }
-		public string StringPayload { get; private set; }
-	}
+	public class ParsePushNotificationEventArgs : EventArgs { }
 
 	public static class ParsePush
 	{
@@ -52,10 +48,10 @@ namespace Parse
 		public enum ErrorCode
 		{
 			OtherCause = -1, ObjectNotFound = 101, UsernameMissing = 200, PasswordMissing = 201, UsernameTaken = 202,
-			EmailTaken = 203, EmailMissing = 204, EmailNotFound = 205, AccountAlreadyLinked = 208
+			EmailTaken = 203, EmailNotFound = 205, AccountAlreadyLinked = 208
 		}
 
 		public ParseException(ErrorCode code, string message) : base(message) { Code = code; }
-		public ErrorCode Code { get; private set; }
+		public ErrorCode Code { get; }
 	}
 }

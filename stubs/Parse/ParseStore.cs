@@ -66,13 +66,6 @@ namespace Parse
 			classes[className][(string)rec["objectId"]] = rec;
 		}
 
-		internal static void Remove(string className, string objectId)
-		{
-			Sync();
-			if (classes.ContainsKey(className))
-				classes[className].Remove(objectId);
-		}
-
 		internal static void Write()
 		{
 			StubData.Save(StoreFile, classes);

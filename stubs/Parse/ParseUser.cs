@@ -34,8 +34,6 @@ namespace Parse
 
 		public string Password { set { password = value; } }
 
-		public bool IsAuthenticated { get { return CurrentUser != null && ObjectId != null && CurrentUser.ObjectId == ObjectId; } }
-
 		public static ParseUser CurrentUser { get { return ParseStore.CurrentUser; } }
 		public static ParseQuery<ParseUser> Query { get { return new ParseQuery<ParseUser>("_User"); } }
 

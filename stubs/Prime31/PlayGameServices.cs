@@ -6,7 +6,6 @@ using System.Collections.Generic;
 public class GPGAchievementMetadata
 {
 	public string achievementId;
-	public string name;
 }
 
 public class GPGManager

@@ -31,9 +31,6 @@ namespace UnityEngine
 	public sealed class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	static class Coroutines

@@ -9,17 +9,6 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public static Vector2 zero { get { return new Vector2(0, 0); } }
-		public static Vector2 one { get { return new Vector2(1, 1); } }
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).magnitude < 1e-5f; }
-		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public override bool Equals(object o) { return o is Vector2 v && x == v.x && y == v.y; }
 		public override int GetHashCode() { return HashCode.Combine(x, y); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
@@ -29,23 +18,18 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
-		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
-		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 		public override bool Equals(object o) { return o is Vector3 v && x == v.x && y == v.y && z == v.z; }
@@ -68,24 +52,6 @@ namespace UnityEngine
 		}
 		// Unity's order: z around Z, then x around X, then y around Y.
 		public static Quaternion Euler(float x, float y, float z) { return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward); }
-		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
-
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float sx = Mathf.Clamp(2 * (w * x - y * z), -1, 1);
-				float ex = (float)Math.Asin(sx), ey, ez;
-				if (Math.Abs(sx) < 0.99999f)
-				{
-					ey = (float)Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
-					ez = (float)Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
-				}
-				else { ey = (float)Math.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z)); ez = 0; }
-				return new Vector3(Deg(ex), Deg(ey), Deg(ez));
-			}
-		}
-		static float Deg(float r) { float d = r * Mathf.Rad2Deg % 360f; return d < 0 ? d + 360f : d; }
 
 		public static Quaternion Inverse(Quaternion q)
 		{
@@ -136,18 +102,11 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white { get { return new Color(1, 1, 1); } }
-		public static Color black { get { return new Color(0, 0, 0); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public static Color Lerp(Color a, Color b, float t)
 		{
 			t = Mathf.Clamp01(t);
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
-		public static Color operator *(Color c, float d) { return new Color(c.r * d, c.g * d, c.b * d, c.a * d); }
-		public static Color operator *(Color c, Color d) { return new Color(c.r * d.r, c.g * d.g, c.b * d.b, c.a * d.a); }
-		public static Color operator +(Color c, Color d) { return new Color(c.r + d.r, c.g + d.g, c.b + d.b, c.a + d.a); }
-		public static Color operator -(Color c, Color d) { return new Color(c.r - d.r, c.g - d.g, c.b - d.b, c.a - d.a); }
 		public static bool operator ==(Color c, Color d) { return c.Equals(d); }
 		public static bool operator !=(Color c, Color d) { return !c.Equals(d); }
 		public override bool Equals(object o) { return o is Color c && r == c.r && g == c.g && b == c.b && a == c.a; }
@@ -164,26 +123,20 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI, Rad2Deg = 57.29578f, Deg2Rad = PI / 180f, Epsilon = float.Epsilon, Infinity = float.PositiveInfinity;
+		public const float PI = (float)Math.PI, Rad2Deg = 57.29578f, Deg2Rad = PI / 180f;
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		public static int Max(int a, int b) { return Math.Max(a, b); }
-		public static float Max(float a, float b) { return Math.Max(a, b); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 	}
 
 	public static class Random
 	{
-		static System.Random s_random = new System.Random();
-		public static void InitState(int seed) { s_random = new System.Random(seed); }
+		static readonly System.Random s_random = new System.Random();
 		public static int Range(int min, int max) { return min >= max ? min : s_random.Next(min, max); }          // max excluded
-		public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); } // max included (to float precision)
-		public static float value { get { return (float)s_random.NextDouble(); } }
 	}
 
 	public struct Keyframe
@@ -198,7 +151,6 @@ namespace UnityEngine
 		Keyframe[] m_keys;
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public Keyframe[] keys { get { return (Keyframe[])m_keys.Clone(); } set { m_keys = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); } }
-		public int length { get { return m_keys.Length; } }
 
 		// Linear between the keys; before the first key the first value, after the last the last.
 		public float Evaluate(float time)

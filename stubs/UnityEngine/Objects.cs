@@ -20,7 +20,6 @@ namespace UnityEngine
 			set { if (this is Component c && c.m_gameObject != null) c.m_gameObject.name = value; else m_name = value; }
 		}
 
-		public int GetInstanceID() { return RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && m_destroyed; }
 		public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
@@ -47,7 +46,6 @@ namespace UnityEngine
 			if (g) g.transform.root.gameObject.m_keep = true;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, null); }
 
@@ -74,9 +72,7 @@ namespace UnityEngine
 		readonly Transform m_transform;
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false) { foreach (Type t in components) AddComponent(t); }
 		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
@@ -88,7 +84,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_transform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_active; } }
 		public bool activeInHierarchy { get { return m_active && (m_transform.m_parent == null || m_transform.m_parent.m_gameObject.activeInHierarchy); } }
 
@@ -140,12 +135,9 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject?.transform; } }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 	}
 
 	public class Behaviour : Component
@@ -172,36 +164,18 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(string methodName) { Coroutines.Stop(c => c.m_owner == this && c.m_name == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(c => c.m_owner == this && c.m_root == routine); }
-		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(c => c == routine); }
-		public void StopAllCoroutines() { Coroutines.Stop(c => c.m_owner == this); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-	}
+	public class ScriptableObject : Object { }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
 
 	// Blank placeholder art.
-	public class Texture : Object
-	{
-		public virtual int width { get { return 2; } set { } }
-		public virtual int height { get { return 2; } set { } }
-	}
+	public class Texture : Object { }
 
-	public class Texture2D : Texture
-	{
-		int m_w = 2, m_h = 2;
-		public Texture2D(int width, int height) { m_w = width; m_h = height; }
-		public override int width { get { return m_w; } set { m_w = value; } }
-		public override int height { get { return m_h; } set { m_h = value; } }
-		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-		public void Apply() { }
-	}
+	public class Texture2D : Texture { }
 
 	public class Collider : Component
 	{
@@ -229,7 +203,6 @@ namespace UnityEngine
 
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
 
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			if (ReferenceEquals(parent, m_parent) || (parent != null && parent.IsChildOf(this))) return;
@@ -251,7 +224,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_pos; } set { m_pos = value; } }
 		public Quaternion localRotation { get { return m_rot; } set { m_rot = value; } }
 		public Vector3 localScale { get { return m_scale; } set { m_scale = value; } }
-		public Vector3 localEulerAngles { get { return m_rot.eulerAngles; } set { m_rot = Quaternion.Euler(value.x, value.y, value.z); } }
 
 		public Vector3 position
 		{
@@ -263,7 +235,6 @@ namespace UnityEngine
 			get { return m_parent == null ? m_rot : m_parent.rotation * m_rot; }
 			set { m_rot = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
 		public Vector3 lossyScale { get { return m_parent == null ? m_scale : Vector3.Scale(m_parent.lossyScale, m_scale); } }
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -281,7 +252,6 @@ namespace UnityEngine
 		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
-		public Transform Find(string name) { return m_children.FirstOrDefault(t => t.name == name); }
 		public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.m_parent) if (ReferenceEquals(t, parent)) return true; return false; }
 		public IEnumerator GetEnumerator() { return m_children.ToList().GetEnumerator(); }
 	}

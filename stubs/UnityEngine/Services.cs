@@ -3,7 +3,6 @@
 // BoxColliders, WWW (local files, real HTTP; the promo-code hosts are answered by PromoCodeServer).
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -12,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public enum SystemLanguage
 	{
@@ -27,7 +26,6 @@ namespace UnityEngine
 		static string s_dataPath;
 
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-		public static bool isPlaying { get { return true; } }
 
 		// English unless $TRIVIA_LANGUAGE names another SystemLanguage.
 		public static SystemLanguage systemLanguage
@@ -49,8 +47,6 @@ namespace UnityEngine
 				return s_dataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "src", "Assets");
 			}
 		}
-		public static string persistentDataPath { get { return StubData.Folder; } }
-		public static string loadedLevelName { get { return Engine.LoadedLevel; } }
 
 		public static void Quit() { UnityHost.QuitRequested = true; }
 		public static void OpenURL(string url) { Console.Error.WriteLine("[OpenURL] " + url); }
@@ -75,13 +71,10 @@ namespace UnityEngine
 	{
 		internal static double m_time;
 		static int s_frame;
-		static readonly Stopwatch s_clock = Stopwatch.StartNew();
 
 		public static float timeScale = 1f;
-		public static float time { get { return (float)m_time; } }
 		public static float deltaTime { get { return UnityHost.FixedStep * timeScale; } }
-		public static float fixedDeltaTime { get { return UnityHost.FixedStep; } set { UnityHost.FixedStep = value; } }
-		public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
+		public static float fixedDeltaTime { get { return UnityHost.FixedStep; } }
 		public static int frameCount { get { return s_frame; } }
 
 		internal static void Advance() { s_frame++; m_time += deltaTime; }
@@ -90,12 +83,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		Menu = 319
+		Escape = 27, Alpha1 = 49, A = 97, RightArrow = 275, LeftArrow = 276, F1 = 282, Menu = 319
 	}
 
 	public static class Input
@@ -107,14 +95,7 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get { return 720; } }
-		public static int height { get { return 1280; } }
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-	}
-
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1, SystemSetting = -2;
+		public static int sleepTimeout { get; set; }
 	}
 
 	// Kept in the data folder as PlayerPrefs.json; every change is written at once.
@@ -124,7 +105,6 @@ namespace UnityEngine
 		sealed class Store
 		{
 			public Dictionary<string, int> Ints = new Dictionary<string, int>();
-			public Dictionary<string, float> Floats = new Dictionary<string, float>();
 			public Dictionary<string, string> Strings = new Dictionary<string, string>();
 		}
 		static Store s_store;
@@ -144,15 +124,12 @@ namespace UnityEngine
 		static T Get<T>(Dictionary<string, T> from, string key, T defaultValue) { return from.TryGetValue(key, out T v) ? v : defaultValue; }
 
 		public static void SetInt(string key, int value) { Set(S.Ints, key, value); }
-		public static void SetFloat(string key, float value) { Set(S.Floats, key, value); }
 		public static void SetString(string key, string value) { Set(S.Strings, key, value ?? ""); }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(S.Ints, key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(S.Floats, key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(S.Strings, key, defaultValue); }
-		public static bool HasKey(string key) { return S.Ints.ContainsKey(key) || S.Floats.ContainsKey(key) || S.Strings.ContainsKey(key); }
+		public static bool HasKey(string key) { return S.Ints.ContainsKey(key) || S.Strings.ContainsKey(key); }
 		public static void DeleteKey(string key) { DeleteKey(key, true); }
-		static void DeleteKey(string key, bool save) { S.Ints.Remove(key); S.Floats.Remove(key); S.Strings.Remove(key); if (save) Save(); }
-		public static void DeleteAll() { s_store = new Store(); s_folder = StubData.Folder; Save(); }
+		static void DeleteKey(string key, bool save) { S.Ints.Remove(key); S.Strings.Remove(key); if (save) Save(); }
 		public static void Save() { StubData.Save(File, S); }
 	}
 
@@ -163,12 +140,8 @@ namespace UnityEngine
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
 		public static void Log(object message) { if (Verbose) Console.Error.WriteLine(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { if (Verbose) Console.Error.WriteLine("Warning: " + Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { UnityHost.Errors.Add(Text(message)); Console.Error.WriteLine("Error: " + Text(message)); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception exception) { Engine.Report(exception); }
 		public static void Break() { }
 	}
 
@@ -191,8 +164,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return RaycastAll(origin, direction, float.PositiveInfinity); }
-
 		// The enabled BoxColliders of active objects whose world box (center, size, through the transforms) the ray crosses,
 		// nearest first.
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance)
@@ -231,14 +202,12 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-		readonly string m_url;
 		volatile bool m_done;
 		byte[] m_bytes;
 		string m_error;
 
 		public WWW(string url)
 		{
-			m_url = url;
 			try
 			{
 				if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
@@ -267,11 +236,8 @@ namespace UnityEngine
 
 		void Done(byte[] bytes, string error) { m_bytes = bytes; m_error = error; m_done = true; }
 
-		public string url { get { return m_url; } }
 		public bool isDone { get { return m_done; } }
-		public float progress { get { return m_done ? 1f : 0f; } }
 		public string error { get { return m_done ? m_error : null; } }
-		public byte[] bytes { get { return m_done && m_bytes != null ? m_bytes : new byte[0]; } }
 		public string text
 		{
 			get

@@ -43,7 +43,6 @@ namespace UnityEngine
 			Engine.Live.Clear();
 			Engine.DestroyQueue.Clear();
 			Engine.PendingLevel = null;
-			Engine.LoadedLevel = "";
 			Coroutines.All.Clear();
 			Input.m_now.Clear();
 			Input.m_next.Clear();
@@ -62,7 +61,7 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		internal static int Depth;   // > 0 while scripts run (a frame or a host call): Destroy and LoadLevel wait for its end
 		internal static int Defer;   // > 0 while a scene is built or a clone made: Awake/OnEnable wait for its end
-		internal static string PendingLevel, LoadedLevel = "";
+		internal static string PendingLevel;
 		internal static AsyncOperation PendingOp;
 		static readonly Dictionary<(Type, string, int), MethodInfo> Methods = new Dictionary<(Type, string, int), MethodInfo>();
 
@@ -136,7 +135,6 @@ namespace UnityEngine
 			else
 			{
 				foreach (GameObject g in Live.Where(g => g.transform.m_parent == null && !g.m_keep).ToList()) DestroyNow(g);
-				LoadedLevel = name;
 				Defer++;
 				try { build(); }
 				catch (Exception e) { Report(e); }

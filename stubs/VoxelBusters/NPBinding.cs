@@ -2,7 +2,7 @@
 // are logged (Debug.Log) and the share completes as closed.
 namespace VoxelBusters.NativePlugins
 {
-	public enum eShareOptions { MESSAGE, MAIL, FB, TWITTER, WHATSAPP }
+	public enum eShareOptions { }
 	public enum eShareResult { CLOSED }
 
 	public class Sharing

@@ -8,7 +8,7 @@ public enum ADS { NONE, HEYZAP }
 public static class GameConstants
 {
 	public enum IAP_VERSIONS { REGULAR }
-	public enum GAME_VERSIONS { FREE = 0, PAID = 1 }
+	public enum GAME_VERSIONS { FREE }
 
 	public static ADS ADS_VERSION = ADS.HEYZAP;
 	public static GAME_VERSIONS GAME_VERSION = GAME_VERSIONS.FREE;

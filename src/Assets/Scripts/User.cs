@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using UnityEngine;
 using Parse;
 
 // A player as the Parse user (username, e-mail and the fields below); coroutines report through Result.
@@ -37,7 +36,7 @@ public class User
 	public string Username { get { return parseUser.Username; } }
 	public string Name { get { return NameOf(parseUser); } }
 	public string Email { get { return parseUser.Email ?? string.Empty; } }
-	public string Language { get { return GetValue(FIELD_LANGUAGE, string.Empty); } set { parseUser[FIELD_LANGUAGE] = value; } }
+	public string Language { set { parseUser[FIELD_LANGUAGE] = value; } }
 	public int Level { get { return GetValue(FIELD_LEVEL, 1); } }
 	public int TotalMatchesVictory { get { return GetValue(FIELD_TOTAL_MATCHES_VICTORY, 0); } }
 	public int TotalMatchesDefeat { get { return GetValue(FIELD_TOTAL_MATCHES_DEFEAT, 0); } }

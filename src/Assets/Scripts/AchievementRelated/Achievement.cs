@@ -8,7 +8,6 @@ public class Achievement
 
 public class AchievementInstance
 {
-	public string id { get; set; }
 	public AchievementInstanceData data { get; set; }
 }
 

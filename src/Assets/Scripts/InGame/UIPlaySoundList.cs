@@ -4,14 +4,8 @@ using UnityEngine;
 // The sounds of a screen: the UIPlaySound of its direct children, in order, played by index.
 public class UIPlaySoundList : MonoBehaviour
 {
-	private int m_loopIndex = -1;
-
-	// the sound kept playing (-1: none)
-	public int LoopIndex { get { return m_loopIndex; } }
-
 	public void Play(int index, bool loop = false)
 	{
-		Stop();
 		List<UIPlaySound> sounds = new List<UIPlaySound>();
 		for (int i = 0; i < transform.childCount; i++)
 		{
@@ -25,12 +19,10 @@ public class UIPlaySoundList : MonoBehaviour
 			return;
 		}
 		sounds[index].Play();
-		if (loop)
-			m_loopIndex = index;
 	}
 
+	// no sound is kept playing (a play is a single sound)
 	public void Stop()
 	{
-		m_loopIndex = -1;
 	}
 }

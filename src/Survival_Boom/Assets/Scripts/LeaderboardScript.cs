@@ -10,7 +10,6 @@ public class LeaderboardScript : GUIScript
 	public UILabel m_rowPrefab;
 	public Color m_ownRowColor = new Color(1f, 0.92f, 0.016f, 1f);
 
-	private Score m_scores;
 	private List<UILabel> m_rows = new List<UILabel>();
 
 	void Start()
@@ -39,15 +38,10 @@ public class LeaderboardScript : GUIScript
 
 	private void FindBestCallback(List<ScoresWeekly> best)
 	{
-		m_scores = new Score();
-		m_scores.data = new List<ScoreByUser>();
-		for (int i = 0; i < best.Count; i++)
-			m_scores.data.Add(new ScoreByUser() { id = best[i].Username, name = best[i].Name, score = best[i].Score });
-
 		string ownId = GameConstants.mainUser != null ? GameConstants.mainUser.Username : null;
-		bool ownListed = m_scores.data.Exists(s => s.id == ownId);
-		for (int i = 0; i < m_scores.data.Count; i++)
-			AddRow((i + 1).ToString(), m_scores.data[i], m_scores.data[i].id == ownId);
+		bool ownListed = best.Exists(s => s.Username == ownId);
+		for (int i = 0; i < best.Count; i++)
+			AddRow((i + 1).ToString(), best[i], best[i].Username == ownId);
 
 		// The player's own score of the week, when it is not among the best
 		if (ownId != null && !ownListed)
@@ -59,17 +53,17 @@ public class LeaderboardScript : GUIScript
 	private void FindOwnCallback(ScoresWeekly own)
 	{
 		if (own != null)
-			AddRow("-", new ScoreByUser() { id = own.Username, name = own.Name, score = own.Score }, true);
+			AddRow("-", own, true);
 		ShowTable();
 	}
 
-	private void AddRow(string rank, ScoreByUser row, bool isOwn)
+	private void AddRow(string rank, ScoresWeekly row, bool isOwn)
 	{
 		UILabel label = (UILabel)Instantiate(m_rowPrefab);
 		label.transform.parent = m_rankingTable.transform;
 		label.transform.localScale = Vector3.one;
 		label.gameObject.name = "Row " + string.Format("{0:00}", m_rows.Count);
-		label.text = (isOwn ? "> " : "") + rank + ". " + row.name + "  " + row.score;
+		label.text = (isOwn ? "> " : "") + rank + ". " + row.Name + "  " + row.Score;
 		if (isOwn)
 			label.color = m_ownRowColor;
 		label.gameObject.SetActive(true);

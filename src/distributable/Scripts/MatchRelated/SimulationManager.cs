@@ -249,8 +249,4 @@ public class SimulationManager : MatchManager
 
 		guiManager.DestroyGUI(m_guiReference.m_curType);
 	}
-
-	public override void UpdateLife()
-	{
-	}
 }

@@ -2,13 +2,11 @@
 public class AchievementPopupData
 {
 	public string Title { get; private set; }
-	public string Description { get; private set; }
 	public int Points { get; private set; }
 
 	public AchievementPopupData(string title, string description, int points)
 	{
 		Title = title;
-		Description = description;
 		Points = points;
 	}
 }
