@@ -25,7 +25,7 @@ public static class Program
 
 public static class Player
 {
-	public const string Help = "commands: show | click <Script>[#n].<Method> [args] | type <Script>[#n].<field> <text> | " +
+	public const string Help = "commands: show | click <Script>[#n].<Method> | type <Script>[#n].<field> <text> | " +
 		"toggle <Script>[#n].<field> | key <KeyCode> | wait <seconds> | quit";
 	static bool s_quit;
 	public static bool Ended { get { return s_quit || UnityHost.QuitRequested; } }
@@ -57,7 +57,7 @@ public static class Player
 				case "help": return Help + "\n";
 				case "key": UnityHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
 				case "wait": UnityHost.RunSeconds(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); return Screen() + Errors(errors);
-				case "click": Click(w[1], w.Length > 2 ? w[2] : ""); break;
+				case "click": Click(rest); break;
 				case "type": Type(w[1], w.Length > 2 ? w[2] : ""); break;
 				case "toggle": Toggle(w[1]); break;
 				default: return "unknown command '" + verb + "'. " + Help + "\n";
@@ -80,40 +80,17 @@ public static class Player
 		return sb.ToString();
 	}
 
-	// click: calls the method (any visibility) on the n-th active object with that script; an IEnumerator result runs as
-	// its coroutine. The call runs inside a frame, as a button press does (destroys and level loads wait for its end).
-	static void Click(string target, string args)
+	// click: presses the active button whose onClick calls that method of the n-th active object with that script (as the
+	// scene and prefabs wired it). The press runs inside a frame (destroys and level loads wait for its end).
+	static void Click(string target)
 	{
-		Component c = Find(target, out string name);
-		string[] a = args.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-		var candidates = new List<MethodInfo>();
-		for (System.Type t = c.GetType(); t != null; t = t.BaseType)
-			candidates.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.Name == name));
-		if (candidates.Count == 0) throw new Exception(c.GetType().Name + " has no method " + name);
-		foreach (MethodInfo m in candidates)
-		{
-			ParameterInfo[] ps = m.GetParameters();
-			if (a.Length > ps.Length || ps.Count(p => !p.IsOptional) > a.Length) continue;
-			object[] values = new object[ps.Length];
-			try
-			{
-				for (int i = 0; i < ps.Length; i++)
-					values[i] = i >= a.Length ? ps[i].DefaultValue : Convert(ps.Length == 1 && ps[0].ParameterType == typeof(string) ? args.Trim() : a[i], ps[i].ParameterType);
-			}
-			catch (Exception) { continue; }
-			InFrame(c, () => m.Invoke(c, values));
-			return;
-		}
-		throw new Exception(name + ": arguments do not fit " + string.Join(" | ", candidates.Select(m => m.Name + "(" + string.Join(", ", m.GetParameters().Select(p => p.ParameterType.Name + " " + p.Name)) + ")")));
-	}
-
-	static object Convert(string s, System.Type t)
-	{
-		t = Nullable.GetUnderlyingType(t) ?? t;
-		if (t == typeof(string)) return s;
-		if (t == typeof(bool)) return s == "1" || bool.Parse(s == "0" ? "false" : s);
-		if (t.IsEnum) return Enum.Parse(t, s, true);
-		return System.Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
+		Component c = Find(target, out string method);
+		UIButton button = UnityHost.ActiveObjects().Select(g => g.GetComponent<UIButton>())
+			.FirstOrDefault(b => b != null && b.onClick.Any(d => d.target == c && d.methodName == method));
+		if (button == null) throw new Exception("there is no button " + target + " on the screen");
+		if (!button.isEnabled) throw new Exception("the button " + target + " is disabled");
+		if (Behind(button.gameObject)) throw new Exception("the popup is in front of the button " + target);
+		InFrame(button, button.OnClick);
 	}
 
 	// type: sets that UIInput's value, or that label's text (and the input on it).
@@ -175,20 +152,25 @@ public static class Player
 		return null;
 	}
 
-	// Runs the action inside a frame (as the engine runs a coroutine's step) on that active component; script exceptions
-	// are caught and recorded as Unity does. A returned IEnumerator goes on as the component's coroutine.
-	static void InFrame(Component c, Func<object> action)
+	// A shown popup lies in front of every other button.
+	static bool Behind(GameObject g)
 	{
-		var host = c as MonoBehaviour ?? c.GetComponent<MonoBehaviour>();
+		GUIPopupManager popup = GUIPopupManager.GetInstance();
+		return popup != null && popup.IsShow && !g.transform.IsChildOf(popup.transform);
+	}
+
+	// Runs the action inside a frame (as the engine runs a coroutine's step) on that active component; script exceptions
+	// are caught and recorded as Unity does.
+	static void InFrame(MonoBehaviour host, Action action)
+	{
 		host.StartCoroutine(Step(action));
 	}
 
-	static IEnumerator Step(Func<object> action)
+	static IEnumerator Step(Action action)
 	{
-		object result;
-		try { result = action(); }
-		catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
-		if (result is IEnumerator e2) yield return e2;
+		try { action(); }
+		catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+		yield break;
 	}
 
 	// The screen: each shown GUI of GUIManager, the popup when shown, the login screens of "init", the debug overlay.
@@ -197,7 +179,7 @@ public static class Player
 		var sb = new StringBuilder();
 		List<GameObject> active = UnityHost.ActiveObjects();
 		var order = new Dictionary<Component, string>();
-		foreach (var group in active.SelectMany(g => g.GetComponents<MonoBehaviour>()).Where(b => b.GetType().Assembly == typeof(GUIManager).Assembly).GroupBy(b => b.GetType()))
+		foreach (var group in active.SelectMany(g => g.GetComponents<MonoBehaviour>()).Where(b => b.GetType().Assembly != typeof(UILabel).Assembly).GroupBy(b => b.GetType()))
 		{
 			int i = 0;
 			foreach (MonoBehaviour b in group) order[b] = group.Key.Name + "#" + ++i;
@@ -211,14 +193,13 @@ public static class Player
 			}
 		GUIPopupManager popup = GUIPopupManager.GetInstance();
 		if (popup != null && popup.IsShow) Block(sb, "popup " + popup.MyType, popup.gameObject, order);
+		if (UnityEngine.Object.FindObjectOfType<PlayServicesMenu>() is PlayServicesMenu play) Block(sb, "Play Games", play.gameObject, order);
 		EmailLoginScript login = UnityEngine.Object.FindObjectOfType<EmailLoginScript>();
 		if (login != null) Block(sb, "e-mail login", login.gameObject, order);
 		else if (UnityEngine.Object.FindObjectOfType<Init>() is Init init) Block(sb, "init (log in: click Init.Initialize = Facebook, click Init.ShowLoginEmailGUI = e-mail)", init.gameObject, order);
 		if (UnityHost.GuiLabels.Count > 0) sb.Append("== debug overlay ==\n").Append(string.Join("\n", UnityHost.GuiLabels.Select(l => "  " + l))).Append('\n');
 		return sb.ToString();
 	}
-
-	static readonly HashSet<string> Messages = new HashSet<string> { "Awake", "Start", "Update", "OnEnable", "OnDisable", "OnDestroy", "OnGUI", "FixedUpdate", "LateUpdate" };
 
 	static void Block(StringBuilder sb, string title, GameObject root, Dictionary<Component, string> order)
 	{
@@ -240,9 +221,10 @@ public static class Player
 			}
 			sb.Append("  ").Append(owner).Append(g.name).Append(kind).Append(": ").Append(text.Replace("\n", " / ")).Append('\n');
 		}
-		var buttons = scripts.SelectMany(s => s.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-			.Where(m => !m.IsSpecialName && !Messages.Contains(m.Name) && m.GetBaseDefinition().DeclaringType == m.DeclaringType && m.GetParameters().Length == 0 && m.ReturnType == typeof(void))
-			.Select(m => m.DeclaringType.Name + "." + m.Name).Distinct();
-		sb.Append("  buttons: ").Append(string.Join(" ", buttons)).Append('\n');
+		// the wired buttons: Script.Method, Script#n.Method where several objects have that script; (off) when disabled
+		var buttons = Placeholders.Tree(root).Where(x => x.activeInHierarchy).Select(x => x.GetComponent<UIButton>()).Where(b => b != null)
+			.SelectMany(b => b.onClick.Where(d => d.target && order.ContainsKey(d.target)).Select(d =>
+				(order.Keys.Count(k => k.GetType() == d.target.GetType()) > 1 ? order[d.target] : d.target.GetType().Name) + "." + d.methodName + (b.isEnabled ? "" : "(off)")));
+		sb.Append("  buttons: ").Append(Behind(root) ? "(behind the popup)" : string.Join(" ", buttons.Distinct())).Append('\n');
 	}
 }

@@ -32,6 +32,10 @@ public static class Scenes
 		Placeholders.Put(login, login.m_emailSignup, "m_emailSignupLabel", "m_passwordSignupLabel", "m_messageErrorLabel", "m_resetPassword");
 		Placeholders.Put(login, login.m_emailNewUser, "m_emailNewUserLabel", "m_passwordNewUserLabel", "m_confirmPasswordNewUserLabel", "m_newUserErrorMessage");
 		foreach (UILabel typed in new[] { login.m_emailSignupLabel, login.m_emailNewUserLabel }) typed.gameObject.AddComponent<UIInput>().label = typed;
+		Buttons(init.gameObject, init, "Initialize", "ShowLoginEmailGUI");
+		Buttons(login.m_emailSignup, login, "Login", "ResettingPassword");
+		Buttons(login.m_emailNewUser, login, "Signup", "ShowEmailSignup");
+		Buttons(panel, login, "CloseLoginEmailGUI");
 		panel.SetActive(false);
 		Placeholders.Fill(new[] { uiRoot, popup, init.gameObject }.Concat(services).ToArray());
 	}
@@ -48,7 +52,12 @@ public static class Scenes
 			new Color(0.90f, 0.35f, 0.70f), new Color(0.85f, 0.20f, 0.20f), new Color(0.95f, 0.80f, 0.20f) };
 		GameObject popup = Popup();
 		popup.GetComponent<GUIPopupManager>().CurGUIManager = manager;
-		Placeholders.Fill(root, popup, Obj("Perfil Image", null, typeof(GUIScript)), Obj("PlayServicesMenu", null, typeof(PlayServicesMenu)),
+		GameObject play = Obj("PlayServicesMenu", null, typeof(PlayServicesMenu)); // signed in: sign out and the achievements list; else sign in
+		var services = play.GetComponent<PlayServicesMenu>();
+		Buttons(Part(services, play, "m_notLogedObjects[0]"), services, "Login");
+		Buttons(Part(services, play, "m_logedObjects[0]"), services, "Login", "ShowAchievements");
+		Buttons(Part(services, play, "m_debugObjects"), services, "PrintMetaData");
+		Placeholders.Fill(root, popup, Obj("Perfil Image", null, typeof(GUIScript)), play,
 			Obj("ExamMatchManager", null, typeof(ExamMatchManager)), Obj("MainDebug", null, typeof(MainDebug)));
 	}
 
@@ -72,9 +81,18 @@ public static class Scenes
 		Placeholders.Put(p, c[6], "Message[5]", "m_labelUpdatableByConstants[4]");
 		var finished = Item("NewFinishedData", typeof(NewFinishedData)).GetComponent<NewFinishedData>();
 		finished.m_curToggle.onChange = new System.Collections.Generic.List<EventDelegate> { new EventDelegate(finished, "AddRemoveMatch") }; // the row's toggle adds or removes its match
-		Placeholders.Field(typeof(NewFinishedGui), "m_dataPrefab").SetValue(c[7].AddComponent<NewFinishedGui>(), finished);
+		finished.m_button.onClick.Add(new EventDelegate(finished, "Challenge")); // the row's revenge
+		var finishedList = c[7].AddComponent<NewFinishedGui>();
+		Placeholders.Field(typeof(NewFinishedGui), "m_dataPrefab").SetValue(finishedList, finished);
+		Placeholders.Field(typeof(NewFinishedGui), "m_button").SetValue(finishedList, Button(c[7], finishedList, "MarkAsRead"));
 		Placeholders.Put(p, c[8], "Message[6]");
 		Placeholders.Put(p, Obj("Scroll", c[9], typeof(UIScrollView)), "m_labelUpdatableByConstants[5]");
+		Buttons(p.OkButton, p, "Action");
+		Buttons(p.OkCancelButton, p, "Action", "CancelAction");
+		Buttons(c[2], p, "CancelAction", "ShareLevelUp");
+		Buttons(c[3], p, "CancelAction", "ShowSendGift"); // the gifts' "send back" (nothing in the code calls it: a button)
+		foreach (int i in new[] { 4, 5, 6 }) Buttons(c[i], p, "Action", "CancelAction");
+		foreach (int i in new[] { 7, 8, 9 }) Buttons(c[i], p, "CancelAction");
 		p.GiftDataPrefab = Item("GiftData", typeof(GiftDataScript));
 		foreach (GameObject x in c) x.SetActive(false);
 		return g;
@@ -94,6 +112,20 @@ public static class Scenes
 		new[] { typeof(PopupNoCoinScript) }, new[] { typeof(PopupNoLifeScript) }, new[] { typeof(PopupPromotialCodeScript) },
 		new[] { typeof(AchievementScript) }, new[] { typeof(LeaderboardScript) } };
 
+	// The buttons on each screen that call its script (GUIType index), beside those placed in Wire.
+	static readonly string[][] ScreenButtons = {
+		new[] { "InitNewGame", "GoToShop", "RechargeLife", "GoToPerfil", "GoToPlayerPerfil", "FreeCoins", "RateApp", "ShareApp" },
+		new[] { "VerifyTaps", "ReturnMainMenu" }, new[] { "GoToRoulette", "GoToInGame" }, new[] { "BackMainMenu" },
+		new[] { "GoToMainMenu", "PlayAgain" }, new[] { "UpdateListNow", "ClearListNow", "GoToOpponentGUI" }, new[] { "GoToFriendUI" },
+		new[] { "FastGame", "ChallengeGame", "CheckLearnSubscription", "InitSimulationReal", "InitSimulationPaused", "GoToHelp", "BackMainMenu" },
+		new[] { "RandomOpponent", "FacebookOpponent", "BackGameType" }, new[] { "SignOut", "ChangeLanguage", "GoToPerfil" }, new string[0],
+		new[] { "GoToMainMenu", "PlayAgain" }, new string[0], new[] { "GoToOptions", "GoToHelp", "GoToSendGiros", "GoToShop", "ShowAbout",
+		"RestorePurchases", "GoToPromotionalCode", "GoToAchievementGUI", "GoToRankingGUI", "GoToPerfilPlayer", "ClosePerfil" },
+		new[] { "CloseHelp" }, new[] { "ClosePerfilPlayer" }, new string[0], new string[0], new[] { "ChallengeWithRandomPlayer" },
+		new[] { "BuyCoin0", "BuyCoin1", "BuyCoin2", "BuyCoin3", "BuyCoin4", "BuySpin0", "BuySpin1", "BuySpin2", "BuySpin3", "BuySpin4",
+		"BuySpin5", "ShowHelpGUI", "CloseShop" }, new[] { "ChageType", "CloseGiro" }, new[] { "CloseGUI" }, new[] { "CloseGUI" },
+		new[] { "BuyLife", "CloseGUI" }, new[] { "SendCode", "ClearInput", "CloseGUI" }, new[] { "GoToPerfil" }, new[] { "GoToPerfil" } };
+
 	public static GameObject[] Prefabs()
 	{
 		if (s_prefabs != null && s_prefabs.All(p => p)) return s_prefabs;
@@ -106,6 +138,7 @@ public static class Scenes
 			foreach (GUIScript s in g.GetComponents<GUIScript>()) s.m_panelGUI = g.GetComponent<UIPanel>();
 			g.AddComponent<GUIHelper>().m_scriptReference = g.GetComponent<GUIScript>();
 			Wire(i, g);
+			Buttons(g, g.GetComponent<GUIScript>(), ScreenButtons[i]);
 			Placeholders.Fill(g);
 		}
 		return s_prefabs;
@@ -118,9 +151,9 @@ public static class Scenes
 		{
 			case GUIManager.GUIType.MainMenu:
 				var menu = g.GetComponent<MainMenuScript>();
-				menu.m_matchDataPrefab = Item("MatchData", typeof(MatchDataScript));
-				menu.m_finishedMatchDataPrefab = Item("FinishedMatchData", typeof(FinishMatchDataScript));
-				menu.m_simulationDataPrefab = Item("SimulationData", typeof(SimulationDataScript));
+				menu.m_matchDataPrefab = Row(Item("MatchData", typeof(MatchDataScript)), "SelectGame");
+				menu.m_finishedMatchDataPrefab = Row(Item("FinishedMatchData", typeof(FinishMatchDataScript)), "SelectGame", "CloseFinishedMatchData");
+				menu.m_simulationDataPrefab = Row(Item("SimulationData", typeof(SimulationDataScript)), "SelectGame");
 				menu.m_sessionPrefab = Item("Session", typeof(SessionScript));
 				var session = menu.m_sessionPrefab.GetComponent<SessionScript>(); // its title shows the section's name
 				Placeholders.Field(typeof(SessionScript), "localize").SetValue(session, session.m_sessionTitle.gameObject.AddComponent<UILocalize>());
@@ -132,7 +165,15 @@ public static class Scenes
 					var b = Obj("Answer" + n, g, typeof(AnswerButton), typeof(UIButton)).GetComponent<AnswerButton>();
 					b.m_optionIndex = n;
 					b.m_buttonColors = new[] { Color.white, new Color(0f, 1f, 0f), new Color(1f, 0f, 0f), new Color(1f, 1f, 0f) }; // default, right, wrong, the right one marked
+					b.GetComponent<UIButton>().onClick.Add(new EventDelegate(b, "VerifyAnswerButton"));
 					return b; }).ToArray();
+				var learn = g.GetComponent<LearnGame>(); // the power-ups (hidden in learn mode) call the quick game's or the challenge's manager
+				GameObject powerUps = Part(learn, g, "m_powerUps");
+				foreach (string m in new[] { "EliminateTwoAnswersPowerUp", "CorrectAnswerPowerUp", "OvertimePowerUp", "SkipQuestionPowerUp" })
+					Button(powerUps, g.GetComponent<ChallengeManager>(), m).onClick.Add(new EventDelegate(g.GetComponent<FastGameManager>(), m));
+				GameObject browse = Part(learn, g, "m_learnButtons"); // shown by learn mode
+				Buttons(browse, learn, "GoToPreviousQuestion", "GoToNextQuestion");
+				browse.SetActive(false);
 				foreach (MatchManager m in g.GetComponents<MatchManager>()) { m.m_answerList = game.m_optionButtons; m.enabled = false; }
 				Placeholders.Put(game, g, "m_timerComponents[0]");
 				game.m_timerComponents[0].AddComponent<TweenScale>();
@@ -141,20 +182,27 @@ public static class Scenes
 				break;
 			case GUIManager.GUIType.Roulette:
 				Wheel(g.GetComponent<RouletteScript>(), g);
+				g.GetComponent<RouletteScript>().m_swipeButton = Button(g, g.GetComponent<RouletteScript>(), "RollRoulette");
 				break;
 			case GUIManager.GUIType.Result:
-				g.GetComponent<ResultScript>().m_resultDataPrefab = Item("ResultData", typeof(ResultDataScript));
+				var result = g.GetComponent<ResultScript>();
+				result.m_resultDataPrefab = Item("ResultData", typeof(ResultDataScript));
+				Buttons(Part(result, g, "m_shareObject"), result, "Share");
 				break;
 			case GUIManager.GUIType.Select_Friends:
 				GameObject invite = Item("InviteData", typeof(FriendDataScript));
 				invite.GetComponent<FriendDataScript>().m_isInvitableFriend = true;
 				invite.GetComponent<FriendDataScript>().m_curToggle.gameObject.SetActive(false); // an invite row has its invite button (IniviteFriend), no toggle
 				invite.GetComponent<FriendDataScript>().m_curToggle = null;
+				Row(invite, "IniviteFriend");
 				g.GetComponent<SelectFriendWithTypeScript>().m_playerDataPrefab = new[] { FriendRow(), invite };
+				g.GetComponent<SelectFriendWithTypeScript>().m_nextButton = new[] { Button(g, g.GetComponent<SelectFriendWithTypeScript>(), "GoToConfirm") };
 				break;
 			case GUIManager.GUIType.Select_Friends_advanced:
-				g.GetComponent<SelectFriendScript>().m_playerDataPrefab = FriendRow();
-				g.GetComponent<SelectFriendScript>().m_nextButton = Obj("m_nextButton", g, typeof(UIButton));
+				GameObject chosen = FriendRow(); // a chosen friend's close button takes the friend off
+				Buttons(Part(chosen.GetComponent<FriendDataScript>(), chosen, "m_closeButton"), chosen.GetComponent<FriendDataScript>(), "DeletePlayerData");
+				g.GetComponent<SelectFriendScript>().m_playerDataPrefab = chosen;
+				g.GetComponent<SelectFriendScript>().m_nextButton = Button(g, g.GetComponent<SelectFriendScript>(), "GoToConfirm").gameObject;
 				break;
 			case GUIManager.GUIType.Challenge_Random:
 				g.GetComponent<ChallengeRandomGUI>().m_playerDataPrefab = FriendRow();
@@ -163,6 +211,9 @@ public static class Scenes
 				var options = g.GetComponent<OptionsScript>();
 				Placeholders.Put(options, Obj("ChangeLanguage", g), "m_changeLangLabel");
 				options.m_loadProfile = true; // the profile screens show the player's name, e-mail and picture
+				Buttons(Part(options, g, "m_facebookButtons[1]"), options, "LoginFacebook"); // 1 = log in
+				Buttons(Part(options, g, "debugObjects[0]"), options, "DebugPanel", "ShowDebugAchievement", "DebugWaitOpp", "DebugAbout",
+					"DebugSetLanguage", "DebugLevelUp", "DebugResetFaceAchievements");
 				break;
 			case GUIManager.GUIType.Perfil:
 				g.GetComponent<PerfilScript>().m_loadProfile = true;
@@ -175,8 +226,18 @@ public static class Scenes
 				var relay = send.AddComponent<SendListToggle>();
 				relay.m_row = send.GetComponent<FriendDataScript>();
 				relay.m_row.m_curToggle.onChange = new System.Collections.Generic.List<EventDelegate> { new EventDelegate(relay, "Changed") };
-				g.GetComponent<SendGiroFriendsScript>().m_playerDataPrefab = new[] { send, Item("AskData", typeof(AskGiroDataScript)) };
-				g.GetComponent<SendGiroFriendsScript>().m_tabs = new[] { 0, 1 }.Select(n => Obj("Tab" + n, g, typeof(UISprite), typeof(UIButton)).GetComponent<UISprite>()).ToArray();
+				var gifts = g.GetComponent<SendGiroFriendsScript>();
+				gifts.m_playerDataPrefab = new[] { send, Row(Item("AskData", typeof(AskGiroDataScript)), "AnswerRequest", "DeleteRequest") };
+				gifts.m_tabs = new[] { 0, 1 }.Select(n => Button(g, gifts, "Tab" + n).gameObject.AddComponent<UISprite>()).ToArray();
+				gifts.m_nextButton = Button(g, gifts, "SendGiros");
+				break;
+			case GUIManager.GUIType.Shop:
+				Buttons(Part(g.GetComponent<ShopScript>(), g, "m_checkTransactions"), g.GetComponent<ShopScript>(), "CheckPurchases"); // gone when nothing is pending
+				break;
+			case GUIManager.GUIType.Popup_NoCoin: // the coin packs (after a refused button, or on their own), or the spin packs
+				var noCoin = g.GetComponent<PopupNoCoinScript>();
+				foreach (int n in new[] { 0, 1 }) Buttons(Part(noCoin, g, "m_containerList[" + n + "]"), noCoin, "BuyCoins1", "BuyCoins2", "BuyCoins3");
+				Buttons(Part(noCoin, g, "m_containerList[2]"), noCoin, "BuySpin1", "BuySpin2", "BuySpin3");
 				break;
 			case GUIManager.GUIType.Achievement:
 				GameObject row = Item("AchievementSession", typeof(AchievementSessionScript), typeof(UISprite));
@@ -227,6 +288,38 @@ public static class Scenes
 		r.m_categorySessionPrefab = item;
 	}
 
+	// The object of owner's field (or "field[i]"), a placeholder made under parent when unset: a part of the prefab that holds buttons.
+	static GameObject Part(Component owner, GameObject parent, string spec)
+	{
+		while (true)
+		{
+			object v = Placeholders.Field(owner.GetType(), spec.Split('[')[0]).GetValue(owner);
+			if (spec.Contains('[')) v = v == null ? null : ((Array)v).GetValue(int.Parse(spec.Split('[', ']')[1]));
+			if (v is UnityEngine.Object o && o) return v as GameObject ?? ((Component)v).gameObject;
+			Placeholders.Put(owner, parent, spec);
+		}
+	}
+
+	// Buttons under parent whose onClick calls these methods of target, as the inspector wired them.
+	static void Buttons(GameObject parent, MonoBehaviour target, params string[] methods)
+	{
+		foreach (string m in methods) Button(parent, target, m);
+	}
+
+	static UIButton Button(GameObject parent, MonoBehaviour target, string method)
+	{
+		var b = Obj(method, parent, typeof(UIButton)).GetComponent<UIButton>();
+		b.onClick.Add(new EventDelegate(target, method));
+		return b;
+	}
+
+	// A list-item prefab with buttons that call its own script.
+	static GameObject Row(GameObject item, params string[] methods)
+	{
+		Buttons(item, item.GetComponents<MonoBehaviour>().First(b => b.GetType().Assembly == typeof(GUIManager).Assembly), methods);
+		return item;
+	}
+
 	// A friend row whose toggle adds/removes the friend (FriendDataScript.AddRemovePlayer).
 	static GameObject FriendRow()
 	{
@@ -261,7 +354,8 @@ public class BackButton : MonoBehaviour
 
 	public void OnClick()
 	{
-		m_screen.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.MainMenu, true, (GUIManager.GUIType)m_screen.m_curType);
+		m_screen.CurGUIManager.DestroyGUI(m_screen.m_curType);
+		m_screen.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.MainMenu);
 	}
 }
 

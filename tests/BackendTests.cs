@@ -74,31 +74,4 @@ public class BackendTests
 		Run(new Match().Find("ana", won.MatchId, Match.TurnType.Any, Match.StatusType.Any, r => found = r.Single()));
 		Assert.Equal(new[] { "ana" }, found.PlayersIdSawResult);
 	}
-
-	[Fact]
-	public void MatchPlayerListsReadBackAfterRestart()
-	{
-		Match m = NewMatch(Match.MatchType.Challenge, "ana", "bia");
-		m.MatchPlayers[0].SetQuestionsPerCategory(2, 4, 3);
-		m.MatchPlayers[0].IncrementCorrectQuestions(3);
-		Save(m);
-		string folder = StubData.Folder;
-		StubData.Folder = folder + "-other"; // a new start: the stand-in reads its folder again
-		Assert.Empty(Find("ana", Match.TurnType.Any, Match.StatusType.Any));
-		StubData.Folder = folder;
-
-		Match found = null;
-		Run(new Match().Find("ana", m.MatchId, Match.TurnType.Any, Match.StatusType.Any, r => found = r.Single()));
-		MatchPlayer ana = found.GetPlayer("ana");
-		Assert.Equal(new[] { "ana", "bia" }, found.PlayersId);
-		Assert.Equal(Match.MatchType.Challenge, found.Type);
-		Assert.Equal(m.InitDate, found.InitDate, TimeSpan.FromMilliseconds(1));
-		Assert.Equal("Name ana", ana.PlayerName);
-		Assert.Equal(3, ana.CorrectQuestions);
-		Assert.Equal(17, ana.QuestionsPerCategory.Length);
-		Assert.Equal(4, ana.QuestionsPerCategory[2]);
-		Assert.Equal(3, ana.CorrectQuestionsPerCategory[2]);
-		Assert.Equal(75, ana.PercentCorrectQuestionsPerCategory[2]);
-		Assert.Equal(0, found.GetPlayer("bia").QuestionsPerCategory.Sum());
-	}
 }

@@ -2,16 +2,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Parse;
 using UnityEngine;
 using Xunit;
 
 public class ChallengeTests
 {
-	static string LogIn(string email)
+	// logs in by e-mail; the Facebook login popup, when it shows, answered "not now"
+	public static string LogIn(string email)
 	{
-		return Game.Do("click Init.ShowLoginEmailGUI", "click EmailLoginScript.ShowEmailSignup", "type EmailLoginScript.m_emailSignupLabel " + email,
-			"type EmailLoginScript.m_passwordSignupLabel secret1", "click EmailLoginScript.Login", "click GUIPopupManager.CancelAction");
+		string s = Game.Do("click Init.ShowLoginEmailGUI", "click EmailLoginScript.ShowEmailSignup", "type EmailLoginScript.m_emailSignupLabel " + email,
+			"type EmailLoginScript.m_passwordSignupLabel secret1", "click EmailLoginScript.Login");
+		return s.Contains("== popup") ? Game.Do("click GUIPopupManager.CancelAction") : s;
 	}
 
 	// bob waits in the backend; ana (with her coins) logs in and starts a challenge against a random player
@@ -43,14 +44,14 @@ public class ChallengeTests
 
 	static AnswerButton[] Answers()
 	{
-		return UnityEngine.Object.FindObjectsOfType<AnswerButton>().OrderBy(b => b.m_optionIndex).ToArray();
+		return UnityEngine.Object.FindObjectOfType<InGameScript>().m_optionButtons;
 	}
 
 	// one turn: the six categories in turn, three questions each; the first question runs out of time
 	static List<string> PlayTurn(bool right)
 	{
 		var categories = new List<string>();
-		Game.Do("click PopupPowerupScript.CloseGUI");
+		if (Game.Screen.Contains("Popup_PowerUp")) Game.Do("click PopupPowerupScript.CloseGUI");
 		Assert.Contains(Localization.Get("INGAME_TIME_OUT"), Game.Do("wait 41"));
 		Assert.DoesNotContain(Localization.Get("POPUP_TIME_OUT_SERVER_TITLE"), Game.Screen);
 		for (int q = 0; q < 18; q++)
@@ -71,10 +72,12 @@ public class ChallengeTests
 		string[] names = { "Science", "Geography", "Sports", "Entertainment", "Art", "History" };
 		Assert.Equal(names.SelectMany(n => Enumerable.Repeat(n, 3)), categories);
 		Assert.Contains("12 About", Game.Screen);
+		Assert.DoesNotContain("12 About", Game.Do("click BackButton.OnClick")); // back: the main menu under it
+		Assert.Contains("0 MainMenu", Game.Screen);
 		Assert.Contains("Their turn", Game.Screen);
-		ParseObject match = ParseObject.GetQuery("Match").FirstAsync().Result;
-		Assert.NotEqual(ana, match.Get<string>(Match.FIELD_TURN_PLAYER_ID));
-		Assert.Equal((int)Match.StatusType.Started, match.Get<int>(Match.FIELD_STATUS));
+		Match match = Game.Matches(ana).Single();
+		Assert.NotEqual(ana, match.TurnPlayerId);
+		Assert.Equal(Match.StatusType.Started, match.Status);
 
 		Game.Do("click MainMenuScript.GoToPerfil", "click PerfilScript.GoToOptions", "click OptionsScript.SignOut", "click GUIPopupManager.Action");
 		Assert.Contains("Your turn", LogIn("bob@example.com"));
@@ -82,9 +85,9 @@ public class ChallengeTests
 		PlayTurn(true);
 		Assert.Contains("4 Result", Game.Screen);
 		Assert.Contains(Localization.Get("RESULT_MESSAGE_WIN"), Game.Screen);
-		match = ParseObject.GetQuery("Match").FirstAsync().Result;
-		Assert.Equal((int)Match.StatusType.Finished, match.Get<int>(Match.FIELD_STATUS));
-		Assert.Equal(GameConstants.mainUser.Username, match.Get<string>("winnerId"));
+		match = Game.Matches(ana).Single();
+		Assert.Equal(Match.StatusType.Finished, match.Status);
+		Assert.Equal(GameConstants.mainUser.Username, match.WinnerId);
 	}
 
 	[Fact]
@@ -144,7 +147,9 @@ public class ChallengeTests
 		Assert.Contains("popup BuyLicense", Game.Do("click GameTypeScript.CheckLearnSubscription"));
 		s = Game.Do("click GUIPopupManager.Action");
 		Assert.Contains("Title[0]: " + Localization.Get("IAP_FAIL_TITLE"), s);
-		Assert.DoesNotContain("1 InGame", Game.Do("click GUIPopupManager.CancelAction", "wait 2"));
+		Assert.DoesNotContain("1 InGame", Game.Do("click GUIPopupManager.Action", "wait 2"));
+		Assert.Contains("there is no button GameTypeScript.InitLearnGame", Game.Do("click GameTypeScript.InitLearnGame")); // only the licence check opens it
+		Assert.DoesNotContain("3 Roulette", Game.Do("wait 2"));
 		Assert.False(GameConstants.SUBSCRIPTION_ESTUDO);
 		Assert.Equal(GameConstants.emptyDate, GameConstants.mainUser.LearnLicenseDate);
 	}

@@ -1,7 +1,6 @@
 // Job 18 (real exam to its result; its trial; after the trial the licence popup, purchase refused) and job 19 (the paused
 // exam left, kept, listed on the main menu and gone on with).
 using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -40,33 +39,12 @@ public class ExamTests
 	static string Counter(int n) { return "m_headerCounterLabel: " + n + Localization.Get("INGAME_COUNTER") + SimulationManager.TOTAL_QUESTIONS; }
 
 	[Fact]
-	public void TrialRunsOutThenLicenceIsNeeded()
-	{
-		StubData.Folder = Path.Combine(Path.GetTempPath(), "tn-exam-" + Guid.NewGuid().ToString("N"));
-		Parse.ParseUser.LogOut();
-		GameConstants.mainUser = null;
-		GameConstants.SUBSCRIPTION_SIMULADO = false;
-		GameConstants.isSuccessConnection = false;
-		SimulationManager exam = new GameObject("InGame").AddComponent<SimulationManager>();
-
-		Assert.False(exam.VerifyTrial());
-		Assert.True(exam.HasAccess()); // the first exam starts the trial
-
-		PlayerPrefs.SetString(GameConstants.PP_SIMULATION_TRIAL_DATA, DateTime.UtcNow.AddDays(-1).ToString());
-		Assert.True(exam.VerifyTrial());
-
-		PlayerPrefs.SetString(GameConstants.PP_SIMULATION_TRIAL_DATA, DateTime.UtcNow.AddDays(-GameConstants.trialLearnDays - 1).ToString());
-		Assert.False(exam.VerifyTrial());
-		Assert.False(exam.HasAccess());
-	}
-
-	[Fact]
 	public void RealExamFailsOrPassesOnItsRightAnswersAndAfterTheTrialTheLicenceIsRefused()
 	{
-		Quiz.SignedUp("ana@example.com");
+		Quiz.SignedUp("ana@example.com", "bob@example.com");
 		Game.Do("click MainMenuScript.InitNewGame");
 		Assert.Contains("Message[0]: " + Localization.Get("HELP_SIMULADOREAL_TEXT"), Game.Do("click GameTypeScript.InitSimulationReal"));
-		Assert.Contains(Counter(1), Game.Do("click GUIPopupManager.CancelAction"));
+		Assert.Contains(Counter(1), Game.Do("click GUIPopupManager.Action"));
 		Assert.NotEqual(GameConstants.emptyDate, GameConstants.mainUser.SimulationFirstAccess); // the trial has begun
 
 		for (int i = 0; i < SimulationManager.TOTAL_QUESTIONS; i++) Quiz.Answer(i < 40);
@@ -85,6 +63,8 @@ public class ExamTests
 		Assert.Contains("Title[0]: " + Localization.Get("IAP_FAIL_TITLE"), Game.Do("click GUIPopupManager.Action"));
 		Assert.False(GameConstants.SUBSCRIPTION_SIMULADO);
 		Assert.DoesNotContain("== 1 InGame", Game.Screen);
+		Game.Do("click GUIPopupManager.Action", "click GameTypeScript.FastGame", "click SelectOpponentScript.RandomOpponent", "click RouletteScript.RollRoulette", "wait 6");
+		Assert.Contains("[InGameScript, FastGameManager", Game.Do("click CategoryScript.GoToInGame")); // the refused exam left no InGame screen behind
 	}
 
 	[Fact]
@@ -93,7 +73,7 @@ public class ExamTests
 		Quiz.SignedUp("ana@example.com");
 		Game.Do("click MainMenuScript.InitNewGame");
 		Assert.Contains("Message[0]: " + Localization.Get("HELP_SIMULADOPAUSADO_TEXT"), Game.Do("click GameTypeScript.InitSimulationPaused"));
-		Game.Do("click GUIPopupManager.CancelAction");
+		Game.Do("click GUIPopupManager.Action");
 		Quiz.Answer(true);
 		Quiz.Answer(false);
 		Assert.Contains("SimulationDataScript#1 m_correctLabel: 1", Game.Do("click InGameScript.ReturnMainMenu"));

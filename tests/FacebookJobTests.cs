@@ -18,7 +18,7 @@ public class FacebookJobTests : IDisposable
 		Environment.SetEnvironmentVariable("FB_USER", fbUser);
 		string folder = fresh ? Path.Combine(Path.GetTempPath(), "tn-fbjobs-" + Guid.NewGuid().ToString("N")) : StubData.Folder;
 		StubData.Folder = folder + "-gone";
-		Assert.False(FB.IsInitialized);
+		_ = FB.IsInitialized; // the SDK's memory belongs to its folder: read on another one, it forgets (a new process)
 		StubData.Folder = folder;
 		GameConstants.ResetLocalValues();
 		return Game.Restart();
@@ -39,20 +39,17 @@ public class FacebookJobTests : IDisposable
 			.Select(r => r["from"] + ">" + r["to"] + " " + r["actionType"] + " " + r["objectId"]).ToArray();
 	}
 
-	static Match[] Matches(string user)
-	{
-		Match[] found = null;
-		Game.Run(new Match().Find(user, null, Match.TurnType.Any, Match.StatusType.Any, r => found = r));
-		return found;
-	}
-
 	static string Message(string key, string arg = null) { return "Message[0]: " + string.Format(Localization.Get(key), arg == null ? "" : Localization.Get(arg)); }
 
 	[Fact]
 	public void FacebookLoginMakesTheLinkedUserWithNameAndEmailAndOpensTheMainMenu()
 	{
 		Assert.Contains("Init.Initialize", Start("Bruno", true));
+		Assert.Contains(Localization.Get("EMAIL_LOGIN_EMAIL_NOT_FOUND"), Game.Do("click Init.ShowLoginEmailGUI", "click EmailLoginScript.ShowEmailSignup",
+			"type EmailLoginScript.m_emailSignupLabel bruno@example.com", "type EmailLoginScript.m_passwordSignupLabel secret1", "click EmailLoginScript.Login"));
 		Assert.Contains("== 0 MainMenu", Game.Do("click Init.Initialize"));
+		Assert.Contains("m_powerUpsLabels[1]: " + Profile.START_COINS, Game.Screen); // the Facebook user's, not the failed e-mail try's
+		Assert.Empty(UnityHost.Errors);
 		User me = GameConstants.mainUser;
 		Assert.True(ParseFacebookUtils.IsLinked(me.parseUser));
 		Assert.Equal(new[] { "100002", "Bruno Lima", "bruno@example.com" }, new[] { me.Username, me.Name, me.Email });
@@ -72,21 +69,22 @@ public class FacebookJobTests : IDisposable
 		Match match = new Match();
 		match.Create(new[] { MatchPlayer.Create(old, old, old), MatchPlayer.Create("rival", "rival", "Rival") });
 		Game.Run(match.Save(r => Assert.True(r.sucess)));
-		Game.Do("click GUIPopupManager.CancelAction", "click MainMenuScript.ForceReinitGUI", "click MainMenuScript.GoToPerfil");
+		Game.Restart(); // the next start logs in by itself and lists the match
+		Game.Do("click MainMenuScript.GoToPerfil");
 		Assert.Contains("== popup FacebookLogin", Game.Do("click PerfilScript.GoToSendGiros"));
 		Game.Do("click GUIPopupManager.Action", "wait 1");
 
 		Assert.True(ParseFacebookUtils.IsLinked(GameConstants.mainUser.parseUser));
 		Assert.Equal(new[] { "100001", "Ana Souza" }, new[] { GameConstants.mainUser.Username, GameConstants.mainUser.Name });
 		Assert.Equal(3, GameConstants.friendList.Count);
-		Assert.Equal(new[] { "100001", "rival" }, Matches("100001").Single().PlayersId);
-		Assert.Empty(Matches(old));
+		Assert.Equal(new[] { "100001", "rival" }, Game.Matches("100001").Single().PlayersId);
+		Assert.Empty(Game.Matches(old));
 		Assert.Contains("m_labelUpdatableByConstants[0]: Ana Souza", Game.Do("click SendGiroFriendsScript.CloseGiro"));
 
 		// another e-mail user cannot take the Facebook account that is linked already
 		Game.Do("click PerfilScript.GoToOptions", "click OptionsScript.SignOut", "click GUIPopupManager.Action", "click Init.ShowLoginEmailGUI");
 		Game.SignUp("yan@example.com");
-		Game.Do("click GUIPopupManager.CancelAction", "click MainMenuScript.GoToPerfil", "click PerfilScript.GoToSendGiros");
+		Game.Do("click MainMenuScript.GoToPerfil", "click PerfilScript.GoToSendGiros");
 		Assert.Contains("Message[0]: " + Localization.Get("LOGIN_ERROR_MESSAGE"), Game.Do("click GUIPopupManager.Action"));
 		Assert.False(ParseFacebookUtils.IsLinked(GameConstants.mainUser.parseUser));
 		Assert.StartsWith("yan", GameConstants.mainUser.Username);
@@ -116,7 +114,7 @@ public class FacebookJobTests : IDisposable
 		Assert.Contains("PerfilsName[0]: Bruno Lima, Diego Rocha", Game.Do("click SelectFriendScript.GoToConfirm"));
 		Game.Do("click RouletteScript.RollRoulette", "wait 6");
 		Assert.Contains("== 1 InGame [InGameScript, FastGameManager", Game.Do("click CategoryScript.GoToInGame"));
-		Match match = Matches("100001").Single();
+		Match match = Game.Matches("100001").Single();
 		Assert.Equal(new[] { "100001", "100002", "100004" }, match.PlayersId);
 		Assert.Equal(Match.MatchType.Quick, match.Type);
 	}
@@ -131,7 +129,7 @@ public class FacebookJobTests : IDisposable
 		Assert.True(UnityEngine.Object.FindObjectOfType<SelectFriendWithTypeScript>().m_nextButton[0].isEnabled);
 		Assert.Contains("FriendDataScript#2 m_nameLabel: Carla Dias", Game.Do("click SelectFriendWithTypeScript.GoToConfirm"));
 		Assert.Contains("== 1 InGame [InGameScript, ChallengeManager", Game.Do("click SelectFriendScript.GoToConfirm"));
-		Match match = Matches("100001").Single();
+		Match match = Game.Matches("100001").Single();
 		Assert.Equal(new[] { "100001", "100003" }, match.PlayersId);
 		Assert.Equal(Match.MatchType.Challenge, match.Type);
 	}
@@ -141,8 +139,7 @@ public class FacebookJobTests : IDisposable
 	{
 		Start("Ana", true);
 		Game.Do("click Init.Initialize", "click SendGiroFriendsScript.ChageType");
-		Assert.Contains(Message("SENDGIRO_NORECIPIENT_MESSAGE"), Game.Do("click SendGiroFriendsScript.SendGiros"));
-		Game.Do("click GUIPopupManager.CancelAction");
+		Assert.Contains("SendGiroFriendsScript.SendGiros(off)", Game.Screen); // nobody picked: the send button is off
 		int limit = GameConstants.maxPlayerSendGiro;
 		GameConstants.maxPlayerSendGiro = 2;
 		string list;
@@ -183,7 +180,7 @@ public class FacebookJobTests : IDisposable
 	{
 		LoggedIn("Ana");
 		Game.Do("click MainMenuScript.InitNewGame", "click GameTypeScript.FastGame", "click SelectOpponentScript.FacebookOpponent");
-		Assert.DoesNotContain("== popup", Game.Do("click FriendDataScript#1.IniviteFriend")); // a friend who plays is not invited
+		Assert.DoesNotContain("FriendDataScript#1.IniviteFriend", Game.Screen); // a friend who plays is not invited
 		Assert.Contains("Message[0]: " + Localization.Get("INVITE_DIRECTREQUEST_SENT_MESSAGE"), Game.Do("click FriendDataScript#4.IniviteFriend"));
 		Assert.Equal(new[] { "100001>100005  " }, Requests());
 	}

@@ -33,10 +33,14 @@ public class FinishedTests
 		Assert.Equal(3, Rows(popup));
 		Assert.Contains(string.Format(Localization.Get("POPUP_NEWFINISHED_LOSE"), 3, 0), popup);
 
+		GameConstants.currentMatch = Game.Matches(ana)[0]; // as left by a match played to its result in this start
 		string roulette = Game.Do("click NewFinishedData#3.Challenge");
 		Assert.Contains("== 3 Roulette", roulette);
 		Assert.Contains(": Bob\n", roulette);
+		Assert.Contains("m_matchCounterLabel: " + Localization.Get("MATCH_DATA_ROUND").ToUpper() + " 1/", roulette); // a new match, not the finished one
 		Assert.True(GameConstants.isRevengeMatch);
+		Game.Do("click RouletteScript.RollRoulette", "wait 6", "click CategoryScript.GoToInGame");
+		Assert.True(GameConstants.currentMatch.IsRevenge && !GameConstants.isRevengeMatch); // the quick revenge is stored as one and takes the flag up
 
 		Assert.Equal(2, Rows(Restart()));
 		Game.Do("toggle NewFinishedData#1.m_curToggle");

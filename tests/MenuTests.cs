@@ -99,7 +99,12 @@ public class MenuTests
 		Assert.DoesNotContain("SendGiro", Game.Do("click SendGiroFriendsScript.CloseGiro"));
 		Assert.Contains("== 9 Options", Game.Do("click MainMenuScript.GoToPerfil", "click PerfilScript.GoToOptions"));
 		Assert.DoesNotContain("== 9 Options", Game.Do("key Escape"));
+		Assert.DoesNotContain("== 24", Game.Do("click PerfilScript.GoToPromotionalCode", "click PopupPromotialCodeScript.CloseGUI"));
 		Assert.DoesNotContain("== 13 Perfil", Game.Do("key Escape"));
+		Assert.Contains("== 22 Popup_NoCoin", Game.Do("click MainMenuScript.GoToShop", "click ShopScript.BuySpin5")); // 3 spins for 1100 coins, with 300
+		string shop = Game.Do("key Escape");
+		Assert.True(shop.Contains("== 19 Shop") && !shop.Contains("== 22 Popup_NoCoin"), shop); // the popup closes, the shop stays
+		Assert.DoesNotContain("== 19 Shop", Game.Do("key Escape"));
 		Assert.Contains("== 0 MainMenu", Game.Do("click MainMenuScript.InitNewGame", "key Escape"));
 		Assert.DoesNotContain("Select_Game_type", Game.Screen);
 
@@ -114,7 +119,7 @@ public class MenuTests
 	{
 		SignedUpWithMatches();
 		Assert.Equal(new[] { "Current Match" }, Game.Do("key F1").Contains("== debug overlay") ? UnityHost.GuiLabels.ToArray() : null);
-		Game.Do("click MatchDataScript#1.SelectGame");
+		Game.Do("click GUIPopupManager.CancelAction", "click MatchDataScript#1.SelectGame"); // the newly finished match's popup closed
 		Match match = GameConstants.currentMatch;
 		Assert.Contains("Name Player 1: Rival", UnityHost.GuiLabels);
 		Assert.Contains("Status: Started", UnityHost.GuiLabels);

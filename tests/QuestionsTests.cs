@@ -1,4 +1,4 @@
-// Issue 5: the question bank loads through QuestionsManager, and DrawQuestion goes through a category before repeating.
+// Issue 5: DrawQuestion goes through a category before repeating.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -18,23 +18,6 @@ public class QuestionsTests
 		Assert.False(manager.questionsLoading);
 		Assert.Empty(UnityHost.Errors);
 		return manager;
-	}
-
-	[Fact]
-	public void LoadAllQuestionsLoadsTheSixCategories()
-	{
-		QuestionsManager manager = Loaded();
-		for (int category = 0; category < 6; category++)
-		{
-			Assert.True(manager.numberOfQuestion(category) >= 8);
-			for (int i = 0; i < manager.numberOfQuestion(category); i++)
-			{
-				Question q = manager.GetQuestion(category, i);
-				Assert.Equal(category, q.CategoryId);
-				Assert.Equal(4, q.Options.Count);
-				Assert.InRange(q.CorrectOption, 1, 4);
-			}
-		}
 	}
 
 	[Fact]

@@ -2,7 +2,6 @@
 // 16 (match result), played through the scenes as play/ builds them (Game: StartTests.cs).
 using System;
 using System.Linq;
-using Parse;
 using UnityEngine;
 using Xunit;
 
@@ -14,9 +13,11 @@ public class QuickGameTests
 	static string LogIn(string email)
 	{
 		if (!Game.Restart().Contains("Init.ShowLoginEmailGUI")) // the saved login logged the last player in: signs out
-			Game.Do("wait 1", "click MainMenuScript.GoToPerfil", "click PerfilScript.GoToOptions", "click OptionsScript.SignOut", "click GUIPopupManager.Action");
-		return Game.Do("click Init.ShowLoginEmailGUI", "click EmailLoginScript.ShowEmailSignup", "type EmailLoginScript.m_emailSignupLabel " + email,
-			"type EmailLoginScript.m_passwordSignupLabel secret1", "click EmailLoginScript.Login", "click GUIPopupManager.CancelAction");
+		{
+			if (Game.Do("wait 1").Contains("== popup")) Game.Do("click GUIPopupManager.CancelAction");
+			Game.Do("click MainMenuScript.GoToPerfil", "click PerfilScript.GoToOptions", "click OptionsScript.SignOut", "click GUIPopupManager.Action");
+		}
+		return ChallengeTests.LogIn(email);
 	}
 
 	// ana and bob stored; ana starts a quick game against a random player (bob) and the roulette draws the category
@@ -63,7 +64,7 @@ public class QuickGameTests
 
 	static Color Mark(int option)
 	{
-		return UnityEngine.Object.FindObjectsOfType<AnswerButton>().First(b => b.m_optionIndex == option).GetComponent<UIButton>().defaultColor;
+		return UnityEngine.Object.FindObjectOfType<InGameScript>().m_optionButtons[option - 1].GetComponent<UIButton>().defaultColor;
 	}
 
 	static string Section(int type) { return "m_sessionTitle: " + Localization.Get("SESSION_TITLE_" + type); }
@@ -100,9 +101,9 @@ public class QuickGameTests
 		string menu = Game.Do("click InGameScript.VerifyTaps", "click InGameScript.VerifyTaps");
 		Assert.Contains(Section(2), menu);
 		Assert.Contains("m_nameLabel: bob", menu);
-		ParseObject match = ParseObject.GetQuery("Match").FirstAsync().Result;
-		Assert.Equal("bob", match.Get<string>(Match.FIELD_TURN_PLAYER_ID));
-		Assert.Equal((int)Match.MatchType.Quick, match.Get<int>(Match.FIELD_MATCH_TYPE));
+		Match match = Game.Matches("bob").Single();
+		Assert.Equal("bob", match.TurnPlayerId);
+		Assert.Equal(Match.MatchType.Quick, match.Type);
 
 		menu = LogIn(Bob);
 		Assert.Contains(Section(0), menu);
@@ -153,7 +154,7 @@ public class QuickGameTests
 		Assert.Contains(Localization.Get("INGAME_TIME_OUT"), Game.Do("wait 41"));
 		Assert.DoesNotContain(Localization.Get("POPUP_TIME_OUT_SERVER_TITLE"), Game.Screen);
 		Assert.Equal(UnityEngine.Object.FindObjectOfType<AnswerButton>().m_buttonColors[3], Mark(right));
-		Assert.Contains(Localization.Get("INGAME_TIME_OUT"), Answer(true)); // too late
+		Assert.Contains("AnswerButton#" + right + ".VerifyAnswerButton(off)", Game.Screen); // too late: the answers are off
 		Assert.Contains(Section(2), Game.Do("click InGameScript.VerifyTaps", "click InGameScript.VerifyTaps"));
 		MatchPlayer ana = GameConstants.currentMatch.MatchPlayers[0];
 		Assert.Equal(1, ana.CorrectQuestions);
@@ -203,7 +204,7 @@ public class QuickGameTests
 		Assert.Equal(300 + GameConstants.loseAward, GameConstants.coins);
 		Assert.Equal(1, GameConstants.mainUser.TotalMatchesDefeat);
 
-		Assert.Contains("4 Result", Game.Do("click ResultScript.Share"));
+		Assert.DoesNotContain("ResultScript.Share", result); // sharing is the winner's
 		GameConstants.life = 0;
 		GameConstants.lifeTimer = ServerDateTime.instance.UtcNow;
 		Assert.Contains("23 Popup_NoLife", Game.Do("click ResultScript.PlayAgain"));

@@ -45,6 +45,14 @@ static class Game
 			if (routine.Current is IEnumerator) Run((IEnumerator)routine.Current);
 	}
 
+	// The user's matches, as the game finds them.
+	public static Match[] Matches(string user)
+	{
+		Match[] found = null;
+		Run(new Match().Find(user, null, Match.TurnType.Any, Match.StatusType.Any, r => found = r));
+		return found;
+	}
+
 	// A user stored in the backend (made by the game's own User), signed out again.
 	public static void StoredUser(string email, int coins)
 	{

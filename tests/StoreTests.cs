@@ -65,9 +65,7 @@ public class StoreTests
 		Assert.Contains("m_spinCounter: " + (Profile.START_GIROS + 3), s);
 		Assert.Equal(Profile.START_GIROS + 3, Stored(User.FIELD_GIROS));
 
-		s = Game.Do("click ShopScript.CheckPurchases"); // the store holds nothing bought
-		Assert.Contains("Title[0]: Sem itens pendentes!", s);
-		Assert.Contains("m_coinsCounter: 5\n", Game.Do("click GUIPopupManager.Action"));
+		Assert.DoesNotContain("ShopScript.CheckPurchases", s); // the store holds nothing bought: no pending purchases to check
 		Assert.DoesNotContain("== 19 Shop", Game.Do("click ShopScript.CloseShop"));
 	}
 

@@ -16,6 +16,8 @@ public class EventDelegate
 	public EventDelegate(Callback call) { mCall = call; }
 	// As wired in the editor: a public method on a script, its parameters (if any) left at their defaults.
 	public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethod = methodName; }
+	public MonoBehaviour target { get { return mTarget; } }
+	public string methodName { get { return mMethod; } }
 
 	public bool Execute()
 	{

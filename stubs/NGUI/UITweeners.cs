@@ -53,13 +53,10 @@ public class TweenScale : UITweener
 
 public class UIPlaySound : MonoBehaviour
 {
-	public int playCount;
-
-	// No audio here: a play is counted and logged.
+	// No audio here: a play is logged.
 	public void Play()
 	{
 		if (!enabled) return;
-		playCount++;
 		Debug.Log("UIPlaySound: " + name);
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Parse Unity SDK's ParseObject (and its FetchAsync extensions): an object of a class, its fields,
+// Stand-in for the Parse Unity SDK's ParseObject: an object of a class, its fields,
 // Get<T> converting stored values, saved (with the objects it points to) in the in-process store (ParseStore).
 // Saving writes only the fields that changed since the object was read, as Parse does. Tasks complete at once.
 using System;
@@ -19,8 +19,6 @@ namespace Parse
 
 		public string ClassName { get; private set; }
 		public string ObjectId { get; internal set; }
-		public DateTime? CreatedAt { get; internal set; }
-		public DateTime? UpdatedAt { get; internal set; }
 
 		public static ParseQuery<ParseObject> GetQuery(string className) { return new ParseQuery<ParseObject>(className); }
 
@@ -97,14 +95,12 @@ namespace Parse
 			saved = new JObject();
 			foreach (JProperty p in rec.Properties())
 			{
-				if (p.Name == "objectId" || p.Name == "createdAt" || p.Name == "updatedAt" || (p.Name == "password" && this is ParseUser))
+				if (p.Name == "objectId" || (p.Name == "password" && this is ParseUser))
 					continue;
 				data[p.Name] = ParseStore.Decode(p.Value, seen);
 				saved[p.Name] = p.Value.DeepClone();
 			}
 			ObjectId = (string)rec["objectId"];
-			CreatedAt = rec["createdAt"] != null ? ParseStore.ToDate(rec["createdAt"]) : (DateTime?)null;
-			UpdatedAt = rec["updatedAt"] != null ? ParseStore.ToDate(rec["updatedAt"]) : (DateTime?)null;
 		}
 
 		internal virtual void Validate() { }
@@ -130,10 +126,9 @@ namespace Parse
 			foreach (ParseObject o in roots) Collect(o, order, visited);
 			foreach (ParseObject o in order) o.Validate();
 			foreach (ParseObject o in order.Where(o => o.ObjectId == null)) o.ObjectId = ParseStore.NewId();
-			JToken now = ParseStore.Encode(DateTime.UtcNow);
 			foreach (ParseObject o in order)
 			{
-				JObject rec = ParseStore.Record(o.ClassName, o.ObjectId) ?? new JObject { ["objectId"] = o.ObjectId, ["createdAt"] = now };
+				JObject rec = ParseStore.Record(o.ClassName, o.ObjectId) ?? new JObject { ["objectId"] = o.ObjectId };
 				JObject fields = new JObject();
 				foreach (KeyValuePair<string, object> kv in o.data) fields[kv.Key] = ParseStore.Encode(kv.Value);
 				foreach (JProperty p in fields.Properties())
@@ -143,11 +138,8 @@ namespace Parse
 					foreach (JProperty p in o.saved.Properties())
 						if (fields[p.Name] == null) rec.Remove(p.Name);
 				o.Write(rec);
-				rec["updatedAt"] = now.DeepClone();
 				ParseStore.Put(o.ClassName, rec);
 				o.saved = fields;
-				o.CreatedAt = ParseStore.ToDate(rec["createdAt"]);
-				o.UpdatedAt = ParseStore.ToDate(now);
 			}
 			ParseStore.Write();
 		}

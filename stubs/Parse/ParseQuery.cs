@@ -77,15 +77,5 @@ namespace Parse
 		}
 
 		public Task<IEnumerable<T>> FindAsync() { return Try<IEnumerable<T>>(() => Run(int.MaxValue)); }
-
-		public Task<T> FirstAsync()
-		{
-			return Try(() =>
-			{
-				T first = Run(1).FirstOrDefault();
-				if (first == null) throw new ParseException(ParseException.ErrorCode.ObjectNotFound, "No results matched the query.");
-				return first;
-			});
-		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for Prime31's IAP combo and Google IAB plug-ins (IAP, IAPProduct, GooglePurchase, GoogleIAB): Google Play
 // billing without a store. Product data comes back with a price for each known product id; every purchase answers
-// unpaid (false, with an error), and nothing is owned. Only a test may switch purchases to succeed (TestPurchasesSucceed).
+// unpaid (false, with an error), and nothing is owned.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,9 +27,6 @@ public class GoogleIAB
 
 public static class IAP
 {
-	// Tests only: purchases succeed (consumables at once, non-consumables become owned). Nothing in the game sets it.
-	public static bool TestPurchasesSucceed;
-
 	public static List<GooglePurchase> androidPurchasedItems = new List<GooglePurchase>();
 
 	static readonly Dictionary<string, string> prices = new Dictionary<string, string>
@@ -55,27 +52,21 @@ public static class IAP
 		completionHandler(products);
 	}
 
-	static void Purchase(string productId, bool consumable, Action<bool, string> completionHandler)
+	// Every purchase answers unpaid.
+	static void Purchase(string productId, Action<bool, string> completionHandler)
 	{
-		if (!TestPurchasesSucceed || !prices.ContainsKey(productId))
-		{
-			GoogleIAB.Log("purchase of " + productId + " not paid");
-			completionHandler(false, "Purchase not completed: payment was not made (" + productId + ")");
-			return;
-		}
-		if (!consumable)
-			androidPurchasedItems.Add(new GooglePurchase { productId = productId, developerPayload = "nonconsume" });
-		completionHandler(true, string.Empty);
+		GoogleIAB.Log("purchase of " + productId + " not paid");
+		completionHandler(false, "Purchase not completed: payment was not made (" + productId + ")");
 	}
 
 	public static void purchaseConsumableProduct(string productId, Action<bool, string> completionHandler)
 	{
-		Purchase(productId, true, completionHandler);
+		Purchase(productId, completionHandler);
 	}
 
 	public static void purchaseNonconsumableProduct(string productId, Action<bool, string> completionHandler)
 	{
-		Purchase(productId, false, completionHandler);
+		Purchase(productId, completionHandler);
 	}
 
 	public static void consumeProduct(string productId, Action<bool, string> completionHandler)

@@ -46,7 +46,7 @@ namespace UnityEngine
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			Vector3 n = axis.normalized;
-			double h = angle * Mathf.Deg2Rad / 2;
+			double h = angle * Math.PI / 360;
 			float s = (float)Math.Sin(h);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
 		}
@@ -123,7 +123,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI, Rad2Deg = 57.29578f, Deg2Rad = PI / 180f;
+		public const float PI = (float)Math.PI, Rad2Deg = 57.29578f;
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
@@ -141,16 +141,14 @@ namespace UnityEngine
 
 	public struct Keyframe
 	{
-		public float time, value, inTangent, outTangent;
-		public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+		public float time, value;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
 	public class AnimationCurve
 	{
 		Keyframe[] m_keys;
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-		public Keyframe[] keys { get { return (Keyframe[])m_keys.Clone(); } set { m_keys = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); } }
+		public AnimationCurve(params Keyframe[] keys) { m_keys = (keys ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); }
 
 		// Linear between the keys; before the first key the first value, after the last the last.
 		public float Evaluate(float time)

@@ -43,7 +43,9 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject g = target as GameObject ?? (target as Component)?.gameObject;
-			if (g) g.transform.root.gameObject.m_keep = true;
+			if (!g) return;
+			while (g.transform.parent != null) g = g.transform.parent.gameObject;
+			g.m_keep = true;
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, position, rotation); }
@@ -51,7 +53,6 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			var found = new List<Object>();
@@ -70,7 +71,6 @@ namespace UnityEngine
 		internal readonly List<Component> m_components = new List<Component>();
 		internal bool m_active = true, m_asset, m_keep;
 		readonly Transform m_transform;
-		public int layer;
 
 		public GameObject(string name) : this(name, false) { }
 		internal GameObject(string name, bool asset)
@@ -249,7 +249,6 @@ namespace UnityEngine
 		}
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
 		public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.m_parent) if (ReferenceEquals(t, parent)) return true; return false; }
@@ -293,7 +292,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject src, GameObject parent, Dictionary<object, object> map)
 		{
-			var g = new GameObject(src.name) { m_active = src.m_active, layer = src.layer };
+			var g = new GameObject(src.name) { m_active = src.m_active };
 			map[src] = g;
 			map[src.transform] = g.transform;
 			g.transform.m_pos = src.transform.m_pos;

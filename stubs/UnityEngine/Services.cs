@@ -72,13 +72,12 @@ namespace UnityEngine
 		internal static double m_time;
 		static int s_frame;
 
-		public static float timeScale = 1f;
-		public static float deltaTime { get { return UnityHost.FixedStep * timeScale; } }
+		public static float deltaTime { get { return UnityHost.FixedStep; } }
 		public static float fixedDeltaTime { get { return UnityHost.FixedStep; } }
 		public static int frameCount { get { return s_frame; } }
 
 		internal static void Advance() { s_frame++; m_time += deltaTime; }
-		internal static void Reset() { s_frame = 0; m_time = 0; timeScale = 1f; }
+		internal static void Reset() { s_frame = 0; m_time = 0; }
 	}
 
 	public enum KeyCode

@@ -25,16 +25,6 @@ public class Profile
 		GameConstants.giros = user.GetValue(User.FIELD_GIROS, 0);
 		GameConstants.life = user.GetValue(User.FIELD_LIFE, GameConstants.maxLife);
 		GameConstants.lifeTimer = user.GetValue(User.FIELD_LIFE_TIMER, GameConstants.emptyDate);
-
-		// lives refilled while away: one for each lifeRefreshMinutes passed since lifeTimer
-		int due = (int)((ServerDateTime.instance.UtcNow - GameConstants.lifeTimer).TotalMinutes / GameConstants.lifeRefreshMinutes);
-		int refill = Math.Max(0, Math.Min(due, GameConstants.maxLife - GameConstants.life));
-		if (refill > 0)
-		{
-			GameConstants.lifeTimer = GameConstants.lifeTimer.AddMinutes(refill * GameConstants.lifeRefreshMinutes);
-			GameConstants.SaveLife(refill);
-			m_changed = true;
-		}
 	}
 
 	// A new player's starting inventory.

@@ -161,7 +161,7 @@ public class User
 		while (!task.IsCompleted)
 			yield return null;
 		List<ParseUser> users = task.Exception == null && !task.IsCanceled
-			? task.Result.Where(u => u.Username != excludeUserId).ToList() : new List<ParseUser>();
+			? task.Result.ToList() : new List<ParseUser>();
 		MatchPlayer player = null;
 		if (users.Count > 0)
 		{

@@ -223,6 +223,7 @@ public class Init : MonoBehaviour {
 		}
 		else
 		{
+			GameConstants.mainUser = null; // the menu takes up the Facebook user's session
 			GoToInGameScene();
 		
 			m_enableVerificationGoToInGameWeb = true;

@@ -64,6 +64,7 @@ public class GameTypeScript:GUIScript
 			        
 					if(!GameConstants.SUBSCRIPTION_SIMULADO)
 					{
+						CurGUIManager.DestroyGUI(1); // no exam: its hidden InGame screen goes
 						GUIPopupManager.GetInstance().ShowBuyLicense(
 							Localization.Get("LICENSE_SIMULATION_MODE_TITLE"),
 							Localization.Get("SIMULATION_MODE_TITLE"),
@@ -80,6 +81,7 @@ public class GameTypeScript:GUIScript
 			else{
 				if(!GameConstants.SUBSCRIPTION_SIMULADO)
 				{
+					CurGUIManager.DestroyGUI(1); // no exam: its hidden InGame screen goes
 					GUIPopupManager.GetInstance().ShowBuyLicense(
 						Localization.Get("LICENSE_SIMULATION_MODE_TITLE"),
 						Localization.Get("SIMULATION_MODE_TITLE"),

@@ -85,6 +85,7 @@ public class PopupNoCoinScript : GUIScript {
             IsShow = true;
             IsFadeIn = false;
 
+            SetBackButton();
 		}
 		
 		if( IsFadeOut ){	
@@ -92,6 +93,7 @@ public class PopupNoCoinScript : GUIScript {
             IsShow = false;
             IsFadeOut = false;
 
+            BackButtonHandler.instance.SetButtonFunction( lastBackFunction );
             CurGUIManager.DestroyGUI(Enums.GUI.NO_COIN_POPUP);
 		}
 	}

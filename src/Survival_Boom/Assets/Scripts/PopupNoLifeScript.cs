@@ -32,7 +32,11 @@ public class PopupNoLifeScript : GUIScript {
         if(!IsFadeOut){
 
             TimeSpan curTime =  ServerDateTime.instance.UtcNow - GameConstants.lifeTimer;
-            if(GameConstants.life > 0 && !m_savingProcess){ m_savingProcess = true; CloseGUI(); } // the main menu gave the life back meanwhile
+            // the main menu gave the life back meanwhile
+            if(GameConstants.life > 0 && !m_savingProcess){
+                m_savingProcess = true;
+                CloseGUI();
+            }
 
             if(curTime.Minutes >= GameConstants.lifeRefreshMinutes && !m_savingProcess){
 

@@ -127,6 +127,7 @@ public class NewFinishedData : FriendInterface
 			{
 			case Match.MatchType.Quick:
 				m_match = null;
+				GameConstants.currentMatch = null;
 				GameConstants.opponentList = list;
 				m_menuRef.CurGUIManager.GetGUIHelper(0).ShowRouletteGUI( false, false, false, null );
 				break;

@@ -298,6 +298,9 @@ public class FastGameManager : MatchManager
         m_currentMatch = new Match();
         m_currentMatch.Create(matchPlayers, Match.MATCH_TURNS);
         m_currentMatch.Type = Match.MatchType.Quick;
+        m_currentMatch.IsRevenge = GameConstants.isRevengeMatch;
+        if (GameConstants.isRevengeMatch)
+            GameConstants.isRevengeMatch = false;
 
         GUIPopupManager.GetInstance().ShowWaiting();
         waitPopup = true;

@@ -64,6 +64,7 @@ public class PopupPromotialCodeScript : GUIScript {
         {
 			IsShow = false;
 			IsFadeOut = false;
+            ((PerfilScript)CurGUIManager.GetGUIHelper(Enums.GUI.PROFILE).m_scriptReference).SetBackButton();
 		    CurGUIManager.DestroyGUI( Enums.GUI.PROMOTIONAL_CODE );
 		}
 	}
