@@ -65,6 +65,13 @@ public static class Placeholders
 		}
 	}
 
+	// The value of owner's field, or of its element i for "field[i]" (null where the array is unset).
+	public static object Value(Component owner, string spec)
+	{
+		object v = Field(owner.GetType(), spec.Split('[')[0]).GetValue(owner);
+		return v == null || !spec.Contains('[') ? v : ((IList)v)[int.Parse(spec.Split('[', ']')[1])];
+	}
+
 	public static FieldInfo Field(Type t, string name)
 	{
 		for (; t != null; t = t.BaseType)

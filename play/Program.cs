@@ -120,10 +120,7 @@ public static class Player
 	static object Member(string target)
 	{
 		Component c = Find(target, out string field);
-		int index = -1;
-		if (field.EndsWith("]")) { index = int.Parse(field.Split('[', ']')[1]); field = field.Split('[')[0]; }
-		object v = Placeholders.Field(c.GetType(), field).GetValue(c);
-		if (index >= 0) v = ((IList)v)[index];
+		object v = Placeholders.Value(c, field);
 		if (v == null || (v is UnityEngine.Object u && !u)) throw new Exception(target + " is not set");
 		return v;
 	}

@@ -291,13 +291,9 @@ public static class Scenes
 	// The object of owner's field (or "field[i]"), a placeholder made under parent when unset: a part of the prefab that holds buttons.
 	static GameObject Part(Component owner, GameObject parent, string spec)
 	{
-		while (true)
-		{
-			object v = Placeholders.Field(owner.GetType(), spec.Split('[')[0]).GetValue(owner);
-			if (spec.Contains('[')) v = v == null ? null : ((Array)v).GetValue(int.Parse(spec.Split('[', ']')[1]));
-			if (v is UnityEngine.Object o && o) return v as GameObject ?? ((Component)v).gameObject;
-			Placeholders.Put(owner, parent, spec);
-		}
+		if (!(Placeholders.Value(owner, spec) is UnityEngine.Object o && o)) Placeholders.Put(owner, parent, spec);
+		object v = Placeholders.Value(owner, spec);
+		return v as GameObject ?? ((Component)v).gameObject;
 	}
 
 	// Buttons under parent whose onClick calls these methods of target, as the inspector wired them.

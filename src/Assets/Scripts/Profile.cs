@@ -1,5 +1,3 @@
-using System;
-
 // The main user's inventory: coins, spins (giros) and lives, kept in GameConstants and on the Parse user.
 // One for the whole game, made with the class (no scene object creates it).
 public class Profile
