@@ -275,6 +275,9 @@ public class MatchPlayer
 		TurnsCompleted = 0;
 		CorrectQuestions = 0;
 		MatchStatus = 0;
+		questionsPerCategory = new int[questionsPerCategory.Length];
+		correctQuestionsPerCategory = new int[correctQuestionsPerCategory.Length];
+		percentCorrectQuestionsPerCategory = new int[percentCorrectQuestionsPerCategory.Length];
 		InitParseQuestionsPerCategory();
 	}
 }

@@ -48,7 +48,8 @@ public class PlayServicesMenu : MonoBehaviour
 
 	void OnDestroy()
 	{
-		instance = null;
+		if( instance == this )
+			instance = null;
 	}
 
 	void onSignInFail( string r )

@@ -10,7 +10,7 @@ public class QuestionReaderWebPlayer : MonoBehaviour
 
     private List<List<Question>> m_allQuestions ;
     private bool m_loadingFinish ;
-    bool[] m_loadingByCategory;
+    bool[] m_loadingByCategory = new bool[6];
 
     // media
     static string m_path = System.IO.Path.Combine( Application.dataPath +"/StreamingAssets/","Questions_Cat{0:00}.json");
@@ -61,8 +61,7 @@ public class QuestionReaderWebPlayer : MonoBehaviour
         {
             Debug.Log("Error: " + www.error);
         }
-        
-        if (www.text != null)
+        else if (www.text != null)
         {
             currentQuestions = JsonConvert.DeserializeObject<List<Question>>(www.text);
             m_allQuestions.Add(currentQuestions);

@@ -88,6 +88,12 @@ public class FacebookJobTests : IDisposable
 		Assert.Contains("Message[0]: " + Localization.Get("LOGIN_ERROR_MESSAGE"), Game.Do("click GUIPopupManager.Action"));
 		Assert.False(ParseFacebookUtils.IsLinked(GameConstants.mainUser.parseUser));
 		Assert.StartsWith("yan", GameConstants.mainUser.Username);
+		Game.Do("click GUIPopupManager.Action", "click SendGiroFriendsScript.CloseGiro", "click PerfilScript.GoToOptions");
+		for (int i = 0; i < 2; i++) // a refused link leaves the next try open
+		{
+			Assert.Contains("Message[0]: " + Localization.Get("LOGIN_ERROR_MESSAGE"), Game.Do("click OptionsScript.LoginFacebook", "click GUIPopupManager.Action"));
+			Game.Do("click GUIPopupManager.Action");
+		}
 	}
 
 	[Fact]

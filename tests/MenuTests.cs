@@ -79,7 +79,7 @@ public class MenuTests
 		Assert.Null(GameConstants.mainUser);
 		Assert.Null(Parse.ParseUser.CurrentUser);
 		Assert.Equal("False", PlayerPrefs.GetString("isLogin"));
-		Assert.Equal("", PlayerPrefs.GetString("passwordData"));
+		Assert.Equal("", PlayerPrefs.GetString("sessionData"));
 
 		Assert.Contains("Init.ShowLoginEmailGUI", Game.Restart());
 		Assert.Equal(!sound, !AudioListener.pause);

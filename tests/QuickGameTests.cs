@@ -87,6 +87,8 @@ public class QuickGameTests
 		LogIn(Ana);
 		Game.Do("click MainMenuScript.InitNewGame", "click GameTypeScript.FastGame", "click SelectOpponentScript.RandomOpponent");
 		Assert.Contains(Localization.Get("POPUP_TIME_OUT_SERVER_TITLE"), Game.Do("wait 31"));
+		Assert.Contains("== popup Aguarde", Game.Do("click GUIPopupManager.Action")); // the time-out's retry asks again
+		Assert.Contains(Localization.Get("POPUP_TIME_OUT_SERVER_TITLE"), Game.Do("wait 31"));
 		Assert.DoesNotContain("3 Roulette", Game.Do("click GUIPopupManager.CancelAction"));
 
 		Game.StoredUser(Bob, 300);
@@ -94,7 +96,9 @@ public class QuickGameTests
 		int lives = GameConstants.life;
 		Game.Do("click MainMenuScript.InitNewGame", "click GameTypeScript.FastGame");
 		Assert.Contains("PerfilsName[0]: bob", Game.Do("click SelectOpponentScript.RandomOpponent"));
+		GameConstants.m_percentPerCategory = new[] { 0.1f, 0.1f, 0.1f, 0.1f, 0.1f, 0.1f };
 		Assert.Contains("2 Category", Game.Do("click RouletteScript.RollRoulette", "wait 6"));
+		Assert.Equal(0.6f, GameConstants.m_percentPerCategory.Sum(), 4); // a share smaller than a roll's cut goes to the others as it was
 		Assert.Contains("1 InGame", Play());
 		Assert.Equal(lives - 1, GameConstants.life);
 		Assert.Contains(Localization.Get("INGAME_WRONG"), Answer(false));
@@ -209,6 +213,9 @@ public class QuickGameTests
 		GameConstants.lifeTimer = ServerDateTime.instance.UtcNow;
 		Assert.Contains("23 Popup_NoLife", Game.Do("click ResultScript.PlayAgain"));
 		Game.Do("click PopupNoLifeScript.CloseGUI");
+		GameConstants.lifeTimer = ServerDateTime.instance.UtcNow.AddMinutes(-65);
+		Assert.DoesNotContain("23 Popup_NoLife", Game.Do("click ResultScript.PlayAgain", "wait 1")); // over an hour: a life is back
+		Assert.Equal(1, GameConstants.life);
 		GameConstants.life = GameConstants.maxLife;
 		string again = Game.Do("click ResultScript.PlayAgain");
 		Assert.Contains("3 Roulette", again);

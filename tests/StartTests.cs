@@ -124,6 +124,7 @@ public class StartTests
 
 		Game.Do("type EmailLoginScript.m_passwordSignupLabel secret1");
 		Assert.Contains("m_powerUpsLabels[1]: 777", Game.Do("click EmailLoginScript.Login"));
+		Assert.DoesNotContain("secret1", File.ReadAllText(Path.Combine(StubData.Folder, "PlayerPrefs.json"))); // the session is kept, not the password
 
 		GameConstants.coins = 0;
 		string next = Game.Restart();

@@ -238,7 +238,7 @@ public class ChallengeManager : MatchManager
     {
         GUIPopupManager.GetInstance().ShowWaiting();
         waitPopup = true;
-        EnableTimeOutServer(FinishGame);
+        EnableTimeOutServer(() => SaveTurnAgain(SavePlayerCompleted, SaveCompletedFinishGame));
 
         if (CurrentMatch.TurnPlayerIndex == (CurrentMatch.MatchPlayers.Length - 1))
         {
@@ -377,7 +377,7 @@ public class ChallengeManager : MatchManager
     {
         GUIPopupManager.GetInstance().ShowWaiting();
         FinishPlayerTurn(false);
-        EnableTimeOutServer(CancelledTurn);
+        EnableTimeOutServer(() => SaveTurnAgain(SavePlayerCompleted, SaveCompletedFinishGame));
     }    
 
     private void SavePlayerCompleted(MatchPlayer.Result result)

@@ -48,7 +48,7 @@ namespace Parse
 		public enum ErrorCode
 		{
 			OtherCause = -1, ObjectNotFound = 101, UsernameMissing = 200, PasswordMissing = 201, UsernameTaken = 202,
-			EmailTaken = 203, EmailNotFound = 205, AccountAlreadyLinked = 208
+			EmailTaken = 203, EmailNotFound = 205, AccountAlreadyLinked = 208, InvalidSessionToken = 209
 		}
 
 		public ParseException(ErrorCode code, string message) : base(message) { Code = code; }

@@ -1,6 +1,7 @@
 // Stand-in for the Parse Unity SDK's ParseUser and ParseFacebookUtils: users of the in-process store ("_User").
 // Sign up refuses a taken username or e-mail, log in checks the password (kept hashed), the current user is kept
-// in ParseSession.json (the next start is logged in), a password reset fails for an unknown e-mail.
+// in ParseSession.json (the next start is logged in), a password reset fails for an unknown e-mail. Sign up and log in
+// open a session ("_Session"): its token logs the user in again (BecomeAsync).
 // Facebook: the user linked to a Facebook id is found by authData.facebook.id; the first log in with an id
 // creates that user (random username, as Parse does).
 using System;
@@ -17,8 +18,11 @@ namespace Parse
 	public class ParseUser : ParseObject
 	{
 		string password;
+		string sessionToken;
 
 		public ParseUser() : base("_User") { }
+
+		public string SessionToken { get { return sessionToken; } }
 
 		public string Username
 		{
@@ -69,7 +73,16 @@ namespace Parse
 				if (ObjectId != null) throw new ParseException(ParseException.ErrorCode.OtherCause, "Cannot sign up a user that already exists.");
 				SaveAll(new[] { this });
 				ParseStore.CurrentUser = this;
+				StartSession();
 			});
+		}
+
+		void StartSession()
+		{
+			ParseObject session = new ParseObject("_Session");
+			session["sessionToken"] = sessionToken = "r:" + ParseStore.NewId(32);
+			session["user"] = this;
+			SaveAll(new[] { session });
 		}
 
 		public static Task<ParseUser> LogInAsync(string username, string password)
@@ -78,7 +91,19 @@ namespace Parse
 				&& password != null && (string)r["password"] == Hash(password));
 			if (rec == null)
 				return Task.FromException<ParseUser>(new ParseException(ParseException.ErrorCode.ObjectNotFound, "Invalid username/password."));
-			return Task.FromResult(ParseStore.CurrentUser = Load((string)rec["objectId"]));
+			ParseUser user = ParseStore.CurrentUser = Load((string)rec["objectId"]);
+			user.StartSession();
+			return Task.FromResult(user);
+		}
+
+		public static Task<ParseUser> BecomeAsync(string sessionToken)
+		{
+			JObject rec = ParseStore.Records("_Session").FirstOrDefault(r => sessionToken != null && (string)r["sessionToken"] == sessionToken);
+			if (rec == null)
+				return Task.FromException<ParseUser>(new ParseException(ParseException.ErrorCode.InvalidSessionToken, "Invalid session token."));
+			ParseUser user = ParseStore.CurrentUser = Load((string)rec["user"]["objectId"]);
+			user.sessionToken = sessionToken;
+			return Task.FromResult(user);
 		}
 
 		internal static ParseUser Load(string objectId)

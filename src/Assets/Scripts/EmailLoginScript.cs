@@ -70,7 +70,7 @@ public class EmailLoginScript : MonoBehaviour
 			if (!ParseFacebookUtils.IsLinked(GameConstants.mainUser.parseUser))
 			{
 				PlayerPrefs.SetString("emailData", GameConstants.mainUser.Username);
-				PlayerPrefs.SetString("passwordData", m_passwordSignupLabel.value);
+				PlayerPrefs.SetString("sessionData", GameConstants.mainUser.parseUser.SessionToken);
 				GoToInGameScene();
 			}
 			else
@@ -151,7 +151,7 @@ public class EmailLoginScript : MonoBehaviour
 			
 			StartCoroutine(GameConstants.mainUser.Save());
 			PlayerPrefs.SetString("emailData", GameConstants.mainUser.Username);
-			PlayerPrefs.SetString("passwordData", m_passwordNewUserLabel.value);
+			PlayerPrefs.SetString("sessionData", GameConstants.mainUser.parseUser.SessionToken);
 			GoToInGameScene();				
 		}
 		else
@@ -193,6 +193,11 @@ public class EmailLoginScript : MonoBehaviour
 		{
 			yield return null;
 		}	
+		if (usernameTask.IsFaulted)
+		{
+			GUIPopupManager.GetInstance().ShowError();
+			yield break;
+		}
 		if(callback != null)
 		{
 			callback(InitUsernames(usernameTask.Result));

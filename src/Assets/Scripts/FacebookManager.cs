@@ -58,6 +58,10 @@ public class FacebookManager : MonoBehaviour
 		{
 			FB.Init(() => { });
 		}
+		while (!FB.IsInitialized)
+		{
+			yield return null;
+		}
 		if (FB.IsLoggedIn)
 		{
 			LoadUserMe();

@@ -130,6 +130,10 @@ public class GUIHelper : MonoBehaviour
 			
 			yield return null;
 		}
+		if (!FB.IsLoggedIn)
+		{
+			yield break; // the connection popup lets the player try again
+		}
 		
 		Debug.Log ("Login at Parse with Facebook (3)... ");
 		//Efetua o login no Parse com o Facebook
@@ -150,8 +154,9 @@ public class GUIHelper : MonoBehaviour
 			yield return null;
 		}
 
-		if (logInTask.Exception != null)
+		if (!logInTask.IsCompleted || logInTask.Exception != null) // failed or timed out: the popup's OK undoes the link
 		{
+			inLoginProcess = false;
 		    ShowConectionErrorPopup();					
 			GUIPopupManager.GetInstance().Show(GUIPopupManager.Type.Message, Localization.Get("LOGIN_ERROR_MESSAGE"),
                 Localization.Get("POPUP_CONECTION_ERROR_TITLE1"), UnlinkProcedure);					
@@ -305,5 +310,9 @@ public class GUIHelper : MonoBehaviour
 			yield return null;
 		}
 		GUIPopupManager.GetInstance().Hide();
+		if (unlinkTask.IsFaulted)
+		{
+			ShowConectionErrorPopup();
+		}
 	}
 }

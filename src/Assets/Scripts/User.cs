@@ -122,7 +122,17 @@ public class User
 
 	public IEnumerator Login(string username, string password, Action<Result> callback)
 	{
-		Task<ParseUser> task = ParseUser.LogInAsync(username, password);
+		return LogIn(ParseUser.LogInAsync(username, password), callback);
+	}
+
+	// Logs in again with the token of a session (kept on the device instead of the password).
+	public IEnumerator Become(string sessionToken, Action<Result> callback)
+	{
+		return LogIn(ParseUser.BecomeAsync(sessionToken), callback);
+	}
+
+	IEnumerator LogIn(Task<ParseUser> task, Action<Result> callback)
+	{
 		while (!task.IsCompleted)
 			yield return null;
 		if (task.Exception == null && !task.IsCanceled)

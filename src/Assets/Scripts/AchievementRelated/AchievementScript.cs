@@ -184,6 +184,10 @@ public class AchievementScript : GUIScript
 			
 			m_achievementScroll.ResetPosition();
 		}
+		else
+		{
+			GUIPopupManager.GetInstance().ShowError();
+		}
 	}
 
 	private void GetAchievementsCompleted()

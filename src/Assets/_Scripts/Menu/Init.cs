@@ -75,7 +75,7 @@ public class Init : MonoBehaviour {
         if (bool.Parse(PlayerPrefs.GetString("isLogin", false.ToString())) && !string.IsNullOrEmpty(PlayerPrefs.GetString("emailData")))
         {
             GameConstants.mainUser = new User();
-            StartCoroutine(GameConstants.mainUser.Login(PlayerPrefs.GetString("emailData"), PlayerPrefs.GetString("passwordData"), LoginCallback));
+            StartCoroutine(GameConstants.mainUser.Become(PlayerPrefs.GetString("sessionData"), LoginCallback));
             m_loginEmail = true;
         }
 
@@ -196,6 +196,8 @@ public class Init : MonoBehaviour {
 			
 			yield return null;
 		}
+		if(!FB.IsLoggedIn)
+			yield break; // the connection popup lets the player try again
 		
 		Debug.Log("Login at Parse with Facebook (3)... ");
 		
@@ -214,12 +216,15 @@ public class Init : MonoBehaviour {
 			}
 			yield return null;
 		}
+		if(!logInTask.IsCompleted)
+			yield break; // timed out: the connection popup lets the player try again
 
 		if (logInTask.Exception != null)
         {
             ShowConectionErrorPopup(false);
             Debug.LogError("Parse Login Error: " + logInTask.Exception.Message);
             yield return null;
+            yield break;
 		}
 		else
 		{

@@ -38,7 +38,7 @@ public class PopupNoLifeScript : GUIScript {
                 CloseGUI();
             }
 
-            if(curTime.Minutes >= GameConstants.lifeRefreshMinutes && !m_savingProcess){
+            if(curTime.TotalMinutes >= GameConstants.lifeRefreshMinutes && !m_savingProcess){
 
 				m_savingProcess = true;
 
@@ -52,7 +52,7 @@ public class PopupNoLifeScript : GUIScript {
                 StartCoroutine(GameConstants.mainUser.Save(AfterSavingUser));
             }
 
-            int realTime = (GameConstants.lifeRefreshMinutes - 1)  - curTime.Minutes;
+            int realTime = (GameConstants.lifeRefreshMinutes - 1)  - (int)curTime.TotalMinutes;
             
             string strTime = string.Format("{0:00}", realTime) + ":" + string.Format("{0:00}", 59 - curTime.Seconds);
             m_labelUpdatableByConstants[1].text = Localization.Get("MAINMENU_NO_LIFE_INFO_1") + strTime + "\n" +  Localization.Get("MAINMENU_NO_LIFE_INFO_2");
@@ -65,6 +65,8 @@ public class PopupNoLifeScript : GUIScript {
             CloseGUI();
         }else{
             Debug.Log("Saving User Error: " + result.errorMessage);
+            GUIPopupManager.GetInstance().ShowError();
+            m_savingProcess = false;
         }
     }
 

@@ -48,12 +48,8 @@ public class MatchDataScript : FriendInterface
 			{
 				m_sessionSprite.gameObject.SetActive(true);
 			}
-			NewFinishedGui.OnMarkAsRead += delegate(List<string> l) {
-				if( l.Contains(m_match.MatchId) )
-				{
-					m_sessionSprite.gameObject.SetActive(false);
-				}
-			};
+			NewFinishedGui.OnMarkAsRead -= HideNewMark;
+			NewFinishedGui.OnMarkAsRead += HideNewMark;
 			break;
 		}
 		m_curSession = sessionType;
@@ -93,6 +89,19 @@ public class MatchDataScript : FriendInterface
 		
 		m_winCounter[ 0 ].text = winCounter.ToString();
 		m_loseCounter[ 0 ].text = loseCounter.ToString();
+	}
+	
+	private void HideNewMark( List<string> l )
+	{
+		if( l.Contains(m_match.MatchId) )
+		{
+			m_sessionSprite.gameObject.SetActive(false);
+		}
+	}
+
+	void OnDestroy()
+	{
+		NewFinishedGui.OnMarkAsRead -= HideNewMark;
 	}
 	
 	private void ErrorImage( string message )

@@ -271,7 +271,7 @@ public class FastGameManager : MatchManager
     {
         GUIPopupManager.GetInstance().ShowWaiting();
         waitPopup = true;
-        EnableTimeOutServer(FinishGame);
+        EnableTimeOutServer(() => SaveTurnAgain(SavePlayerCompleted, SaveCompletedFinishGame));
         SaveMatchDataOnParse(true);
         GameConstants.SHOW_AD_MENU = true;
     }

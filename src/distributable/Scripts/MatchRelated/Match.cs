@@ -262,7 +262,7 @@ public class Match
         }
         if (matchType!=MatchType.Any)
         {
-            findQuery = findQuery.WhereEqualTo(FIELD_MATCH_TYPE,matchType);
+            findQuery = findQuery.WhereEqualTo(FIELD_MATCH_TYPE,(int)matchType);
         }
         findQuery=findQuery.Include(FIELD_PLAYERS);
         findQuery = findQuery.Limit(limit);
@@ -270,7 +270,7 @@ public class Match
 		var findTask = findQuery.FindAsync();
 		while(!findTask.IsCompleted) yield return null;
 
-		if(callback!=null) 	callback(InitMatches(findTask.Result));				
+		if(callback!=null) 	callback(findTask.Exception==null ? InitMatches(findTask.Result) : null);				
 	}
 	private Match[] InitMatches(IEnumerable<ParseObject> objs){
 		int i = 0;
@@ -400,7 +400,9 @@ public class Match
         return false;
     }
     public void ChangeMatchPlayers(string oldID,string newID){
-        CreatorId=newID;
+        if (CreatorId.Equals(oldID)) {
+            CreatorId=newID;
+        }
         if (TurnPlayerId.Equals(oldID)) {
             TurnPlayerId=newID;
         }

@@ -281,6 +281,15 @@ public class MatchManager : MonoBehaviour
 	{
 		m_isTimeOutServer = false;
 	}
+	// The time-out's retry at the end of a turn: the turn is counted already, only its saves run again.
+	protected void SaveTurnAgain(Action<MatchPlayer.Result> playerSaved, Action<Match.Result> matchSaved)
+	{
+		GUIPopupManager.GetInstance().ShowWaiting();
+		EnableTimeOutServer(() => SaveTurnAgain(playerSaved, matchSaved));
+		StartCoroutine(m_currentPlayer.Save(playerSaved));
+		StartCoroutine(m_currentMatch.Save(matchSaved));
+		StartCoroutine(m_userScoreWeekly.Save(SaveScoreWeeklyCallBack));
+	}
 	protected virtual void GoToMainMenuNoSaved()
 	{
 		DisableTimeOutServer();
@@ -311,6 +320,7 @@ public class MatchManager : MonoBehaviour
 		else
 		{
 			Debug.Log("Saving User Error: "+result.errorMessage);
+			GUIPopupManager.GetInstance().ShowError();
 		}
 	}
 }

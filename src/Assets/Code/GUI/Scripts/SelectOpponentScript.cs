@@ -59,7 +59,7 @@ public class SelectOpponentScript : GUIScript
 
         StartCoroutine(GameConstants.mainUser.GetRandomMatchPlayer(GetMatchPlayerCompleted, GameConstants.mainUser.Username));
 
-        EnableTimeOutServer(RandomOpponent);
+        EnableTimeOutServer(() => { waitCorountineGetOpponent = false; RandomOpponent(); }); // the retry asks again
     }
     #endregion
 

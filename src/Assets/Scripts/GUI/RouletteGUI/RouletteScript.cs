@@ -338,7 +338,7 @@ public class RouletteScript : GUIScript
 
         if (m_match != null)
         {
-            curRound = ((m_match.TurnsCompleted < 10) ? "0" + (m_match.TurnsCompleted + 1) : (m_match.TurnsCompleted + 1) + (string.Empty));
+            curRound = ((m_match.TurnsCompleted + 1 < 10) ? "0" + (m_match.TurnsCompleted + 1) : (m_match.TurnsCompleted + 1) + (string.Empty));
             maxRound = ((m_match.TurnsTotal < 10) ? "0" + m_match.TurnsTotal : m_match.TurnsTotal.ToString());
         }
         else
@@ -792,7 +792,7 @@ public class RouletteScript : GUIScript
         float gotoOthers = eachReduction;
         if (GameConstants.m_percentPerCategory[idx] < 0)
         {
-            gotoOthers = Mathf.Abs(GameConstants.m_percentPerCategory[idx]);
+            gotoOthers = eachReduction + GameConstants.m_percentPerCategory[idx]; // what was left of its share
             GameConstants.m_percentPerCategory[idx] = 0;
         }
 

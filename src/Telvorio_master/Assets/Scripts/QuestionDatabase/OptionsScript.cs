@@ -200,7 +200,7 @@ public class OptionsScript : GUIScript
 		
 		PlayerPrefs.SetString("isLogin",false.ToString());
 		PlayerPrefs.SetString("emailData",string.Empty);
-		PlayerPrefs.SetString("passwordData",string.Empty);
+		PlayerPrefs.SetString("sessionData",string.Empty);
 		
 		Application.LoadLevel( "init" );
 		PlayerPrefs.Save();

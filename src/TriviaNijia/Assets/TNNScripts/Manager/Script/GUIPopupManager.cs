@@ -197,7 +197,8 @@ public class GUIPopupManager : GUIScript
 
 	public void ShowWaiting(float timeOutDelay = 0, string title = "")
 	{
-		title = Localization.Get("POPUP_WAITING");
+		if (string.IsNullOrEmpty(title))
+			title = Localization.Get("POPUP_WAITING");
 		Show(Type.Aguarde, string.Empty, string.Empty, title);
 		if (timeOutDelay > 0)
 		{

@@ -610,7 +610,8 @@ public class MainMenuScript: GUIScript
                 GameConstants.life++;
                 GameConstants.SaveLife();
 
-                StartCoroutine(GameConstants.mainUser.Save(AfterSavingUser));
+                if (GameConstants.mainUser != null)
+                    StartCoroutine(GameConstants.mainUser.Save(AfterSavingUser));
             }
             int lifeRefreshMinutes = GameConstants.lifeRefreshMinutes - 1;
             m_powerUpsLabels[3].text = string.Format("{0:00}", lifeRefreshMinutes - difTime.Minutes) + ":" + string.Format("{0:00}", 59 - difTime.Seconds);
@@ -1073,6 +1074,7 @@ public class MainMenuScript: GUIScript
         else
         {
             Debug.Log("Error trying to get matches: no matches");
+            return; // the time-out offers to try again
         }
         m_allMatchesExpired = new Match[0];
         m_loadMatchFinished = true;
@@ -1093,6 +1095,7 @@ public class MainMenuScript: GUIScript
         else
         {
             Debug.Log("Error trying to get matches: no matches");
+            return; // the time-out offers to try again
         }
 
         m_loadMatchStarted = true;
@@ -1485,6 +1488,8 @@ public class MainMenuScript: GUIScript
         {
             //Reset
             m_achievementPopupList.Clear();
+            m_achievementID.Clear();
+            achievementPopupListIndex = 0;
             Profile.instance.SaveInventory(true);
             SetBackButton();
         }
