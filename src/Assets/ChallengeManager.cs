@@ -71,9 +71,9 @@ public class ChallengeManager : MatchManager
 
         if (GameConstants.showNoCoinPopup)
         {
-            m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIPopupType.popup_nocoin, false, GUIManager.GUIType.None);
-            ((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIPopupType.popup_nocoin).m_scriptReference).type = PopupNoCoinType.COIN;
-            m_guiReference.CurGUIManager.ShowGUI((int)GUIPopupType.popup_nocoin, true);
+            m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin, false, GUIManager.GUIType.None);
+            ((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference).type = PopupNoCoinType.COIN;
+            m_guiReference.CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
             GameConstants.showNoCoinPopup = false;
         }
     }
@@ -133,7 +133,7 @@ public class ChallengeManager : MatchManager
                 VerifyFinishGame();
             }
 
-            if (m_guiReference.CurGUIManager.GetGUI((int)GUIPopupType.popup_powerup) != null)
+            if (m_guiReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.Popup_PowerUp) != null)
             {
                 waitPopup = true;                
             }
@@ -242,7 +242,7 @@ public class ChallengeManager : MatchManager
 
         if (CurrentMatch.TurnPlayerIndex == (CurrentMatch.MatchPlayers.Length - 1))
         {
-            m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIPopupType.popup_achievment, false, GUIManager.GUIType.None);
+            m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Result, false, GUIManager.GUIType.None);
             ParseAnalyticsManager.instance.TrackPartidas(GameConstants.P_ANALYTICS_CHALLENGE_KEY, CurrentMatch.MatchPlayers.Length, CurrentMatch.TurnsCompleted, GameConstants.P_ANALYTICS_M_STATUS_MCOMPLETE);
             m_guiReference.m_curAction = InGameScript.ActionInGame.Go_To_Result2;
             SaveMatchDataOnParse(true);
@@ -327,7 +327,7 @@ public class ChallengeManager : MatchManager
     {
         if (result.sucess)
         {
-            m_guiReference.CurGUIManager.CloseGUI((int)GUIPopupType.popup_loading, true);
+            m_guiReference.CurGUIManager.CloseGUI((int)GUIManager.GUIType.InGame, true);
             waitPopup = false;
             DisableTimeOutServer();
         }
@@ -405,9 +405,9 @@ public class ChallengeManager : MatchManager
             }
             else
             {
-                m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIPopupType.popup_nocoin, false, GUIManager.GUIType.None);
-                ((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIPopupType.popup_nocoin).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
-                m_guiReference.CurGUIManager.ShowGUI((int)GUIPopupType.popup_nocoin, true);
+                m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin, false, GUIManager.GUIType.None);
+                ((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
+                m_guiReference.CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
                 GameConstants.showNoCoinPopup = true;
             }
         }
@@ -415,10 +415,10 @@ public class ChallengeManager : MatchManager
 
     private void ShowPopupPowerUp()
     {
-        m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIPopupType.popup_powerup, false, GUIManager.GUIType.None);
-        GUIHelper h = m_guiReference.CurGUIManager.GetGUIHelper((int)GUIPopupType.popup_powerup);
+        m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_PowerUp, false, GUIManager.GUIType.None);
+        GUIHelper h = m_guiReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_PowerUp);
         ((PopupPowerupScript)h.m_scriptReference).m_curPowerUpType = PopupPowerupScript.PowerUpSelectionType.overtime;
-        m_guiReference.CurGUIManager.ShowGUI((int)GUIPopupType.popup_powerup, true);
+        m_guiReference.CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_PowerUp, true);
         waitPopup = true;
     }
 

@@ -39,7 +39,7 @@ public class SendGiroFriendsScript : GUIScript
             SetBackButton();
         }
         else
-            GUIPopupManager.GetInstance().ShowFacebookLoginPopup(Localization.Get("POPUP_FACEBOOK_LOGIN_MESSAGE"), new GUIPopupManager.FunctionToCall(CurGUIManager.GetGUIHelper((int)GUIManager.GUINames.CGFriends).FacebookLogin), new GUIPopupManager.FunctionToCall(CloseGiro));
+            GUIPopupManager.GetInstance().ShowFacebookLoginPopup(Localization.Get("POPUP_FACEBOOK_LOGIN_MESSAGE"), new GUIPopupManager.FunctionToCall(CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.SendGiro).FacebookLogin), new GUIPopupManager.FunctionToCall(CloseGiro));
 
     }
 
@@ -608,10 +608,10 @@ public class SendGiroFriendsScript : GUIScript
 
         BackButtonHandler.instance.ResetButtonFunction();
 
-        if (CurGUIManager.GetGUI((int)GUIManager.GUINames.Perfil) != null)
-            ((PerfilScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUINames.Perfil).m_scriptReference).ReinitGUI();
+        if (CurGUIManager.GetGUI((int)GUIManager.GUIType.Perfil) != null)
+            ((PerfilScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference).ReinitGUI();
 
-        CurGUIManager.CloseGUI((int)GUIManager.GUINames.CGFriends, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.SendGiro, true);
     }
 
     public override void FinishFade()
@@ -627,12 +627,12 @@ public class SendGiroFriendsScript : GUIScript
             IsShow = false;
             IsFadeOut = false;
 
-            if (CurGUIManager.GetGUI((int)GUIManager.GUINames.Perfil))
-                CurGUIManager.GetGUIHelper((int)GUIManager.GUINames.Perfil).m_scriptReference.GetComponent<PerfilScript>().SetBackButton();
+            if (CurGUIManager.GetGUI((int)GUIManager.GUIType.Perfil))
+                CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference.GetComponent<PerfilScript>().SetBackButton();
             else if (lastBackFunction != null)
                 BackButtonHandler.instance.SetButtonFunction(lastBackFunction);
 
-            CurGUIManager.DestroyGUI((int)GUIManager.GUINames.CGFriends);
+            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.SendGiro);
             PlayerPrefs.Save();
         }
     }

@@ -101,7 +101,7 @@ public class ShopScript : GUIScript
     public void ShowHelpGUI()
     {
         BackButtonHandler.instance.ResetButtonFunction();
-        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUINames.HelpText, true);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Help, true);
     }
 
     public void CheckPurchases()
@@ -216,9 +216,9 @@ public class ShopScript : GUIScript
                 }
                 else
                 {
-                    CurGUIManager.InstantiateNewGUI((int)GUIManager.GUINames.CGPopupNoCoin, false);
-                    ((PopupNoCoinScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUINames.CGPopupNoCoin).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
-                    CurGUIManager.ShowGUI((int)GUIManager.GUINames.CGPopupNoCoin, true);
+                    CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin, false);
+                    ((PopupNoCoinScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
+                    CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
                 }
 
                 break;
@@ -235,18 +235,18 @@ public class ShopScript : GUIScript
 
     public void CloseShop()
     {
-        if (CurGUIManager.GetGUI((int)GUIManager.GUINames.MainMenu) != null)
-            ((MainMenuScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUINames.MainMenu).m_scriptReference).ReinitGUI();
+        if (CurGUIManager.GetGUI((int)GUIManager.GUIType.MainMenu) != null)
+            ((MainMenuScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).m_scriptReference).ReinitGUI();
 
         if (IsFadeIn || IsFadeOut)
             return;
 
         BackButtonHandler.instance.ResetButtonFunction();
 
-        if (CurGUIManager.GetGUI((int)GUIManager.GUINames.Perfil) != null)
-            ((PerfilScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUINames.Perfil).m_scriptReference).ReinitGUI();
+        if (CurGUIManager.GetGUI((int)GUIManager.GUIType.Perfil) != null)
+            ((PerfilScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference).ReinitGUI();
 
-        CurGUIManager.CloseGUI((int)GUIManager.GUINames.Shop, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Shop, true);
 
     }
     public override void FinishFade()
@@ -262,11 +262,11 @@ public class ShopScript : GUIScript
         {
             IsShow = false;
             IsFadeOut = false;
-            if (CurGUIManager.GetGUI((int)GUIManager.GUINames.Perfil))
-                CurGUIManager.GetGUIHelper((int)GUIManager.GUINames.Perfil).m_scriptReference.GetComponent<PerfilScript>().SetBackButton();
+            if (CurGUIManager.GetGUI((int)GUIManager.GUIType.Perfil))
+                CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference.GetComponent<PerfilScript>().SetBackButton();
             else if (lastBackFunction != null)
                 BackButtonHandler.instance.SetButtonFunction(lastBackFunction);
-            CurGUIManager.DestroyGUI((int)GUIManager.GUINames.Shop);
+            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Shop);
         }
 
 

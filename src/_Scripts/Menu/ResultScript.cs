@@ -173,7 +173,7 @@ public class ResultScript : GUIScript
         {
             return;
         }
-        CurGUIManager.CloseGUI((int)GUIManager.GUIType.LoseOrWonScreen, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Result, true);
     }
 
     public void Share() {
@@ -230,7 +230,7 @@ public class ResultScript : GUIScript
         {
             IsShow = false;
             IsFadeOut = false;
-            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.LoseOrWonScreen);
+            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Result);
         }
     }
 
@@ -273,7 +273,7 @@ public class ResultScript : GUIScript
 
                         GameConstants.opponentList = tempPlayer;
 
-                        CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.LoseOrWonScreen).ShowRouletteGUI(false);
+                        CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Result).ShowRouletteGUI(false);
                     }
                     break;
                 case Match.MatchType.Challenge:
@@ -301,11 +301,11 @@ public class ResultScript : GUIScript
                     break;
             }
 
-            CurGUIManager.CloseGUI((int)GUIManager.GUIType.LoseOrWonScreen, true);
+            CurGUIManager.CloseGUI((int)GUIManager.GUIType.Result, true);
         }
         else
         {
-            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.LifeShop, true);
+            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoLife, true);
         }
     }
 }

@@ -74,7 +74,7 @@ public class ResultSimulationScript : GUIScript
     public void GoToMainMenu()
     {
         m_curAction = ActionResultSimulation.Go_To_Main_Menu;
-        CurGUIManager.CloseGUI((int)GUIManager.GUIType.SimulationEndScreen, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Result_Simulation, true);
     }
 
     public void PlayAgain()
@@ -88,7 +88,7 @@ public class ResultSimulationScript : GUIScript
         l_simulationManager.Init();
         l_simulationManager.InitMatch();
 
-        CurGUIManager.CloseGUI((int)GUIManager.GUIType.SimulationEndScreen, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Result_Simulation, true);
     }
 
     #endregion
@@ -119,7 +119,7 @@ public class ResultSimulationScript : GUIScript
         {
             IsShow = false;
             IsFadeOut = false;
-            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.SimulationEndScreen);
+            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Result_Simulation);
         }
     }
 

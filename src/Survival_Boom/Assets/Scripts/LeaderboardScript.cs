@@ -87,12 +87,12 @@ public class LeaderboardScript : GUIScript
 			return;
 
 		BackButtonHandler.instance.ResetButtonFunction();
-		CurGUIManager.InstantiateNewGUI(Enums.GUI.PROFILE, true, GUIManager.GUIType.None);
-		if (CurGUIManager.GetGUI(Enums.GUI.PROFILE) != null)
+		CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Perfil, true, GUIManager.GUIType.None);
+		if (CurGUIManager.GetGUI((int)GUIManager.GUIType.Perfil) != null)
 		{
-			((PerfilScript)CurGUIManager.GetGUIHelper(Enums.GUI.PROFILE).m_scriptReference).ReinitGUI();
+			((PerfilScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference).ReinitGUI();
 		}
-		CurGUIManager.CloseGUI(Enums.GUI.RANKING, true);
+		CurGUIManager.CloseGUI((int)GUIManager.GUIType.Ranking, true);
 	}
 
 	public override void FinishFade()
@@ -107,8 +107,8 @@ public class LeaderboardScript : GUIScript
 		{
 			IsShow = false;
 			IsFadeOut = false;
-			CurGUIManager.GetGUIHelper(Enums.GUI.PROFILE).m_scriptReference.GetComponent<PerfilScript>().SetBackButton();
-			CurGUIManager.DestroyGUI(Enums.GUI.RANKING);
+			CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference.GetComponent<PerfilScript>().SetBackButton();
+			CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Ranking);
 		}
 	}
 

@@ -146,15 +146,15 @@ public class PerfilPlayerScript : GUIScript {
             return;
         }
 
-        if ( CurGUIManager.GetGUI(Enums.GUI.MAINMENU) != null ){
-            ((MainMenuScript)CurGUIManager.GetGUIHelper(Enums.GUI.MAINMENU).m_scriptReference).ReinitGUI();
+        if ( CurGUIManager.GetGUI((int)GUIManager.GUIType.MainMenu) != null ){
+            ((MainMenuScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).m_scriptReference).ReinitGUI();
         }
 
-        if ( CurGUIManager.GetGUI(Enums.GUI.PROFILE) != null ){
-            ((PerfilScript)CurGUIManager.GetGUIHelper(Enums.GUI.PROFILE).m_scriptReference).ReinitGUI();
+        if ( CurGUIManager.GetGUI((int)GUIManager.GUIType.Perfil) != null ){
+            ((PerfilScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference).ReinitGUI();
         }
 
-        CurGUIManager.CloseGUI(Enums.GUI.PROFILE_PLAYER, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Perfil_Player, true);
 	}
 
 	public override void FinishFade (){
@@ -175,7 +175,7 @@ public class PerfilPlayerScript : GUIScript {
                 lastButton();
             }
 			
-			CurGUIManager.DestroyGUI(Enums.GUI.PROFILE_PLAYER);
+			CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Perfil_Player);
 		}
 
 	}

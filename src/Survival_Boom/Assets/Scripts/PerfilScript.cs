@@ -82,37 +82,37 @@ public class PerfilScript : GUIScript {
             return;
         }
 
-        if ( CurGUIManager.GetGUI(Enums.GUI.MAINMENU) != null ){
-            ((MainMenuScript)CurGUIManager.GetGUIHelper(Enums.GUI.MAINMENU).m_scriptReference).ReinitGUI();
+        if ( CurGUIManager.GetGUI((int)GUIManager.GUIType.MainMenu) != null ){
+            ((MainMenuScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).m_scriptReference).ReinitGUI();
         }
 
-        CurGUIManager.CloseGUI(Enums.GUI.PROFILE, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Perfil, true);
 	}
 	
 	// Perfil scene options
 	public void GoToOptions () {
         BackButtonHandler.instance.ResetButtonFunction();
 
-        CurGUIManager.InstantiateNewGUI( Enums.GUI.OPTIONS, true );
+        CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.Options, true );
 	}
 	
 	public void GoToHelp () {
         BackButtonHandler.instance.ResetButtonFunction();
 
-        CurGUIManager.InstantiateNewGUI( Enums.GUI.HELP, true );
+        CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.Help, true );
 	}
 	
 	public void GoToSendGiros () {
         BackButtonHandler.instance.ResetButtonFunction();
 
-        CurGUIManager.InstantiateNewGUI( Enums.GUI.SEND_GIROS, true );
+        CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.SendGiro, true );
 	}
 	
 	public void GoToShop(){
         
         BackButtonHandler.instance.ResetButtonFunction();
 
-        CurGUIManager.InstantiateNewGUI( Enums.GUI.SHOP, true );
+        CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.Shop, true );
 	}
 	
 	public void ShowAbout() {
@@ -135,9 +135,9 @@ public class PerfilScript : GUIScript {
 			IsShow = false;
 			IsFadeOut = false;
 
-            ( (MainMenuScript)CurGUIManager.GetGUIHelper(Enums.GUI.MAINMENU).m_scriptReference ).GetComponent<MainMenuScript>().SetBackButton();
+            ( (MainMenuScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).m_scriptReference ).GetComponent<MainMenuScript>().SetBackButton();
 
-            CurGUIManager.DestroyGUI(Enums.GUI.PROFILE);
+            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Perfil);
 		}
 	}
 
@@ -149,7 +149,7 @@ public class PerfilScript : GUIScript {
         if(GameConstants.SUBSCRIPTION_ESTUDO || GameConstants.SUBSCRIPTION_SIMULADO){
             GUIPopupManager.GetInstance().Show(GUIPopupManager.Type.Message, Localization.Get("POPUP_VERIFY_MESSAGE"), Localization.Get("POPUP_VERIFY_TITLE"));
         }else{
-            CurGUIManager.InstantiateNewGUI( Enums.GUI.PROMOTIONAL_CODE, true );
+            CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.Popup_Promotial_Code, true );
         }
     }
 
@@ -157,25 +157,25 @@ public class PerfilScript : GUIScript {
 
         BackButtonHandler.instance.ResetButtonFunction();
 
-        CurGUIManager.InstantiateNewGUI(Enums.GUI.ACHIEVEMENTS, true);
-        CurGUIManager.CloseGUI(Enums.GUI.PROFILE, true);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Achievement, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Perfil, true);
     }
 
     public void GoToRankingGUI() {
 
         BackButtonHandler.instance.ResetButtonFunction();
 
-        CurGUIManager.InstantiateNewGUI(Enums.GUI.RANKING, true);
-        CurGUIManager.CloseGUI(Enums.GUI.PROFILE, true);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Ranking, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Perfil, true);
     }
 
     public void GoToPerfilPlayer () {
 
         BackButtonHandler.instance.ResetButtonFunction();
 
-        CurGUIManager.InstantiateNewGUI( Enums.GUI.PROFILE_PLAYER, true );
+        CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.Perfil_Player, true );
 
-        CurGUIManager.GetGUIHelper(Enums.GUI.PROFILE_PLAYER).m_scriptReference.GetComponent<PerfilPlayerScript>().lastButton = SetBackButton;
+        CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil_Player).m_scriptReference.GetComponent<PerfilPlayerScript>().lastButton = SetBackButton;
     }
 
     public void ReinitGUI () {

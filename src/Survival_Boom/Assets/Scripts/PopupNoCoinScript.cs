@@ -76,7 +76,7 @@ public class PopupNoCoinScript : GUIScript {
     }
 
 	public void CloseGUI () {
-        CurGUIManager.CloseGUI(Enums.GUI.NO_COIN_POPUP, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
 	}
 	
 	public override void FinishFade (){
@@ -94,7 +94,7 @@ public class PopupNoCoinScript : GUIScript {
             IsFadeOut = false;
 
             BackButtonHandler.instance.SetButtonFunction( lastBackFunction );
-            CurGUIManager.DestroyGUI(Enums.GUI.NO_COIN_POPUP);
+            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Popup_NoCoin);
 		}
 	}
 

@@ -80,18 +80,18 @@ public class PopupNoLifeScript : GUIScript {
 		if( IsFadeOut ){		
 			IsShow = false;
 			IsFadeOut = false;
-		    CurGUIManager.DestroyGUI(Enums.GUI.NO_LIFE_POPUP);
+		    CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Popup_NoLife);
 		}
 		
 	}
 
 	public void CloseGUI () {
-		CurGUIManager.CloseGUI(Enums.GUI.NO_LIFE_POPUP, true);
+		CurGUIManager.CloseGUI((int)GUIManager.GUIType.Popup_NoLife, true);
 	}
 
     public void BuyLife() {
         IAPManager.instance.BuyConsumableProduct( IAPManager.product(10), new IAPManager.InGameProduct(0,0,GameConstants.maxLife) );
-        CurGUIManager.CloseGUI(Enums.GUI.NO_LIFE_POPUP, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Popup_NoLife, true);
     }
 	    
 }

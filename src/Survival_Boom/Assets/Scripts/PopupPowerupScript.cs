@@ -67,7 +67,7 @@ public class PopupPowerupScript : GUIScript {
 	}
 		
 	public void CloseGUI () {
-        CurGUIManager.CloseGUI( Enums.GUI.POWERUP, true );
+        CurGUIManager.CloseGUI( (int)GUIManager.GUIType.Popup_PowerUp, true );
 	}
 	
 	public override void FinishFade (){
@@ -99,7 +99,7 @@ public class PopupPowerupScript : GUIScript {
 			
             PlayerPrefs.Save();
 
-            UIPanel matchPanel = CurGUIManager.GetGUI( Enums.GUI.MATCH ); 
+            UIPanel matchPanel = CurGUIManager.GetGUI( (int)GUIManager.GUIType.InGame ); 
             if ( matchPanel != null ) {
                 matchPanel.GetComponentInChildren<MatchManager>().WaitPopup = false;
                 matchPanel.GetComponentInChildren<MatchManager>().EnableAnswerButton(true);
@@ -108,7 +108,7 @@ public class PopupPowerupScript : GUIScript {
 			IsShow = false;
 			IsFadeOut = false;
 
-		    CurGUIManager.DestroyGUI(Enums.GUI.POWERUP);
+		    CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Popup_PowerUp);
 		}
 	}
 

@@ -91,9 +91,9 @@ public class FastGameManager : MatchManager
 
         if (GameConstants.showNoCoinPopup)
         {
-            m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIPopupType.popup_nocoin, false, GUIManager.GUIType.None);
-            ((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIPopupType.popup_nocoin).m_scriptReference).type = PopupNoCoinType.COIN;
-            m_guiReference.CurGUIManager.ShowGUI((int)GUIPopupType.popup_nocoin, true);
+            m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin, false, GUIManager.GUIType.None);
+            ((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference).type = PopupNoCoinType.COIN;
+            m_guiReference.CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
             GameConstants.showNoCoinPopup = false;
         }
     }
@@ -164,7 +164,7 @@ public class FastGameManager : MatchManager
                 VerifyFinishGame();
             }
 
-            if (m_guiReference.CurGUIManager.GetGUI((int)GUIPopupType.popup_powerup) != null)
+            if (m_guiReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.Popup_PowerUp) != null)
             {
                 waitPopup = true;
             }
@@ -365,7 +365,7 @@ public class FastGameManager : MatchManager
 
         if (m_currentMatch.Status == Match.StatusType.Finished)
         {
-            m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIPopupType.popup_achievment, false, GUIManager.GUIType.None);
+            m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Result, false, GUIManager.GUIType.None);
             ParseAnalyticsManager.instance.TrackPartidas(GameConstants.P_ANALYTICS_FASTGAME_KEY, CurrentMatch.MatchPlayers.Length, CurrentMatch.TurnsCompleted, GameConstants.P_ANALYTICS_M_STATUS_MCOMPLETE);
             m_guiReference.m_curAction = InGameScript.ActionInGame.Go_To_Result2;
         }
@@ -405,9 +405,9 @@ public class FastGameManager : MatchManager
             }
             else
             {
-                m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIPopupType.popup_nocoin, false, GUIManager.GUIType.None);
-                ((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIPopupType.popup_nocoin).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
-                m_guiReference.CurGUIManager.ShowGUI((int)GUIPopupType.popup_nocoin, true);
+                m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin, false, GUIManager.GUIType.None);
+                ((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
+                m_guiReference.CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
                 GameConstants.showNoCoinPopup = true;
             }
         }
@@ -415,10 +415,10 @@ public class FastGameManager : MatchManager
 
     private void ShowPopupPowerUp()
     {
-        m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIPopupType.popup_powerup, false, GUIManager.GUIType.None);
-        GUIHelper h = m_guiReference.CurGUIManager.GetGUIHelper((int)GUIPopupType.popup_powerup);
+        m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_PowerUp, false, GUIManager.GUIType.None);
+        GUIHelper h = m_guiReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_PowerUp);
         ((PopupPowerupScript)h.m_scriptReference).m_curPowerUpType = PopupPowerupScript.PowerUpSelectionType.overtime;
-        m_guiReference.CurGUIManager.ShowGUI((int)GUIPopupType.popup_powerup, true);
+        m_guiReference.CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_PowerUp, true);
         waitPopup = true;
     }
 }

@@ -186,8 +186,8 @@ public class SelectFriendWithTypeScript : GUIScript
         if (IsFadeOut || IsFadeIn)
             return;
 
-        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIList.Select_Opponent, true, GUIManager.GUIType.None);
-        CurGUIManager.CloseGUI((int)GUIManager.GUIList.Select_Friends, true);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Select_Opponents, true, GUIManager.GUIType.None);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Friends, true);
     }
 
     public void GoToConfirm()
@@ -195,8 +195,8 @@ public class SelectFriendWithTypeScript : GUIScript
         if (IsFadeOut || IsFadeIn)
             return;
 
-        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIList.Configurable_Confirm, true, GUIManager.GUIType.None);
-        CurGUIManager.CloseGUI((int)GUIManager.GUIList.Select_Friends, true);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Select_Friends_advanced, true, GUIManager.GUIType.None);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Friends, true);
     }
 
     public override void FinishFade()
@@ -211,7 +211,7 @@ public class SelectFriendWithTypeScript : GUIScript
             this.IsShow = false;
             this.IsFadeOut = false;
             
-            CurGUIManager.DestroyGUI((int)GUIManager.GUIList.Select_Friends); 
+            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Select_Friends); 
         }
 
     }
@@ -220,15 +220,15 @@ public class SelectFriendWithTypeScript : GUIScript
     #region Functions
     private void FastGameWithRandomPlayer()
     {
-        CurGUIManager.GetGUIHelper((int)GUIManager.GUIList.Select_Friends).ShowRouletteGUI(false, false, false, null);
-        CurGUIManager.CloseGUI((int)GUIManager.GUIList.Select_Friends, true);
+        CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Select_Friends).ShowRouletteGUI(false, false, false, null);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Friends, true);
     }
 
     private void ChallengeWithRandomPlayer()
     {
-        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIList.Challenge, false, GUIManager.GUIType.None);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.InGame, false, GUIManager.GUIType.None);
 
-        GameObject curGO = CurGUIManager.GetGUI((int)GUIManager.GUIList.Challenge).gameObject;
+        GameObject curGO = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).gameObject;
         ChallengeManager challMngr = curGO.GetComponent<ChallengeManager>();
         MatchManager[] matchMngrLst = curGO.GetComponents<MatchManager>();
 
@@ -245,14 +245,14 @@ public class SelectFriendWithTypeScript : GUIScript
         challMngr.Init();
         challMngr.InitMatch();
 
-        CurGUIManager.ShowGUI((int)GUIManager.GUIList.Challenge, true);
+        CurGUIManager.ShowGUI((int)GUIManager.GUIType.InGame, true);
 
         if (GameConstants.currentMatch == null)
         {
             challMngr.CreateNewMatch();
         }
 
-        CurGUIManager.CloseGUI((int)GUIManager.GUIList.Select_Friends, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Friends, true);
     }
 
     protected override void VerifyTimeOut(float curDelta)

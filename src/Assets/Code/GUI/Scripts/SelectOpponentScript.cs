@@ -25,8 +25,8 @@ public class SelectOpponentScript : GUIScript
         if (IsFadeOut || IsFadeIn)
             return;
 
-        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIList.Game_Type, true, GUIManager.GUIType.None);
-        CurGUIManager.CloseGUI((int)GUIManager.GUIList.Select_Opponent, true);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Select_Game_type, true, GUIManager.GUIType.None);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Opponents, true);
     }
 
     public void FacebookOpponent()
@@ -37,13 +37,13 @@ public class SelectOpponentScript : GUIScript
                 return;
             BackButtonHandler.instance.ResetButtonFunction();
             GameConstants.opponentList = new List<MatchPlayer>(); //Request user to pick an opponent.
-            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIList.Select_Friends, true, GUIManager.GUIType.None);
+            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Select_Friends, true, GUIManager.GUIType.None);
 
-            CurGUIManager.CloseGUI((int)GUIManager.GUIList.Select_Opponent, true);
+            CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Opponents, true);
         }
         else
         {
-            GUIPopupManager.GetInstance().ShowFacebookLoginPopup(Localization.Get("POPUP_FACEBOOK_LOGIN_MESSAGE"), CurGUIManager.GetGUIHelper((int)GUIManager.GUIList.Select_Opponent).FacebookLogin, null);
+            GUIPopupManager.GetInstance().ShowFacebookLoginPopup(Localization.Get("POPUP_FACEBOOK_LOGIN_MESSAGE"), CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Select_Opponents).FacebookLogin, null);
         }
     }
 
@@ -76,7 +76,7 @@ public class SelectOpponentScript : GUIScript
             this.IsShow = false;
             this.IsFadeOut = false;
 
-            CurGUIManager.DestroyGUI((int)GUIManager.GUIList.Select_Opponent);
+            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Select_Opponents);
         }
     }
     #endregion
@@ -104,8 +104,8 @@ public class SelectOpponentScript : GUIScript
         GUIPopupManager.GetInstance().Hide();
             if (GameConstants.matchMode == GameTypeScript.ActionGameType.Challenge_Game)
             {
-                CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIList.Select_Opponent_GameType, true, GUIManager.GUIType.None);
-                CurGUIManager.CloseGUI((int)GUIManager.GUIList.Select_Opponent, true);
+                CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Challenge_Random, true, GUIManager.GUIType.None);
+                CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Opponents, true);
             }
             if (GameConstants.matchMode == GameTypeScript.ActionGameType.Fast_Game)
             {
@@ -115,8 +115,8 @@ public class SelectOpponentScript : GUIScript
 
     private void FastGameWithRandomPlayer()
     {
-        CurGUIManager.GetGUIHelper((int)GUIManager.GUIList.Select_Opponent).ShowRouletteGUI(false, false, false, null);
-        CurGUIManager.CloseGUI((int)GUIManager.GUIList.Select_Opponent, true);
+        CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Select_Opponents).ShowRouletteGUI(false, false, false, null);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Opponents, true);
     }
 
     protected override void VerifyTimeOut(float curDelta)

@@ -82,7 +82,7 @@ public class SelectFriendScript : GUIScript
         {
             this.IsShow = false;
             this.IsFadeOut = false;
-            CurGUIManager.DestroyGUI((int)GUIManager.Screens.SELECT_FRIEND);
+            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Select_Friends_advanced);
         }
     }
 
@@ -92,8 +92,8 @@ public class SelectFriendScript : GUIScript
             return;
 
 
-        CurGUIManager.InstantiateNewGUI((int)GUIManager.Screens.FRIENDS, true);
-        CurGUIManager.CloseGUI((int)GUIManager.Screens.SELECT_FRIEND, true);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Select_Friends, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Friends_advanced, true);
     }
 
     public void GoToConfirm()
@@ -110,14 +110,14 @@ public class SelectFriendScript : GUIScript
             ChallengeMultiplayer();
         }
 
-        CurGUIManager.CloseGUI((int)GUIManager.Screens.SELECT_FRIEND, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Friends_advanced, true);
     }
 
     private void ChallengeMultiplayer()
     {
-        CurGUIManager.InstantiateNewGUI((int)GUIManager.Screens.CHALLENGE, false);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.InGame, false);
 
-        GameObject curGUIStuff = CurGUIManager.GetGUI((int)GUIManager.Screens.CHALLENGE).gameObject;
+        GameObject curGUIStuff = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).gameObject;
         ChallengeManager curChallengeManager = curGUIStuff.GetComponent<ChallengeManager>();
 
         MatchManager[] m_allSystemMatchManager = curGUIStuff.GetComponents<MatchManager>();
@@ -133,20 +133,20 @@ public class SelectFriendScript : GUIScript
         curChallengeManager.SetOpponent(GameConstants.opponentList.ToArray());
         curChallengeManager.Init();
         curChallengeManager.InitMatch();
-        CurGUIManager.ShowGUI((int)GUIManager.Screens.CHALLENGE, true);
+        CurGUIManager.ShowGUI((int)GUIManager.GUIType.InGame, true);
 
         if (GameConstants.currentMatch == null)
         {
             curChallengeManager.CreateNewMatch();
         }
 
-        CurGUIManager.CloseGUI((int)GUIManager.Screens.SELECT_FRIEND, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Friends_advanced, true);
     }
 
     private void FastGameMultiplayer()
     {
-        CurGUIManager.GetGUIHelper((int)GUIManager.Screens.SELECT_FRIEND).ShowRouletteGUI();
-        CurGUIManager.CloseGUI((int)GUIManager.Screens.SELECT_FRIEND, true);
+        CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Select_Friends_advanced).ShowRouletteGUI();
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Friends_advanced, true);
     }
 
     public override void UpdateLabelByConstant()

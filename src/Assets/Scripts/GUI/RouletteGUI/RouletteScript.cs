@@ -306,9 +306,9 @@ public class RouletteScript : GUIScript
 
         if (GameConstants.showNoCoinPopup)
         {
-            CurGUIManager.InstantiateNewGUI((int)GUIManager.Screens.POPUP_NOCOIN, false);
-            ((PopupNoCoinScript)CurGUIManager.GetGUIHelper((int)GUIManager.Screens.POPUP_NOCOIN).m_scriptReference).type = PopupNoCoinType.COIN;
-            CurGUIManager.ShowGUI((int)GUIManager.Screens.POPUP_NOCOIN, true);
+            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin, false);
+            ((PopupNoCoinScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference).type = PopupNoCoinType.COIN;
+            CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
             GameConstants.showNoCoinPopup = false;
         }
 	}
@@ -469,9 +469,9 @@ public class RouletteScript : GUIScript
     {
         if (m_learnMode)
         {
-            CurGUIManager.InstantiateNewGUI((int)GUIManager.Screens.CHALLENGE, false);
+            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.InGame, false);
 
-            GameObject curGUIStuff = CurGUIManager.GetGUI((int)GUIManager.Screens.CHALLENGE).gameObject;
+            GameObject curGUIStuff = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).gameObject;
             LearnGame curChallengeManager = curGUIStuff.GetComponent<LearnGame>();
 
             MatchManager[] m_allSystemMatchManager = curGUIStuff.GetComponents<MatchManager>();
@@ -487,18 +487,18 @@ public class RouletteScript : GUIScript
             curChallengeManager.CurCategory = curType;
             curChallengeManager.Init();
             curChallengeManager.InitMatch();
-            CurGUIManager.ShowGUI((int)GUIManager.Screens.CHALLENGE, true);
+            CurGUIManager.ShowGUI((int)GUIManager.GUIType.InGame, true);
         }
         else
         {
-            CurGUIManager.InstantiateNewGUI((int)GUIManager.Screens.CATEGORY, false);
-            GameObject curGUIStuff = CurGUIManager.GetGUI((int)GUIManager.Screens.CATEGORY).gameObject;
+            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Category, false);
+            GameObject curGUIStuff = CurGUIManager.GetGUI((int)GUIManager.GUIType.Category).gameObject;
             curGUIStuff.GetComponent<CategoryScript>().Init();
             curGUIStuff.GetComponent<CategoryScript>().SetCategory(curType);
-            CurGUIManager.ShowGUI((int)GUIManager.Screens.CATEGORY, true);
+            CurGUIManager.ShowGUI((int)GUIManager.GUIType.Category, true);
         }
         
-        CurGUIManager.CloseGUI((int)GUIManager.Screens.ROULETTE, true);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.Roulette, true);
     }
 
 	
@@ -528,8 +528,8 @@ public class RouletteScript : GUIScript
         if (this.IsFadeOut || this.IsFadeIn)
             return;
 
-        CurGUIManager.DestroyGUI((int)GUIManager.Screens.CHALLENGE);
-        CurGUIManager.InstantiateNewGUI((int)GUIManager.Screens.MAIN, true, GUIManager.GUIType.Roulette);
+        CurGUIManager.DestroyGUI((int)GUIManager.GUIType.InGame);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.MainMenu, true, GUIManager.GUIType.Roulette);
     }
 
     public override void FinishFade()
@@ -549,7 +549,7 @@ public class RouletteScript : GUIScript
         {
             this.IsShow = false;
             this.IsFadeOut = false;
-            CurGUIManager.DestroyGUI((int)GUIManager.Screens.ROULETTE);
+            CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Roulette);
         }
     }
 

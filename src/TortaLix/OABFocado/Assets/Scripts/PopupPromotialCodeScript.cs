@@ -64,18 +64,18 @@ public class PopupPromotialCodeScript : GUIScript {
         {
 			IsShow = false;
 			IsFadeOut = false;
-            ((PerfilScript)CurGUIManager.GetGUIHelper(Enums.GUI.PROFILE).m_scriptReference).SetBackButton();
-		    CurGUIManager.DestroyGUI( Enums.GUI.PROMOTIONAL_CODE );
+            ((PerfilScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference).SetBackButton();
+		    CurGUIManager.DestroyGUI( (int)GUIManager.GUIType.Popup_Promotial_Code );
 		}
 	}
 
     public void CloseGUI ()
     {
-        if ( CurGUIManager.GetGUI( Enums.GUI.PROFILE ) != null ){
-            ((PerfilScript)CurGUIManager.GetGUIHelper(Enums.GUI.PROFILE).m_scriptReference).ReinitGUI();
+        if ( CurGUIManager.GetGUI( (int)GUIManager.GUIType.Perfil ) != null ){
+            ((PerfilScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference).ReinitGUI();
         }
         
-        CurGUIManager.CloseGUI( Enums.GUI.PROMOTIONAL_CODE, true );
+        CurGUIManager.CloseGUI( (int)GUIManager.GUIType.Popup_Promotial_Code, true );
 	}
 
     public void SendCode()

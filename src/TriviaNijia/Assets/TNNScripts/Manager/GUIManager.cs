@@ -6,10 +6,7 @@ public class GUIManager : MonoBehaviour {
 		MainMenu, InGame, Category, Roulette, Result, Select_Friends, Select_Friends_advanced,
 		Select_Game_type, Select_Opponents, Options, SplashScreen, Result_Simulation, About, Perfil, Help, Perfil_Player, Popup_Message,
 		AboutFinished, Challenge_Random, Shop, SendGiro, Popup_PowerUp, Popup_NoCoin, Popup_NoLife, Popup_Promotial_Code, Achievement, Ranking,
-		None, LoseOrWonScreen = Result, LifeShop = Popup_NoLife, SimulationEndScreen = Result_Simulation};
-	public enum Screens { MAIN = 0, CHALLENGE = 1, CATEGORY = 2, ROULETTE = 3, FRIENDS = 5, SELECT_FRIEND = 6, POPUP_NOCOIN = 22 }
-	public enum GUIList { Challenge = 1, Select_Friends = 5, Configurable_Confirm = 6, Game_Type = 7, Select_Opponent = 8, Select_Opponent_GameType = 18 }
-	public enum GUINames { MainMenu = 0, Perfil = 13, HelpText = 14, Shop = 19, CGFriends = 20, CGPopupNoCoin = 22 }
+		None};
 	public GameObject[] m_prefabList;
 	public GUIType m_initGUI;
 	

@@ -480,10 +480,10 @@ public class MainMenuScript: GUIScript
 
         if (GameConstants.showNoCoinPopup)
         {
-            CurGUIManager.InstantiateNewGUI((short)StoreIDs.NOCOIN_POPUP, false, GUIManager.GUIType.None);
-            (CurGUIManager.GetGUIHelper((short)StoreIDs.NOCOIN_POPUP).m_scriptReference as PopupNoCoinScript).type = PopupNoCoinType.COIN;
+            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin, false, GUIManager.GUIType.None);
+            (CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference as PopupNoCoinScript).type = PopupNoCoinType.COIN;
 
-            CurGUIManager.ShowGUI((short)StoreIDs.NOCOIN_POPUP, true);
+            CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
             GameConstants.showNoCoinPopup = false;
         }
     }
@@ -826,8 +826,8 @@ public class MainMenuScript: GUIScript
     {
         if (IsFadeOut || m_showPopupLevelUp) return;
         GameConstants.currentMatch = null;
-        CurGUIManager.CloseGUI((short)GUIsIDs.MAIN_MENU_GUI, true);
-        CurGUIManager.InstantiateNewGUI((short)GUIsIDs.MATCH_MENU_GUI, true, GUIManager.GUIType.None);
+        CurGUIManager.CloseGUI((int)GUIManager.GUIType.MainMenu, true);
+        CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Select_Game_type, true, GUIManager.GUIType.None);
     }
 
     public void GoToShop()
@@ -836,14 +836,14 @@ public class MainMenuScript: GUIScript
        {
             if (!m_showPopupLevelUp)
             {
-                CurGUIManager.InstantiateNewGUI((short)GUIsIDs.LOJA_GUI, true, GUIManager.GUIType.None);
+                CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Shop, true, GUIManager.GUIType.None);
             }
        }
        else 
        {
-           CurGUIManager.GetGUIHelper((short)GUIsIDs.MAIN_MENU_GUI).SetAction(new GUIHelper.FunctionToCall(GoToShop));
+           CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).SetAction(new GUIHelper.FunctionToCall(GoToShop));
            GUIPopupManager.GetInstance().ShowFacebookLoginPopup(Localization.Get("POPUP_FACEBOOK_LOGIN_MESSAGE"), 
-                                                                CurGUIManager.GetGUIHelper((short)GUIsIDs.MAIN_MENU_GUI).FacebookLogin, null);
+                                                                CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).FacebookLogin, null);
            return;
        }
     }
@@ -852,7 +852,7 @@ public class MainMenuScript: GUIScript
     {
         if (GameConstants.life <= 0)
         {
-            CurGUIManager.InstantiateNewGUI((short)StoreIDs.MENUPROMO, true, GUIManager.GUIType.None);
+            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoLife, true, GUIManager.GUIType.None);
         }
         else
         {
@@ -888,7 +888,7 @@ public class MainMenuScript: GUIScript
     {
         if (!m_showPopupLevelUp)
         {
-            CurGUIManager.InstantiateNewGUI((short)GUIsIDs.PERFIL_GUI, true, GUIManager.GUIType.None);
+            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Perfil, true, GUIManager.GUIType.None);
         }
     }
 
@@ -897,8 +897,8 @@ public class MainMenuScript: GUIScript
         if (!m_showPopupLevelUp)
         {
             BackButtonHandler.instance.ResetButtonFunction();
-            CurGUIManager.InstantiateNewGUI((short)GUIsIDs.PROFILE_PLAYER_GUI, true, GUIManager.GUIType.None);
-            CurGUIManager.GetGUIHelper((short)GUIsIDs.PROFILE_PLAYER_GUI).m_scriptReference.GetComponent<PerfilPlayerScript>().lastButton = new PerfilPlayerScript.LastBackButton(SetBackButton);
+            CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Perfil_Player, true, GUIManager.GUIType.None);
+            CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil_Player).m_scriptReference.GetComponent<PerfilPlayerScript>().lastButton = new PerfilPlayerScript.LastBackButton(SetBackButton);
         }
     }
     
@@ -962,7 +962,7 @@ public class MainMenuScript: GUIScript
             {
                 if(GameConstants.showSend)
                 {
-                    CurGUIManager.InstantiateNewGUI((short)StoreIDs.PROMO_SEND, true, GUIManager.GUIType.None);
+                    CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.SendGiro, true, GUIManager.GUIType.None);
                 }
                 GameConstants.showSend = false;
             }
@@ -971,7 +971,7 @@ public class MainMenuScript: GUIScript
         {
             if (GameConstants.showSend)
             {
-                CurGUIManager.InstantiateNewGUI((short)StoreIDs.PROMO_SEND, true, GUIManager.GUIType.None);
+                CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.SendGiro, true, GUIManager.GUIType.None);
             }
             GameConstants.showSend = false;
             Profile.instance.SaveInventory(true);
@@ -1131,7 +1131,7 @@ public class MainMenuScript: GUIScript
 
         if (IsFadeOut)
         {
-            IsShow = false; IsFadeOut = !IsFadeOut; CurGUIManager.DestroyGUI((short)GUIsIDs.MAIN_MENU_GUI);
+            IsShow = false; IsFadeOut = !IsFadeOut; CurGUIManager.DestroyGUI((int)GUIManager.GUIType.MainMenu);
         }
     }
 
