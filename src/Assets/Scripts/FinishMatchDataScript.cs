@@ -65,7 +65,7 @@ public class FinishMatchDataScript : FriendInterface {
         if (m_curSession == SessionScript.Session_Type.FINALIZADOS)
         {
             GameConstants.currentMatch = m_match;
-			m_mainMenuRef.CurGUIManager.InstantiateNewGUI (17, true, GUIManager.GUIType.MainMenu);
+			m_mainMenuRef.CurGUIManager.InstantiateNewGUI ((int)GUIManager.GUIType.AboutFinished, true, GUIManager.GUIType.MainMenu);
         }
     }
 }

@@ -15,18 +15,18 @@ public class GUIHelper : MonoBehaviour
 	
 	public void ShowRouletteGUI(bool isEnableVerification = false, bool isLearnMode = false, bool isAutoRoll = false, int[] correctList = null)
 	{
-		if(m_scriptReference.CurGUIManager.GetGUI(3) == null)
+		if(m_scriptReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.Roulette) == null)
 		{
-			m_scriptReference.CurGUIManager.InstantiateNewGUI(3, false, GUIManager.GUIType.None);
+			m_scriptReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Roulette, false, GUIManager.GUIType.None);
 		}
-		GameObject roulette = m_scriptReference.CurGUIManager.GetGUI(3).gameObject;
+		GameObject roulette = m_scriptReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.Roulette).gameObject;
 		RouletteScript script = roulette.GetComponent<RouletteScript>();
 		script.EnableVerification = isEnableVerification;
 		script.LearnMode = isLearnMode;
 		script.AutoRoll = isAutoRoll;
 		script.InitCategorySession(correctList);
 		
-		m_scriptReference.CurGUIManager.ShowGUI(3, true);
+		m_scriptReference.CurGUIManager.ShowGUI((int)GUIManager.GUIType.Roulette, true);
 	}
 	
 	public void FacebookLogin()
@@ -36,14 +36,14 @@ public class GUIHelper : MonoBehaviour
 		// Inicializa o Facebook
 		FacebookManager.instance.Init(InitCallback);
 		StartCoroutine("WaitFacebookInit");
-		if(m_scriptReference.CurGUIManager.GetGUI(0) != null)
+		if(m_scriptReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.MainMenu) != null)
 		{
-			((MainMenuScript)m_scriptReference.CurGUIManager.GetGUIHelper(0).m_scriptReference).ForceReinitGUI();
+			((MainMenuScript)m_scriptReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).m_scriptReference).ForceReinitGUI();
 		}
 		
-		if(m_scriptReference.CurGUIManager.GetGUI(13) != null)
+		if(m_scriptReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.Perfil) != null)
 		{
-			((PerfilScript)m_scriptReference.CurGUIManager.GetGUIHelper(13).m_scriptReference).ForceReinitGUI();
+			((PerfilScript)m_scriptReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference).ForceReinitGUI();
 		}
 		
 	}
@@ -271,27 +271,27 @@ public class GUIHelper : MonoBehaviour
 	
 	public void UpdateGUIsAfterChangeUser(string oldID)
 	{
-		if(m_scriptReference.CurGUIManager.GetGUI(0) != null  && !string.IsNullOrEmpty(oldID))
+		if(m_scriptReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.MainMenu) != null  && !string.IsNullOrEmpty(oldID))
 		{
-			((MainMenuScript)m_scriptReference.CurGUIManager.GetGUIHelper(0).m_scriptReference).UpdateMatchPlayers(oldID);
+			((MainMenuScript)m_scriptReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).m_scriptReference).UpdateMatchPlayers(oldID);
 		}
 		
-		if(m_scriptReference.CurGUIManager.GetGUI(13) != null)
+		if(m_scriptReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.Perfil) != null)
 		{
-			((PerfilScript)m_scriptReference.CurGUIManager.GetGUIHelper(13).m_scriptReference).ForceReinitGUI();
+			((PerfilScript)m_scriptReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference).ForceReinitGUI();
 		}
 		
-		if(m_scriptReference.CurGUIManager.GetGUI(9) != null)
+		if(m_scriptReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.Options) != null)
 		{
-			((OptionsScript)m_scriptReference.CurGUIManager.GetGUIHelper(9).m_scriptReference).ForceReinitGUI();
+			((OptionsScript)m_scriptReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Options).m_scriptReference).ForceReinitGUI();
 		}
-		if(m_scriptReference.CurGUIManager.GetGUI(25) != null)
+		if(m_scriptReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.Achievement) != null)
 		{
-			((AchievementScript)m_scriptReference.CurGUIManager.GetGUIHelper(25).m_scriptReference).ForceReinitGUI();
+			((AchievementScript)m_scriptReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Achievement).m_scriptReference).ForceReinitGUI();
 		}
-        if(m_scriptReference.CurGUIManager.GetGUI(26) != null)
+        if(m_scriptReference.CurGUIManager.GetGUI((int)GUIManager.GUIType.Ranking) != null)
         {
-            ((LeaderboardScript)m_scriptReference.CurGUIManager.GetGUIHelper(26).m_scriptReference).ForceReinitGUI();
+            ((LeaderboardScript)m_scriptReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Ranking).m_scriptReference).ForceReinitGUI();
         }
 		
 	}

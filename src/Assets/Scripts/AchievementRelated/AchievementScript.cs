@@ -26,14 +26,14 @@ public class AchievementScript : GUIScript
 	{
 		if(Parse.ParseFacebookUtils.IsLinked(GameConstants.mainUser.parseUser))
 		{
-			m_mainMenuRef = (MainMenuScript)CurGUIManager.GetGUIHelper(0).m_scriptReference;
+			m_mainMenuRef = (MainMenuScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).m_scriptReference;
 			GUIPopupManager.GetInstance().ShowWaiting(0,string.Empty);
 			UpdateLabelByConstant();
 			GetAchievementsCompleted();
 		}
 		else
 		{
-			GUIPopupManager.GetInstance().ShowFacebookLoginPopup(Localization.Get("POPUP_FACEBOOK_LOGIN_MESSAGE"),CurGUIManager.GetGUIHelper(25).FacebookLogin,GoToPerfil);
+			GUIPopupManager.GetInstance().ShowFacebookLoginPopup(Localization.Get("POPUP_FACEBOOK_LOGIN_MESSAGE"),CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Achievement).FacebookLogin,GoToPerfil);
 		}
 		SetBackButton();
 	}
@@ -73,8 +73,8 @@ public class AchievementScript : GUIScript
 		{
 			IsShow = false;
 			IsFadeOut = false;
-			CurGUIManager.GetGUIHelper(13).m_scriptReference.GetComponent<PerfilScript>().SetBackButton();
-			CurGUIManager.DestroyGUI(25);
+			CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference.GetComponent<PerfilScript>().SetBackButton();
+			CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Achievement);
 		}
 	}
 
@@ -89,13 +89,13 @@ public class AchievementScript : GUIScript
 	{
 		BackButtonHandler.instance.ResetButtonFunction();
 		
-		CurGUIManager.InstantiateNewGUI(13,true,GUIManager.GUIType.None);
+		CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Perfil,true,GUIManager.GUIType.None);
 		
-		if(CurGUIManager.GetGUI(13) != null)
+		if(CurGUIManager.GetGUI((int)GUIManager.GUIType.Perfil) != null)
 		{
-			((PerfilScript)CurGUIManager.GetGUIHelper(13).m_scriptReference).ReinitGUI();
+			((PerfilScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference).ReinitGUI();
 		}
-		CurGUIManager.CloseGUI(25,true);
+		CurGUIManager.CloseGUI((int)GUIManager.GUIType.Achievement,true);
 	}
 
 	public GameObject InstantiateAchievementSession()

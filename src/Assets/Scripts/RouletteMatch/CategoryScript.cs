@@ -55,19 +55,19 @@ public class CategoryScript : GUIScript
 	
 	public void GoToRoulette()
 	{
-		if(!IsFadeOut && !IsFadeIn && CurGUIManager.GetGUI(3).Equals(null))
+		if(!IsFadeOut && !IsFadeIn && CurGUIManager.GetGUI((int)GUIManager.GUIType.Roulette).Equals(null))
 		{
 			if(Profile.instance.ChargeGiro(1,false))
 			{
-				CurGUIManager.InstantiateNewGUI(3,false,GUIManager.GUIType.None);
+				CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Roulette,false,GUIManager.GUIType.None);
 				
 				MatchPlayer curPlayer = null;
 				
 				if(GameConstants.currentMatch != null)
 				{
-					if(CurGUIManager.GetGUI(1) != null)
+					if(CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame) != null)
 					{
-						CurGUIManager.GetGUIHelper(2).ShowRouletteGUI(false,false,true,CurGUIManager.GetGUI(1).GetComponent<FastGameManager>().CurMatchData.NumberOfCorrect);
+						CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Category).ShowRouletteGUI(false,false,true,CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).GetComponent<FastGameManager>().CurMatchData.NumberOfCorrect);
 					}
 					else
 					{
@@ -78,33 +78,33 @@ public class CategoryScript : GUIScript
 								curPlayer = GameConstants.currentMatch.MatchPlayers[i];
 							}
 						}
-						CurGUIManager.GetGUIHelper(2).ShowRouletteGUI(false,false,true,curPlayer.CorrectQuestionsPerCategory);
+						CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Category).ShowRouletteGUI(false,false,true,curPlayer.CorrectQuestionsPerCategory);
 					}
 				}
 				else
 				{
-					CurGUIManager.GetGUIHelper(2).ShowRouletteGUI(false,false,true,null);
+					CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Category).ShowRouletteGUI(false,false,true,null);
 				}
-				CurGUIManager.CloseGUI(2,true);
+				CurGUIManager.CloseGUI((int)GUIManager.GUIType.Category,true);
 			}
 			else
 			{
-				CurGUIManager.InstantiateNewGUI(22,false,GUIManager.GUIType.None);
-				((PopupNoCoinScript)CurGUIManager.GetGUIHelper(22).m_scriptReference).type = PopupNoCoinType.SPIN;
-				CurGUIManager.ShowGUI(22,true);
+				CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin,false,GUIManager.GUIType.None);
+				((PopupNoCoinScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference).type = PopupNoCoinType.SPIN;
+				CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin,true);
 			}
 		}
 	}
 	
 	public void GoToInGame()
 	{
-		UIPanel existingGUI = CurGUIManager.GetGUI(1);
+		UIPanel existingGUI = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame);
 		GameObject gameController = null;
 
 		if(existingGUI == null)
 		{
-			CurGUIManager.InstantiateNewGUI(1,false,GUIManager.GUIType.None);
-			gameController = CurGUIManager.GetGUI(1).gameObject;
+			CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.InGame,false,GUIManager.GUIType.None);
+			gameController = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).gameObject;
 			
 			FastGameManager curMatchManager = gameController.GetComponent<FastGameManager>();
 			
@@ -128,7 +128,7 @@ public class CategoryScript : GUIScript
 			
 			curMatchManager.InitMatch();
 
-			CurGUIManager.ShowGUI(1,true);
+			CurGUIManager.ShowGUI((int)GUIManager.GUIType.InGame,true);
 
 			if(GameConstants.currentMatch == null)
 			{
@@ -140,18 +140,18 @@ public class CategoryScript : GUIScript
 				curMatchManager.LoadMatchData();
 			}
 
-			CurGUIManager.CloseGUI(2,true);
+			CurGUIManager.CloseGUI((int)GUIManager.GUIType.Category,true);
 		}
 		else
 		{
-			gameController = CurGUIManager.GetGUI(1).gameObject;
+			gameController = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).gameObject;
 			
 			FastGameManager curMatchManager = gameController.GetComponent<FastGameManager>();
 			curMatchManager.CurCategory = m_currentCategory;
 			
 			curMatchManager.Rematch(false);
-			CurGUIManager.ShowGUI(1,true);
-			CurGUIManager.CloseGUI(2,true);
+			CurGUIManager.ShowGUI((int)GUIManager.GUIType.InGame,true);
+			CurGUIManager.CloseGUI((int)GUIManager.GUIType.Category,true);
 		}
 		PlayerPrefs.Save();
 	}
@@ -184,7 +184,7 @@ public class CategoryScript : GUIScript
 		{
 			IsShow = false;
 			IsFadeOut = false;
-			CurGUIManager.DestroyGUI(2);
+			CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Category);
 		}
 	}
 }

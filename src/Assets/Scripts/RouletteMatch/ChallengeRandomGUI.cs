@@ -57,14 +57,14 @@ public class ChallengeRandomGUI : GUIScript
 		{
 			IsShow = false;
 			IsFadeOut = false;
-			CurGUIManager.DestroyGUI(18);
+			CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Challenge_Random);
 		}
 	}
 	
 	public void ChallengeWithRandomPlayer()
 	{
-		CurGUIManager.InstantiateNewGUI(1,false,GUIManager.GUIType.None);
-		GameObject gameController = CurGUIManager.GetGUI(1).gameObject;
+		CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.InGame,false,GUIManager.GUIType.None);
+		GameObject gameController = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).gameObject;
 		
 		ChallengeManager curMatchManager = gameController.GetComponent<ChallengeManager>();
 		
@@ -86,14 +86,14 @@ public class ChallengeRandomGUI : GUIScript
 		
 		curMatchManager.InitMatch();
 		
-		CurGUIManager.ShowGUI(1,true);
+		CurGUIManager.ShowGUI((int)GUIManager.GUIType.InGame,true);
 
 		if(GameConstants.currentMatch == null)
 		{
 			curMatchManager.CreateNewMatch();
 		}
 		
-		CurGUIManager.CloseGUI(18,true);
+		CurGUIManager.CloseGUI((int)GUIManager.GUIType.Challenge_Random,true);
 	}
 
 	public override void UpdateLabelByConstant ()

@@ -64,7 +64,7 @@ public class GameTypeScript:GUIScript
 			        
 					if(!GameConstants.SUBSCRIPTION_SIMULADO)
 					{
-						CurGUIManager.DestroyGUI(1); // no exam: its hidden InGame screen goes
+						CurGUIManager.DestroyGUI((int)GUIManager.GUIType.InGame); // no exam: its hidden InGame screen goes
 						GUIPopupManager.GetInstance().ShowBuyLicense(
 							Localization.Get("LICENSE_SIMULATION_MODE_TITLE"),
 							Localization.Get("SIMULATION_MODE_TITLE"),
@@ -81,7 +81,7 @@ public class GameTypeScript:GUIScript
 			else{
 				if(!GameConstants.SUBSCRIPTION_SIMULADO)
 				{
-					CurGUIManager.DestroyGUI(1); // no exam: its hidden InGame screen goes
+					CurGUIManager.DestroyGUI((int)GUIManager.GUIType.InGame); // no exam: its hidden InGame screen goes
 					GUIPopupManager.GetInstance().ShowBuyLicense(
 						Localization.Get("LICENSE_SIMULATION_MODE_TITLE"),
 						Localization.Get("SIMULATION_MODE_TITLE"),
@@ -103,9 +103,9 @@ public class GameTypeScript:GUIScript
 		{
 			m_curAction = ActionGameType.Simulation_Real;
 			
-			CurGUIManager.InstantiateNewGUI(1,false,GUIManager.GUIType.None);
+			CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.InGame,false,GUIManager.GUIType.None);
 			
-			GameObject curScript = CurGUIManager.GetGUI(1).gameObject;
+			GameObject curScript = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).gameObject;
 			
 			SimulationManager matchManager = curScript.GetComponent<SimulationManager>();
 
@@ -125,9 +125,9 @@ public class GameTypeScript:GUIScript
 		{
             m_curAction = ActionGameType.Simulation_Paused;
 			
-			CurGUIManager.InstantiateNewGUI(1,false,GUIManager.GUIType.None);
+			CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.InGame,false,GUIManager.GUIType.None);
 			
-			GameObject curScript = CurGUIManager.GetGUI(1).gameObject;
+			GameObject curScript = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).gameObject;
 
 			SimulationManager matchManager = curScript.GetComponent<SimulationManager>();
 
@@ -146,7 +146,7 @@ public class GameTypeScript:GUIScript
 		if(!IsFadeOut && !IsFadeIn)
 		{
 			BackButtonHandler.instance.ResetButtonFunction();
-			CurGUIManager.InstantiateNewGUI(0,true,GUIManager.GUIType.Select_Game_type);
+			CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.MainMenu,true,GUIManager.GUIType.Select_Game_type);
 		}
 	}
 	
@@ -161,9 +161,9 @@ public class GameTypeScript:GUIScript
 			if(GameConstants.life>0){
 				BackButtonHandler.instance.ResetButtonFunction();
                 m_curAction = ActionGameType.Fast_Game;
-				CurGUIManager.CloseGUI(7,true);
+				CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Game_type,true);
 			}else{
-				CurGUIManager.InstantiateNewGUI(23,true,GUIManager.GUIType.None);
+				CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoLife,true,GUIManager.GUIType.None);
 			}
 		}
 	}
@@ -175,9 +175,9 @@ public class GameTypeScript:GUIScript
 			if(GameConstants.life>0){
 				BackButtonHandler.instance.ResetButtonFunction();
                 m_curAction = ActionGameType.Challenge_Game;
-				CurGUIManager.CloseGUI(7,true);
+				CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Game_type,true);
 			}else{
-				CurGUIManager.InstantiateNewGUI(23,true,GUIManager.GUIType.None);
+				CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoLife,true,GUIManager.GUIType.None);
 			}
 		}
 	}
@@ -198,7 +198,7 @@ public class GameTypeScript:GUIScript
 			IsShow = false;
 			IsFadeOut = false;
 			
-			CurGUIManager.DestroyGUI(7);
+			CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Select_Game_type);
 		}
 	}
 	
@@ -209,21 +209,21 @@ public class GameTypeScript:GUIScript
 		switch(m_curAction)
 		{
 		case ActionGameType.Simulation_Real:
-			CurGUIManager.ShowGUI(1,false);
+			CurGUIManager.ShowGUI((int)GUIManager.GUIType.InGame,false);
 			break;
 		case ActionGameType.Simulation_Paused:
-			CurGUIManager.ShowGUI(1,false);
+			CurGUIManager.ShowGUI((int)GUIManager.GUIType.InGame,false);
 			break;
 		case ActionGameType.Fast_Game:
-			CurGUIManager.InstantiateNewGUI(8,false,GUIManager.GUIType.None);
-			CurGUIManager.ShowGUI(8,true);
+			CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Select_Opponents,false,GUIManager.GUIType.None);
+			CurGUIManager.ShowGUI((int)GUIManager.GUIType.Select_Opponents,true);
 			break;
 		case ActionGameType.Challenge_Game:
-			CurGUIManager.InstantiateNewGUI(8,false,GUIManager.GUIType.None);
-			CurGUIManager.ShowGUI(8,true);
+			CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Select_Opponents,false,GUIManager.GUIType.None);
+			CurGUIManager.ShowGUI((int)GUIManager.GUIType.Select_Opponents,true);
 			break;
 		case ActionGameType.Learn_Game:
-			CurGUIManager.GetGUIHelper(7).ShowRouletteGUI(true,
+			CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Select_Game_type).ShowRouletteGUI(true,
 				true,
 				false);
 			break;
@@ -235,7 +235,7 @@ public class GameTypeScript:GUIScript
 
 	public void GoToHelp()
 	{
-		CurGUIManager.InstantiateNewGUI(14,true,GUIManager.GUIType.None);
+		CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Help,true,GUIManager.GUIType.None);
 	}
 	
 	public void CheckLearnSubscription()
@@ -304,8 +304,8 @@ public class GameTypeScript:GUIScript
 	{
 		BackButtonHandler.instance.ResetButtonFunction();
         m_curAction = ActionGameType.Learn_Game;
-		CurGUIManager.CloseGUI(7,true);
-		((RouletteScript)CurGUIManager.GetGUIHelper(3).m_scriptReference).EnableVerification = false;
+		CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Game_type,true);
+		((RouletteScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Roulette).m_scriptReference).EnableVerification = false;
 	}
 
     public override void UpdateLabelByConstant()
@@ -314,7 +314,7 @@ public class GameTypeScript:GUIScript
 	
 	void GoToShop()
 	{
-		CurGUIManager.InstantiateNewGUI(19,true,GUIManager.GUIType.None);
+		CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Shop,true,GUIManager.GUIType.None);
 	}
 	
 	bool VerifyWelcomePopup(int index)
@@ -377,7 +377,7 @@ public class GameTypeScript:GUIScript
 	{
 		BackButtonHandler.instance.ResetButtonFunction();
 
-		GameObject curScript = CurGUIManager.GetGUI(1).gameObject;
+		GameObject curScript = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).gameObject;
 
 		SimulationManager sManager = curScript.GetComponent<SimulationManager>();
 
@@ -397,6 +397,6 @@ public class GameTypeScript:GUIScript
 
 		sManager.InitMatch();
 
-		CurGUIManager.CloseGUI(7,true);
+		CurGUIManager.CloseGUI((int)GUIManager.GUIType.Select_Game_type,true);
 	}
 }

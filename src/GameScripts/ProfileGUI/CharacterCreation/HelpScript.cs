@@ -89,7 +89,7 @@ public class HelpScript : GUIScript
 			return;
 		
 		BackButtonHandler.instance.ResetButtonFunction();
-		CurGUIManager.CloseGUI(14,true);
+		CurGUIManager.CloseGUI((int)GUIManager.GUIType.Help,true);
 	}
 	
 	#endregion
@@ -108,21 +108,21 @@ public class HelpScript : GUIScript
 		{
 			IsShow = false;
 			IsFadeOut = false;
-			if(CurGUIManager.GetGUI(19))
+			if(CurGUIManager.GetGUI((int)GUIManager.GUIType.Shop))
 			{
-				CurGUIManager.GetGUIHelper(19).m_scriptReference.GetComponent<ShopScript>().SetBackButton();
+				CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Shop).m_scriptReference.GetComponent<ShopScript>().SetBackButton();
 			}
-			else if(CurGUIManager.GetGUI(13))
+			else if(CurGUIManager.GetGUI((int)GUIManager.GUIType.Perfil))
 			{
-				CurGUIManager.GetGUIHelper(13).m_scriptReference.GetComponent<PerfilScript>().SetBackButton();
+				CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Perfil).m_scriptReference.GetComponent<PerfilScript>().SetBackButton();
 			}
-			else if(CurGUIManager.GetGUI(7))
+			else if(CurGUIManager.GetGUI((int)GUIManager.GUIType.Select_Game_type))
 			{
-				CurGUIManager.GetGUIHelper(7).m_scriptReference.GetComponent<GameTypeScript>().SetBackButton();
+				CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Select_Game_type).m_scriptReference.GetComponent<GameTypeScript>().SetBackButton();
 			}
 			
 			
-			CurGUIManager.DestroyGUI(14);
+			CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Help);
 		}
 	}
 	#endregion

@@ -142,7 +142,7 @@ public class MatchDataScript : FriendInterface
 			
 			if( m_match.Type == Match.MatchType.Quick )
 			{
-				m_mainMenuRef.CurGUIManager.InstantiateNewGUI( 3, false, GUIManager.GUIType.None ); //Roleta
+				m_mainMenuRef.CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.Roulette, false, GUIManager.GUIType.None ); //Roleta
 				MatchPlayer curPlayer = null;
 				for (int i = 0; i < m_match.MatchPlayers.Length; i++) {
 					if(m_match.MatchPlayers[ i ].PlayerId == GameConstants.mainUser.parseUser.Username)
@@ -151,14 +151,14 @@ public class MatchDataScript : FriendInterface
 					}
 				}
 
-				m_mainMenuRef.CurGUIManager.GetGUIHelper( 0 ).ShowRouletteGUI( false, false, false, curPlayer.CorrectQuestionsPerCategory );
-				m_mainMenuRef.CurGUIManager.CloseGUI( 0, true );
+				m_mainMenuRef.CurGUIManager.GetGUIHelper( (int)GUIManager.GUIType.MainMenu ).ShowRouletteGUI( false, false, false, curPlayer.CorrectQuestionsPerCategory );
+				m_mainMenuRef.CurGUIManager.CloseGUI( (int)GUIManager.GUIType.MainMenu, true );
 			}
 			
 			if( m_match.Type == Match.MatchType.Challenge )
 			{
-				m_mainMenuRef.CurGUIManager.InstantiateNewGUI( 1, false, GUIManager.GUIType.None ); // Gui Partida
-				GameObject challengeObj = m_mainMenuRef.CurGUIManager.GetGUI( 1 ).gameObject;
+				m_mainMenuRef.CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.InGame, false, GUIManager.GUIType.None ); // Gui Partida
+				GameObject challengeObj = m_mainMenuRef.CurGUIManager.GetGUI( (int)GUIManager.GUIType.InGame ).gameObject;
 				ChallengeManager cm = challengeObj.GetComponent<ChallengeManager>();
 				MatchManager[] anotherMatchManager = challengeObj.GetComponents< MatchManager >();
 				
@@ -175,10 +175,10 @@ public class MatchDataScript : FriendInterface
 				cm.Init();
 				cm.InitMatch();
 				
-				m_mainMenuRef.CurGUIManager.ShowGUI( 1, true ); // mostra a gui
+				m_mainMenuRef.CurGUIManager.ShowGUI( (int)GUIManager.GUIType.InGame, true ); // mostra a gui
 				cm.CurrentMatch = GameConstants.currentMatch;
 				cm.SetPlayer();
-				m_mainMenuRef.CurGUIManager.CloseGUI( 0, true );
+				m_mainMenuRef.CurGUIManager.CloseGUI( (int)GUIManager.GUIType.MainMenu, true );
 			}
 		}
 		
@@ -186,7 +186,7 @@ public class MatchDataScript : FriendInterface
 		{
 			GameConstants.currentMatch = m_match;
 
-			m_mainMenuRef.CurGUIManager.InstantiateNewGUI( 12, true, GUIManager.GUIType.MainMenu );
+			m_mainMenuRef.CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.About, true, GUIManager.GUIType.MainMenu );
 		}
 		
 		if( m_curSession == SessionScript.Session_Type.FINALIZADOS )
@@ -199,14 +199,14 @@ public class MatchDataScript : FriendInterface
 				LinkedPlayerPrefs.AddString( "PP_NewMatchsFinished", m_match.MatchId );
 			}
 
-			m_mainMenuRef.CurGUIManager.InstantiateNewGUI( 17, true, GUIManager.GUIType.MainMenu );
+			m_mainMenuRef.CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.AboutFinished, true, GUIManager.GUIType.MainMenu );
 			PlayerPrefs.SetInt( m_match.MatchId, 0 );
 		}
 	}
 	
 	private void GoToShop()
 	{
-		m_mainMenuRef.CurGUIManager.InstantiateNewGUI( 19, true, GUIManager.GUIType.None );
+		m_mainMenuRef.CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.Shop, true, GUIManager.GUIType.None );
 	}
 	
 	private void MarkWinnerGame( bool youWin )

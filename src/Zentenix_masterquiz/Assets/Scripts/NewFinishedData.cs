@@ -129,11 +129,11 @@ public class NewFinishedData : FriendInterface
 				m_match = null;
 				GameConstants.currentMatch = null;
 				GameConstants.opponentList = list;
-				m_menuRef.CurGUIManager.GetGUIHelper(0).ShowRouletteGUI( false, false, false, null );
+				m_menuRef.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).ShowRouletteGUI( false, false, false, null );
 				break;
 			case Match.MatchType.Challenge:
-				m_menuRef.CurGUIManager.InstantiateNewGUI( 1, false, GUIManager.GUIType.None ); // Gui Partida
-				GameObject challengeObj = m_menuRef.CurGUIManager.GetGUI( 1 ).gameObject;
+				m_menuRef.CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.InGame, false, GUIManager.GUIType.None ); // Gui Partida
+				GameObject challengeObj = m_menuRef.CurGUIManager.GetGUI( (int)GUIManager.GUIType.InGame ).gameObject;
 				ChallengeManager cm = challengeObj.GetComponent<ChallengeManager>();
 				MatchManager[] anotherMatchManager = challengeObj.GetComponents< MatchManager >();
 				
@@ -150,15 +150,15 @@ public class NewFinishedData : FriendInterface
 				cm.Init();
 				cm.InitMatch();
 				
-				m_menuRef.CurGUIManager.ShowGUI( 1, true ); // mostra a gui
+				m_menuRef.CurGUIManager.ShowGUI( (int)GUIManager.GUIType.InGame, true ); // mostra a gui
 				cm.CreateNewMatch();
 				break;
 			}
 			
-			m_menuRef.CurGUIManager.CloseGUI( 0, true );
+			m_menuRef.CurGUIManager.CloseGUI( (int)GUIManager.GUIType.MainMenu, true );
 		} else
 		{
-			m_menuRef.CurGUIManager.InstantiateNewGUI( 23, true, GUIManager.GUIType.None );
+			m_menuRef.CurGUIManager.InstantiateNewGUI( (int)GUIManager.GUIType.Popup_NoLife, true, GUIManager.GUIType.None );
 		}
 	}
 

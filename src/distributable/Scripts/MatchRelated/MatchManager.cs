@@ -134,7 +134,7 @@ public class MatchManager : MonoBehaviour
 	public virtual void GoToMainMenu()
 	{
 		m_guiReference.m_curAction= InGameScript.ActionInGame.Go_To_MainMenu;
-		m_guiReference.CurGUIManager.CloseGUI(1);
+		m_guiReference.CurGUIManager.CloseGUI((int)GUIManager.GUIType.InGame);
 	}
 	public virtual void VerifyFinishGame() {}
 	public virtual void FinishGame() {}
@@ -177,9 +177,9 @@ public class MatchManager : MonoBehaviour
 			}
 			else
 			{
-				m_guiReference.CurGUIManager.InstantiateNewGUI(22, false);
-				((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper(22).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
-				m_guiReference.CurGUIManager.ShowGUI(22, true);
+				m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin, false);
+				((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
+				m_guiReference.CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
 				GameConstants.showNoCoinPopup = true;
 			}
 		}
@@ -197,9 +197,9 @@ public class MatchManager : MonoBehaviour
 			}
 			else
 			{
-				m_guiReference.CurGUIManager.InstantiateNewGUI(22, false);
-				((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper(22).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
-				m_guiReference.CurGUIManager.ShowGUI(22, true);
+				m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin, false);
+				((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
+				m_guiReference.CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
 				GameConstants.showNoCoinPopup = true;
 			}					
 		}
@@ -225,9 +225,9 @@ public class MatchManager : MonoBehaviour
 			}
 			else
 			{
-				m_guiReference.CurGUIManager.InstantiateNewGUI(22, false);
-				((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper(22).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
-				m_guiReference.CurGUIManager.ShowGUI(22, true);
+				m_guiReference.CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.Popup_NoCoin, false);
+				((PopupNoCoinScript)m_guiReference.CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Popup_NoCoin).m_scriptReference).type = PopupNoCoinType.BUTTON_COIN;
+				m_guiReference.CurGUIManager.ShowGUI((int)GUIManager.GUIType.Popup_NoCoin, true);
 				GameConstants.showNoCoinPopup = true;
 			}					
 		}
@@ -295,7 +295,7 @@ public class MatchManager : MonoBehaviour
 		DisableTimeOutServer();
 		GUIPopupManager.GetInstance().Hide();
 		m_guiReference.m_curAction = InGameScript.ActionInGame.Go_To_MainMenu;
-		m_guiReference.CurGUIManager.CloseGUI(1);
+		m_guiReference.CurGUIManager.CloseGUI((int)GUIManager.GUIType.InGame);
 	}
     protected void SaveScoreWeeklyCallBack(ScoresWeekly.Result result){
     }

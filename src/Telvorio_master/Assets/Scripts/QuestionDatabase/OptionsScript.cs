@@ -192,7 +192,7 @@ public class OptionsScript : GUIScript
 		ExamMatchManager.DeleteAllSave();
 		ExamMatchManager.m_gamePaused = null;
 		
-		( (MainMenuScript)CurGUIManager.GetGUIHelper( 0 ).m_scriptReference).ResetAchievementPopup();
+		( (MainMenuScript)CurGUIManager.GetGUIHelper( (int)GUIManager.GUIType.MainMenu ).m_scriptReference).ResetAchievementPopup();
 
 		GUIPopupManager.GetInstance().Hide();
 
@@ -219,8 +219,8 @@ public class OptionsScript : GUIScript
 			IsShow = false;
 			IsFadeOut = false;
 			
-			CurGUIManager.GetGUIHelper( 13 ).m_scriptReference.GetComponent< PerfilScript >().SetBackButton();
-			CurGUIManager.DestroyGUI( 9 );
+			CurGUIManager.GetGUIHelper( (int)GUIManager.GUIType.Perfil ).m_scriptReference.GetComponent< PerfilScript >().SetBackButton();
+			CurGUIManager.DestroyGUI( (int)GUIManager.GUIType.Options );
 			PlayerPrefs.Save();
 		}
 	}
@@ -232,12 +232,12 @@ public class OptionsScript : GUIScript
 	
 	public void GoToPerfil()
 	{
-		( (PerfilScript)CurGUIManager.GetGUIHelper( 13 ).m_scriptReference ).ReinitGUI();
+		( (PerfilScript)CurGUIManager.GetGUIHelper( (int)GUIManager.GUIType.Perfil ).m_scriptReference ).ReinitGUI();
 		if( IsFadeIn || IsFadeOut)
 		{
 			return;
 		}
-		CurGUIManager.CloseGUI(9,true);
+		CurGUIManager.CloseGUI((int)GUIManager.GUIType.Options,true);
 	}
 
 	public void DebugPanel()
@@ -297,10 +297,10 @@ public class OptionsScript : GUIScript
 
 	public void LoginFacebook()
 	{
-		CurGUIManager.GetGUIHelper(9).SetAction( InitStart );
+		CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Options).SetAction( InitStart );
 
 		GUIPopupManager.GetInstance().ShowFacebookLoginPopup( Localization.Get("POPUP_FACEBOOK_LOGIN_MESSAGE"),
-		                                                                  CurGUIManager.GetGUIHelper(9).FacebookLogin, null );
+		                                                                  CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.Options).FacebookLogin, null );
 	}
 	
 	public void ForceReinitGUI()
