@@ -1,5 +1,5 @@
-// Job 29 (achievements reached in a game posted once, popup with coins and share, the list with progress) and job 30
-// (the week's ranking), played through the scenes.
+// Achievements (reached in a game posted once, popup with coins and share, the list with progress) and the week's
+// ranking, played through the scenes.
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 10 (challenge against a random player), 14 (power-ups) and 17 (learn mode), played through the scenes as play/ builds them.
+// Challenge against a random player, power-ups and learn mode, played through the scenes as play/ builds them.
 using System;
 using System.Collections.Generic;
 using System.Linq;

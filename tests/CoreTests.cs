@@ -1,4 +1,4 @@
-// Issue 4: the rules of the game's core state: Utils' day checks.
+// The rules of the game's core state: Utils' day checks.
 using System;
 using System.IO;
 using UnityEngine;

@@ -1,5 +1,5 @@
-// Job 18 (real exam to its result; its trial; after the trial the licence popup, purchase refused) and job 19 (the paused
-// exam left, kept, listed on the main menu and gone on with).
+// The real exam to its result (its trial; after the trial the licence popup, purchase refused) and the paused exam
+// (left, kept, listed on the main menu and gone on with).
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine;

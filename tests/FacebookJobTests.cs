@@ -1,4 +1,5 @@
-// Jobs 5, 6, 9, 11, 26, 27, 28: the Facebook jobs played through the scenes (Game: StartTests.cs) on the FB stand-in.
+// The Facebook jobs (log in, link, play friends, send and receive spins and lives, invite) played through the scenes
+// (Game: StartTests.cs) on the FB stand-in.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 32: the newly finished matches popup (NewFinishedGui / NewFinishedData): a revenge challenge from one of them,
+// The newly finished matches popup (NewFinishedGui / NewFinishedData): a revenge challenge from one of them,
 // the others marked read one by one or all; read ones are not shown again.
 using System.Text.RegularExpressions;
 using Xunit;

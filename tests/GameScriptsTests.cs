@@ -1,4 +1,4 @@
-// Issue 2: the rules the game's scripts rest on: LinkedPlayerPrefs.
+// The rules the game's scripts rest on: LinkedPlayerPrefs.
 using System.IO;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 7: the rules of a match: Match.FinishPlayerTurn's last turn and its winner.
+// The rules of a match: Match.FinishPlayerTurn's last turn and its winner.
 using System.IO;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 7 (main menu), 22 (options), 35 (back button and quit), 36 (debug overlay); played through the scenes (Game: StartTests.cs).
+// Main menu, options, back button and quit, debug overlay; played through the scenes (Game: StartTests.cs).
 using System;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 20 (profile), 21 (player statistics and level), 33 (level-up and power-up tips); played through the scenes (Game: StartTests.cs).
+// Profile, player statistics and level, level-up and power-up tips; played through the scenes (Game: StartTests.cs).
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Issue 5: DrawQuestion goes through a category before repeating.
+// DrawQuestion goes through a category before repeating.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

@@ -1,5 +1,5 @@
-// Jobs 8 (quick game against a random player), 12 (go on with a match), 13 (answer a question), 15 (spin again) and
-// 16 (match result), played through the scenes as play/ builds them (Game: StartTests.cs).
+// A quick game against a random player, going on with a match, answering, spinning again and the match result, played
+// through the scenes as play/ builds them (Game: StartTests.cs).
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 1-4: the start, sign up, log in (and the saved login), password reset; played through the scenes as play/ builds them.
+// The start, sign up, log in (and the saved login), password reset; played through the scenes as play/ builds them.
 using System;
 using System.Collections;
 using System.IO;

@@ -1,5 +1,5 @@
-// Jobs 23 (shop), 24 (no lives), 25 (no coins / no spins), 31 (promo code), 34 (free coins and ads); played through the
-// scenes (Game: StartTests.cs). Billing always answers unpaid and the promo-code server refuses: nothing is ever granted.
+// Shop, no lives, no coins / no spins, promo code, free coins and ads; played through the scenes (Game: StartTests.cs).
+// Billing always answers unpaid and the promo-code server refuses: nothing is ever granted.
 using System.Collections.Generic;
 using System.Linq;
 using Heyzap;
