@@ -15,8 +15,6 @@ public class Question
 
     public override string ToString()
     {
-        string s = string.Format("{0},{1},{2}\n{3}\n{4}\n{5}\n{6}\n{7}", QuestionId, CategoryId, CorrectOption, QuestionText, Options[0], Options[1], Options[2], Options[3]);
-
-        return s;
+        return string.Format("{0},{1},{2}\n{3}\n{4}\n{5}\n{6}\n{7}", QuestionId, CategoryId, CorrectOption, QuestionText, Options[0], Options[1], Options[2], Options[3]);
     }
 }

@@ -50,8 +50,6 @@ public class QuestionReaderWebPlayer : MonoBehaviour
 
     public IEnumerator LoadQuestion( string path, int idx)
 	{
-		List<Question> currentQuestions = null;
-        
         Debug.Log("Loading Question: " + path);
 
         WWW www = new WWW(path);
@@ -63,8 +61,7 @@ public class QuestionReaderWebPlayer : MonoBehaviour
         }
         else if (www.text != null)
         {
-            currentQuestions = JsonConvert.DeserializeObject<List<Question>>(www.text);
-            m_allQuestions.Add(currentQuestions);
+            m_allQuestions.Add(JsonConvert.DeserializeObject<List<Question>>(www.text));
             Debug.Log("Loading Question: " + path+ " Finish");
             m_loadingByCategory[idx] = true;
         }

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Parse;
 
-// A player's score of the week (right answers of the challenges played this week), kept on Parse.
+// A player's score of the week (right answers of the games played this week), kept on Parse.
 public class ScoresWeekly
 {
 	public static string PARSE_CLASS = "ScoresWeekly";

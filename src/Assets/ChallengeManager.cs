@@ -112,8 +112,7 @@ public class ChallengeManager : MatchManager
             VerifyTimeOut(Time.deltaTime);
         }
 
-        float t_media = Mathf.Clamp(m_timer, 0f, float.PositiveInfinity);
-        m_curTimeSpan = System.TimeSpan.FromSeconds(t_media);
+        m_curTimeSpan = System.TimeSpan.FromSeconds(Mathf.Clamp(m_timer, 0f, float.PositiveInfinity));
         float v_clockValue;
         string v_clockText = "";
         v_clockValue = Mathf.Clamp(1f - m_timer / 40f, 0f, 1f);
@@ -341,8 +340,8 @@ public class ChallengeManager : MatchManager
     public override void SaveMatchDataOnParse(bool isFinishGame)
     {
         int corrects = 0;
-        for (int usc = 0; usc < m_curMatchData.NumberOfCorrect.Length; usc++)
-            corrects += m_curMatchData.NumberOfCorrect[usc];
+        for (int i = 0; i < m_curMatchData.NumberOfCorrect.Length; i++)
+            corrects += m_curMatchData.NumberOfCorrect[i];
 
         int categorysCount = 6;
 

@@ -21,7 +21,6 @@ public class FinishMatchDataScript : FriendInterface {
 		Init();
 		
 		m_roundCounter.text = "Rodadas " + (m_match.TurnsCompleted +1).ToString();
-		int winnerCounter = 0;
                 
         for (int i = 0; i < m_match.MatchPlayers.Length; ++i)
         {
@@ -38,10 +37,9 @@ public class FinishMatchDataScript : FriendInterface {
 			}
 		}
 		MatchPlayer leader = m_match.GetLeaderPlayer (string.Empty);
-		winnerCounter = leader.CorrectQuestions;
 		m_winnerNameLabel.text = leader.PlayerName;		
 		
-		m_winnerCounter.text = winnerCounter.ToString();
+		m_winnerCounter.text = leader.CorrectQuestions.ToString();
 	}
 	
 	

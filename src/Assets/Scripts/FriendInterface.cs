@@ -32,9 +32,7 @@ public class FriendInterface : MonoBehaviour {
 			{
 				if(count > 1)
 				{
-					string name = m_currentFriend[i].PlayerName;
-					string[] names2 = name.Split(' ');
-					names += names2[0];
+					names += m_currentFriend[i].PlayerName.Split(' ')[0];
 				}
 				else
 				{

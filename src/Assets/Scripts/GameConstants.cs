@@ -193,9 +193,9 @@ public static class GameConstants
 	}
 
 	// Lives given (gifts, purchase) up to the limit; life and its timer stored on the main user (the caller saves).
-	public static void SaveLife(int life = 0)
+	public static void SaveLife(int lives = 0)
 	{
-		GameConstants.life = Mathf.Clamp(GameConstants.life + life, 0, maxLife);
+		life = Mathf.Clamp(life + lives, 0, maxLife);
 		if (mainUser != null && mainUser.parseUser != null)
 		{
 			mainUser.parseUser[User.FIELD_LIFE] = GameConstants.life;

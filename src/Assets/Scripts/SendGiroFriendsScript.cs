@@ -278,7 +278,7 @@ public class SendGiroFriendsScript : GUIScript
         m_gridCount++;
     }
 
-    public void InstantiateAskData(FacebookRequest curPlayer)
+    public void InstantiateAskData(FacebookRequest request)
     {
 
         GameObject curData = Instantiate(m_playerDataPrefab[1]) as GameObject;
@@ -288,7 +288,7 @@ public class SendGiroFriendsScript : GUIScript
         curData.transform.localScale = Vector3.one;
 
         AskGiroDataScript curScript = curData.GetComponent<AskGiroDataScript>();
-        curScript.Init((int)m_type, curPlayer, ResetGrid);
+        curScript.Init((int)m_type, request, ResetGrid);
 
         m_playerGrid.repositionNow = true;
         m_gridCount++;

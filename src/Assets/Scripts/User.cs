@@ -94,7 +94,7 @@ public class User
 		return user.ContainsKey(FIELD_NAME) ? user.Get<string>(FIELD_NAME) : user.Username;
 	}
 
-	// flag: a Facebook user, who signs in without a password
+	// facebook: a Facebook user, who signs in without a password
 	public void Create(string username, string password, string email, string name, bool facebook)
 	{
 		parseUser = new ParseUser();
@@ -122,16 +122,16 @@ public class User
 
 	public IEnumerator Login(string username, string password, Action<Result> callback)
 	{
-		return LogIn(ParseUser.LogInAsync(username, password), callback);
+		return AwaitLogIn(ParseUser.LogInAsync(username, password), callback);
 	}
 
 	// Logs in again with the token of a session (kept on the device instead of the password).
 	public IEnumerator Become(string sessionToken, Action<Result> callback)
 	{
-		return LogIn(ParseUser.BecomeAsync(sessionToken), callback);
+		return AwaitLogIn(ParseUser.BecomeAsync(sessionToken), callback);
 	}
 
-	IEnumerator LogIn(Task<ParseUser> task, Action<Result> callback)
+	IEnumerator AwaitLogIn(Task<ParseUser> task, Action<Result> callback)
 	{
 		while (!task.IsCompleted)
 			yield return null;
@@ -164,7 +164,7 @@ public class User
 		found(task.Exception == null && !task.IsCanceled ? task.Result.FirstOrDefault() : null);
 	}
 
-	// Another player, picked at random, as a MatchPlayer (null when there is none).
+	// Another player, picked at random, as a MatchPlayer (no answer when there is none).
 	public IEnumerator GetRandomMatchPlayer(Action<MatchPlayer> callback, string excludeUserId)
 	{
 		Task<IEnumerable<ParseUser>> task = ParseUser.Query.WhereNotEqualTo("username", excludeUserId).FindAsync();
@@ -228,13 +228,13 @@ public class User
 			callback();
 	}
 
-	// Questions answered (performanceType: how many) and right answers of a category.
-	public void UpdateCategoryPerformance(int category, int performanceType, int value)
+	// Questions answered and right answers of a category.
+	public void UpdateCategoryPerformance(int category, int totalAnswersIncrement, int totalCorrectIncrement)
 	{
 		int[] questions = GetArray<int>(MatchPlayer.FIELD_QUESTIONS_PER_CATEGORY, CATEGORIES);
 		int[] correct = GetArray<int>(MatchPlayer.FIELD_CORRECT_QUESTIONS_PER_CATEGORY, CATEGORIES);
-		questions[category] += performanceType;
-		correct[category] += value;
+		questions[category] += totalAnswersIncrement;
+		correct[category] += totalCorrectIncrement;
 		parseUser[MatchPlayer.FIELD_QUESTIONS_PER_CATEGORY] = questions;
 		parseUser[MatchPlayer.FIELD_CORRECT_QUESTIONS_PER_CATEGORY] = correct;
 	}

@@ -52,8 +52,8 @@ public class AchievementSessionScript : MonoBehaviour
 		Vector3 finalSize = curCollider.size;
 		Vector3 finalCenter = curCollider.center;
 		
-		finalSize.y = (float)finalHeight;
-		finalCenter.y = (float)finalHeight/2f;
+		finalSize.y = finalHeight;
+		finalCenter.y = finalHeight/2f;
 		
 		curCollider.size = finalSize;
 		curCollider.center = finalCenter;

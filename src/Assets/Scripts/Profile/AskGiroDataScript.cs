@@ -35,12 +35,12 @@ public class AskGiroDataScript : FriendDataScript
 		
 		SetProfileImage();
 
-		if(type == 0)
+		if(type == (int)SendGiroFriendsScript.Type.Giro)
 		{
 			m_askLabel.text = "te solicitou um Sorteio";
 		}
 
-		if(type == 1)
+		if(type == (int)SendGiroFriendsScript.Type.Life)
 		{
 			m_askLabel.text = "te solicitou uma Vida";
 		}
@@ -57,7 +57,7 @@ public class AskGiroDataScript : FriendDataScript
 	{
 		GUIPopupManager.GetInstance().ShowWaiting(0,string.Empty);
 		
-		if(m_type == 0)
+		if(m_type == (int)SendGiroFriendsScript.Type.Giro)
 		{
 			FacebookManager.instance.ObjectAppRequest(m_request.senderID,
 			                                          string.Format(Localization.Get("SENDITEM_REQUEST_TITLE"),Localization.Get("RAFFLE")),
@@ -69,7 +69,7 @@ public class AskGiroDataScript : FriendDataScript
 			                                          CancelCallback);
 		}
 		
-		if(m_type == 1)
+		if(m_type == (int)SendGiroFriendsScript.Type.Life)
 		{
 			FacebookManager.instance.ObjectAppRequest(m_request.senderID,
 			                                          string.Format(Localization.Get("SENDITEM_REQUEST_TITLE"),Localization.Get("LIFE")),
@@ -84,12 +84,12 @@ public class AskGiroDataScript : FriendDataScript
 	
 	void SendCallback()
 	{
-		if(m_type == 0)
+		if(m_type == (int)SendGiroFriendsScript.Type.Giro)
 		{
 			GUIPopupManager.GetInstance().Show(GUIPopupManager.Type.Message,string.Format(Localization.Get("SENDITEM_SEND_SUCCESS"),Localization.Get("RAFFLE")),string.Format(Localization.Get("SENDITEM_SEND_TITLE"),Localization.Get("RAFFLE")));
 		}
 		
-		if(m_type == 1)
+		if(m_type == (int)SendGiroFriendsScript.Type.Life)
 		{
 			GUIPopupManager.GetInstance().Show(GUIPopupManager.Type.Message,string.Format(Localization.Get("SENDITEM_SEND_SUCCESS"),Localization.Get("LIFE")),string.Format(Localization.Get("SENDITEM_SEND_TITLE"),Localization.Get("LIFE")));
 		}

@@ -31,9 +31,8 @@ public class CategoryScript : GUIScript
 
 	private void UpdateComponents()
 	{
-		int categoryNumber = (int)m_currentCategory;
-		categoryNumber++;
-		m_nameLabel.text = m_manager.GetName(m_currentCategory);
+		m_nameLabel.text
+ = m_manager.GetName(m_currentCategory);
 		m_spriteList[0].color = m_manager.GetColor(m_currentCategory);
 		m_spriteList[1].spriteName = m_manager.GetArmSprite(m_currentCategory);
 		m_spriteList[2].spriteName = m_manager.GetHeadSprite(m_currentCategory);

@@ -65,7 +65,7 @@ public class PerfilPlayerScript : GUIScript {
 
         GUIPopupManager.GetInstance().ShowWaiting(0, string.Empty);
         
-		if(m_loadProfile && m_loadProfile ) {
+		if(m_loadProfile ) {
 
             if ( m_profilePic != null ){
 

@@ -54,7 +54,7 @@ public class PerfilScript : GUIScript {
             
         }
        
-       	( (UIWidget)m_labelUpdatableByConstants[0].GetComponent<UIWidget>() ).UpdateAnchors();
+       	m_labelUpdatableByConstants[0].GetComponent<UIWidget>().UpdateAnchors();
     }
 	
 	public override void UpdateLabelByConstant () {
@@ -135,7 +135,7 @@ public class PerfilScript : GUIScript {
 			IsShow = false;
 			IsFadeOut = false;
 
-            ( (MainMenuScript)CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).m_scriptReference ).GetComponent<MainMenuScript>().SetBackButton();
+            CurGUIManager.GetGUIHelper((int)GUIManager.GUIType.MainMenu).m_scriptReference.GetComponent<MainMenuScript>().SetBackButton();
 
             CurGUIManager.DestroyGUI((int)GUIManager.GUIType.Perfil);
 		}

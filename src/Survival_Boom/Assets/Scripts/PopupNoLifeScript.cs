@@ -3,15 +3,12 @@ using System;
 
 public class PopupNoLifeScript : GUIScript {
 
-    private DateTime lifeCounter;
     private bool m_savingProcess;
 	
 	// Use this for initialization
 	void Start () {
         m_labelUpdatableByConstants[0].text = Localization.Get("MAINMENU_NO_LIFE_QUESTION_TITLE");
         m_labelUpdatableByConstants[2].text = Localization.Get("MAINMENU_BUY_LIFE");
-	
-        lifeCounter = GameConstants.lifeTimer;
 	}
 
 	// Update is called once per frame
@@ -52,9 +49,9 @@ public class PopupNoLifeScript : GUIScript {
                 StartCoroutine(GameConstants.mainUser.Save(AfterSavingUser));
             }
 
-            int realTime = (GameConstants.lifeRefreshMinutes - 1)  - (int)curTime.TotalMinutes;
+            int minutesLeft = (GameConstants.lifeRefreshMinutes - 1)  - (int)curTime.TotalMinutes;
             
-            string strTime = string.Format("{0:00}", realTime) + ":" + string.Format("{0:00}", 59 - curTime.Seconds);
+            string strTime = string.Format("{0:00}", minutesLeft) + ":" + string.Format("{0:00}", 59 - curTime.Seconds);
             m_labelUpdatableByConstants[1].text = Localization.Get("MAINMENU_NO_LIFE_INFO_1") + strTime + "\n" +  Localization.Get("MAINMENU_NO_LIFE_INFO_2");
         }
 	}

@@ -130,19 +130,17 @@ public class Match
 	}
     public int TurnPlayerIndex{
         get { return parseObj.Get<int>(FIELD_TURN_PLAYER_INDEX);}
-        set { parseObj[FIELD_TURN_PLAYER_INDEX] = (int) value;}
+        set { parseObj[FIELD_TURN_PLAYER_INDEX] = value;}
     }
 	public IList<string> PlayersId {
 		get { 
-			IList<string> list = parseObj.Get<IList<string>>(FIELD_PLAYERS_ID);
-			return list;
+			return parseObj.Get<IList<string>>(FIELD_PLAYERS_ID);
 		}
 		set { parseObj[FIELD_PLAYERS_ID] = value;}
 	}
     public IList<string> PlayersIdSawResult {
         get { 
-            IList<string> list = parseObj.Get<IList<string>>(FIELD_PLAYERS_ID_SAW_RESULT);
-            return list;
+            return parseObj.Get<IList<string>>(FIELD_PLAYERS_ID_SAW_RESULT);
         }
     }
 	public IList<ParseObject> Players {
@@ -275,16 +273,16 @@ public class Match
 	private Match[] InitMatches(IEnumerable<ParseObject> objs){
 		int i = 0;
 
-		foreach (var result in objs)
+		foreach (var obj in objs)
 			i++;
 		Match[] items = new Match[i];
 		
 		i = 0;
 		
-		foreach (var result in objs)
+		foreach (var obj in objs)
 		{
 			items[i] = new Match();
-			items[i].parseObj = result;
+			items[i].parseObj = obj;
 			
 			
 			items[i].MatchPlayers = MatchPlayer.InitArray(items[i].Players);
@@ -377,15 +375,13 @@ public class Match
 		}
 
 		StringBuilder sb = new StringBuilder() ;
-		var y = PlayersId;
-		foreach (var item in y)
+		foreach (var item in PlayersId)
 		{
 			sb.Append(item);
 			sb.Append(",");
 		}
 
-		string matchInfo = String.Format("{0},{1},{2}\n{3}\n{4}",MatchId,CreatorId,InitDate,sb,allPlayers);
-		return matchInfo;
+		return String.Format("{0},{1},{2}\n{3}\n{4}",MatchId,CreatorId,InitDate,sb,allPlayers);
 	}
     public bool IsRevengeSuccess()
     {

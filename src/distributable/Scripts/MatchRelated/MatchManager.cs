@@ -154,13 +154,11 @@ public class MatchManager : MonoBehaviour
 			{
 				m_sound.Play(3, false);
 				System.Collections.Generic.List<int> lstOptions = new System.Collections.Generic.List<int>();
-				int counter = 0;
 				for (int i=0; i<m_answerList.Length; i++)
 				{
 					if (!(i+1).Equals(m_correctOption))
 					{
 						lstOptions.Add(i);
-						counter++;
 					}
 				}
 				int limit = 2;

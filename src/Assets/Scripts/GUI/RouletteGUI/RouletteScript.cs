@@ -472,21 +472,21 @@ public class RouletteScript : GUIScript
             CurGUIManager.InstantiateNewGUI((int)GUIManager.GUIType.InGame, false);
 
             GameObject curGUIStuff = CurGUIManager.GetGUI((int)GUIManager.GUIType.InGame).gameObject;
-            LearnGame curChallengeManager = curGUIStuff.GetComponent<LearnGame>();
+            LearnGame learnGame = curGUIStuff.GetComponent<LearnGame>();
 
             MatchManager[] m_allSystemMatchManager = curGUIStuff.GetComponents<MatchManager>();
             for (int i = 0; i < m_allSystemMatchManager.Length; i++)
             {
-                if (!m_allSystemMatchManager[i].Equals(curChallengeManager))
+                if (!m_allSystemMatchManager[i].Equals(learnGame))
                 {
                     Destroy(m_allSystemMatchManager[i]);
                 }
             }
 
-            curChallengeManager.enabled = true;
-            curChallengeManager.CurCategory = curType;
-            curChallengeManager.Init();
-            curChallengeManager.InitMatch();
+            learnGame.enabled = true;
+            learnGame.CurCategory = curType;
+            learnGame.Init();
+            learnGame.InitMatch();
             CurGUIManager.ShowGUI((int)GUIManager.GUIType.InGame, true);
         }
         else

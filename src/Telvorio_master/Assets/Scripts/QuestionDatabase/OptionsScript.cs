@@ -47,14 +47,14 @@ public class OptionsScript : GUIScript
 			obj.SetActive( false );
 		}
 
-		m_allSlider[ 0 ].value = !AudioListener.pause ? 1 : 0;
+		m_allSlider[ (int)SliderType.Sound ].value = !AudioListener.pause ? 1 : 0;
 		UpdateSliderBackground( SliderType.Sound, !AudioListener.pause, false );
-		m_allSlider[ 0 ].onChange.Add( new EventDelegate( UpdateSound ) );
+		m_allSlider[ (int)SliderType.Sound ].onChange.Add( new EventDelegate( UpdateSound ) );
 		
 		bool pushNotificationEnabled = Parse.ParsePushNotification.instance.pushEnabled;
-		m_allSlider[ 1 ].value = pushNotificationEnabled ? 1 : 0;
+		m_allSlider[ (int)SliderType.Notification ].value = pushNotificationEnabled ? 1 : 0;
 		UpdateSliderBackground( SliderType.Notification, pushNotificationEnabled, false );
-		m_allSlider[ 1 ].onChange.Add( new EventDelegate( UpdateNotification ) );
+		m_allSlider[ (int)SliderType.Notification ].onChange.Add( new EventDelegate( UpdateNotification ) );
 	}
 	
 	void Start()
@@ -70,7 +70,7 @@ public class OptionsScript : GUIScript
 		
 		if( GameConstants.mainUser != null && Parse.ParseFacebookUtils.IsLinked( GameConstants.mainUser.parseUser ) )
 		{
-			if( m_loadProfile && m_loadProfile && m_profilePic != null)
+			if( m_loadProfile && m_profilePic != null)
 			{
 				SetTex( FacebookManager.instance.UserMe.profilePicture );
 				StartCoroutine( FacebookManager.instance.UserMe.WaitPicDownload( SetTex ) );
@@ -141,7 +141,7 @@ public class OptionsScript : GUIScript
 	
 	public void UpdateEmail()
 	{
-		if( m_allSlider[ 2 ].value == 1 )
+		if( m_allSlider[ (int)SliderType.Email ].value == 1 )
 		{
 			UpdateSliderBackground( SliderType.Email, true );
 		} else
@@ -152,7 +152,7 @@ public class OptionsScript : GUIScript
 	
 	public void UpdateFacebook()
 	{
-		if( m_allSlider[ 3 ].value == 1 )
+		if( m_allSlider[ (int)SliderType.Facebook ].value == 1 )
 		{
 			UpdateSliderBackground( SliderType.Facebook, true );
 		} else

@@ -28,8 +28,8 @@ public class GUIPopupManager : GUIScript
 	public GameObject GiftDataPrefab;
 	public UIGrid GiftGrid;
 	
-	FunctionToCall m_confirmFunctionName;
-	FunctionToCall m_cancelFunctionName;
+	FunctionToCall m_confirmFunction;
+	FunctionToCall m_cancelFunction;
 
 	UIPlaySoundList m_sound;
 
@@ -132,7 +132,7 @@ public class GUIPopupManager : GUIScript
 				Message[6].text = text1;
 				break;
 			case Type.About:
-				m_labelUpdatableByConstants[5].text = string.Format(Localization.Get("GENERAL_ABOUTTEXT"), "1.0.0", ((int)GameConstants.GAME_VERSION == 0 ? "F" : "P"));
+				m_labelUpdatableByConstants[5].text = string.Format(Localization.Get("GENERAL_ABOUTTEXT"), "1.0.0", (GameConstants.GAME_VERSION == GameConstants.GAME_VERSIONS.FREE ? "F" : "P"));
 				Containers[9].SetActive(true);
 				Containers[9].GetComponentInChildren<UIScrollView>().ResetPosition();
 				break;
@@ -146,15 +146,15 @@ public class GUIPopupManager : GUIScript
 
 	public void Show(Type type, string text, string title, FunctionToCall confirmFunction, FunctionToCall cancelFunction = null)
 	{
-		m_confirmFunctionName = confirmFunction;
-		m_cancelFunctionName = cancelFunction;
+		m_confirmFunction = confirmFunction;
+		m_cancelFunction = cancelFunction;
 
 		Show(type, text, string.Empty, title);
 	}
 
 	public void ShowLevelup(string text1, string text2, string title, FunctionToCall cancelFunction = null)
 	{
-		m_cancelFunctionName = cancelFunction;
+		m_cancelFunction = cancelFunction;
 
 		Show(Type.Levelup, text1, text2, title);
 	}
@@ -240,9 +240,9 @@ public class GUIPopupManager : GUIScript
 	public void Action()
 	{
 		Hide();
-		if (m_confirmFunctionName != null)
+		if (m_confirmFunction != null)
 		{
-			m_confirmFunctionName();
+			m_confirmFunction();
 		}
 		ResetAction();
 	}
@@ -250,9 +250,9 @@ public class GUIPopupManager : GUIScript
 	public void CancelAction()
 	{
 		Hide();
-		if (m_cancelFunctionName != null)
+		if (m_cancelFunction != null)
 		{
-			m_cancelFunctionName();
+			m_cancelFunction();
 		}
 
 		if (m_myType == Type.Levelup)
@@ -280,8 +280,8 @@ public class GUIPopupManager : GUIScript
 
 	void ResetAction()
 	{
-		m_confirmFunctionName = null;
-		m_cancelFunctionName = null;
+		m_confirmFunction = null;
+		m_cancelFunction = null;
 		StopCoroutine(TimeOutDelay(0));
 	}
 
@@ -343,15 +343,15 @@ public class GUIPopupManager : GUIScript
 
 	public void ShowAchievementPopup(string title = "", string coins = "", FunctionToCall confirmFunction = null, FunctionToCall cancelFunction = null)
 	{
-		m_confirmFunctionName = confirmFunction;
-		m_cancelFunctionName = cancelFunction;
+		m_confirmFunction = confirmFunction;
+		m_cancelFunction = cancelFunction;
 		Show(Type.Achievement, coins, title);
 	}
 
 	public void ShowFacebookLoginPopup(string message = "", FunctionToCall confirmFunction = null, FunctionToCall cancelFunction = null)
 	{
-		m_confirmFunctionName = confirmFunction;
-		m_cancelFunctionName = cancelFunction;
+		m_confirmFunction = confirmFunction;
+		m_cancelFunction = cancelFunction;
 		Show(Type.FacebookLogin, message, string.Empty);
 	}
 

@@ -613,8 +613,7 @@ public class MainMenuScript: GUIScript
                 if (GameConstants.mainUser != null)
                     StartCoroutine(GameConstants.mainUser.Save(AfterSavingUser));
             }
-            int lifeRefreshMinutes = GameConstants.lifeRefreshMinutes - 1;
-            m_powerUpsLabels[3].text = string.Format("{0:00}", lifeRefreshMinutes - difTime.Minutes) + ":" + string.Format("{0:00}", 59 - difTime.Seconds);
+            m_powerUpsLabels[3].text = string.Format("{0:00}", GameConstants.lifeRefreshMinutes - 1 - difTime.Minutes) + ":" + string.Format("{0:00}", 59 - difTime.Seconds);
         }
 
         //FORCE UPDATE
@@ -951,8 +950,7 @@ public class MainMenuScript: GUIScript
             requestsCount = userList.Count;
             if (requestsCount > 0 && (giros > 0 || lives > 0))
             {
-                List<GiftUser> userListValues = userList.Values.ToList();
-                GUIPopupManager.GetInstance().ShowGift(userListValues);
+                GUIPopupManager.GetInstance().ShowGift(userList.Values.ToList());
                 GameConstants.showGifts = false;
                 GameConstants.SaveLife(lives);
                 Profile.instance.AddGiro(giros, true);
@@ -1280,7 +1278,7 @@ public class MainMenuScript: GUIScript
 
     private void PostAchievement(string URL, string achievementID)
     {
-        Dictionary<string, string> publishScores = new Dictionary<string, string>()
+        Dictionary<string, string> achievementParams = new Dictionary<string, string>()
 	            { { "achievement", URL } };
 
 	    FB.API("me/achievements", HttpMethod.POST, delegate(FBResult r)
@@ -1304,7 +1302,7 @@ public class MainMenuScript: GUIScript
                  });
              }
 	    }, 
-        publishScores);
+        achievementParams);
     }
 
     public void VerifyAchievements(bool force = false)
@@ -1315,8 +1313,7 @@ public class MainMenuScript: GUIScript
 
         for (int i = 0; i < m_allAchievements.Count; i++)
         {
-            bool alreadyDone = m_allAchievements[i].VerifyAchieve(force);
-            if (alreadyDone)
+            if (m_allAchievements[i].VerifyAchieve(force))
             {
                 PostAchievement(m_allAchievements[i].AchievementURL, m_allAchievements[i].AchievementID);
             }
