@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GUIPopupZenneliaTemp : GUIScript
+public class GUIPopupTemp : GUIScript
 {
 
 	public GameObject AguardePopup;
